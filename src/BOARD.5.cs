@@ -720,7 +720,7 @@ public partial class Board : MonoBehaviour
             fisharr[i] = 0;
         }
 
-        if (li != null && li.m_LevelTarget.m_TargetType == LevelTargetType.FISH)
+        if (li != null && li.m_LevelTarget.m_TargetType == LevelTargetType.ORDER)
         {
             for (int i = 0; i < li.m_LevelTarget.m_TypeNeed.Count; i++)
             {

@@ -173,7 +173,7 @@ public partial class Board : MonoBehaviour
         EndMove();
     }
     
-    IEnumerator RefillBoard(bool wait)
+    IEnumerator RefillBoard(bool wait = true)
     {
         // Stays true for the whole refill, including waiting for all movement and butterflies.
         m_IsRefilling = true;

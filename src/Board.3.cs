@@ -9,7 +9,7 @@ public partial class Board : MonoBehaviour
     /// both null on a cascade pass after a refill. m_Match is set when anything is cleared, and the
     /// blast sound plays once for the whole pass.
     /// </summary>
-    private IEnumerator CheckMatchAndFill(Cell a, Cell b)
+    private IEnumerator CheckMatchAndFill(Cell a = null, Cell b = null)
     {
         m_Match = false;
         List<Fomation> lst = new List<Fomation>();
@@ -36,7 +36,7 @@ public partial class Board : MonoBehaviour
                     GetNoneSquareFormationFromCell(i, j, ref fm, a, b);
                     if (fm.m_Valid)
                     {
-                        if (fm.m_CreateType != CandyAchievementType.None)
+                        if (fm.m_CreateType != TileType.NONE)
                         {
                             lst.Add(fm);
                             m_Match = true;

@@ -76,7 +76,7 @@ public partial class Board : MonoBehaviour {
 		ShowScoreText(score, new Vector3(sx / fm.m_CellList.Count, sy / fm.m_CellList.Count, 0f), 0.0f);
 	}
 
-	private void GetNoneSquareFormationFromCell(int i, int j, ref Fomation fm, Cell cellA, Cell cellB)
+	private void GetNoneSquareFormationFromCell(int i, int j, ref Fomation fm, Cell cellA = null, Cell cellB = null)
 	{
 		List<BoardPosition> posList = new List<BoardPosition>();
 		List<int> typeList = new List<int>();

@@ -644,7 +644,7 @@ public partial class Board : MonoBehaviour
 
 					int color = li.m_TileColor[i * m_Width + j];
 					TileType tileType = li.m_TileType[i * m_Width + j];
-					if (tileType != TileType.EMPTY) {
+					if (tileType != TileType.NONE) {
 						 
 						GameObject objTile = SimplePool.Spawn ("Tile", Vector3.zero, Quaternion.identity);
 						// The tile sits 0.5 lower on z than its cell, which puts it in front of
@@ -656,7 +656,7 @@ public partial class Board : MonoBehaviour
 					}
 
 					UpperTileType upperType = li.m_UpperTileType[i * m_Width + j];
-					if (upperType != UpperTileType.UPPER_NONE) {
+					if (upperType != UpperTileType.NONE) {
 						obj.GetComponent<Cell>().SetUpperTile(upperType);
 					}
 

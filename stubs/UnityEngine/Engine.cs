@@ -275,6 +275,9 @@ namespace UnityEngine
 					if (c is T t && !c.m_Destroyed) yield return t;
 		}
 
+		/// <summary>The saved PlayerPrefs, by key.</summary>
+		public static IEnumerable<KeyValuePair<string, string>> Prefs => PlayerPrefs.All.Select(kv => new KeyValuePair<string, string>(kv.Key, kv.Value.ToString()));
+
 		/// <summary>Names of the loaded scenes, the active one first.</summary>
 		public static IEnumerable<string> LoadedScenes
 		{

@@ -44,7 +44,7 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object o) => o is Object u ? this == u : (o == null && !Alive(this));
+		public override bool Equals(object o) => o == null ? !Alive(this) : ReferenceEquals(this, o);
 		public override int GetHashCode() => m_InstanceID;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Parameters of one analytics event, serialized by LitJson with these field names as keys.
+/// </summary>
+public class BuyPreboosterParams
+{
+	public int preBoostID;
+}

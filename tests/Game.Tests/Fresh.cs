@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh engine for each test: a fixed random seed and its own PlayerPrefs, analytics and
+/// notification files in a new folder.
+/// </summary>
+public abstract class Fresh : IDisposable
+{
+	protected readonly string m_Dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+
+	protected Fresh()
+	{
+		Directory.CreateDirectory(m_Dir);
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(m_Dir, "prefs.json"));
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(m_Dir, "persistent"));
+		Environment.SetEnvironmentVariable("VELSAZO_ANALYTICS", Path.Combine(m_Dir, "analytics.csv"));
+		Environment.SetEnvironmentVariable("VELSAZO_NOTIFICATIONS", Path.Combine(m_Dir, "notifications.json"));
+		Engine.Echo = false;
+		Engine.Reset(7);
+		Refrigerator.Instance = null;
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset(7);
+		Directory.Delete(m_Dir, true);
+	}
+}
