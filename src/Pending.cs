@@ -225,6 +225,9 @@ public class LevelTarget
 	public LevelTargetType m_TargetType;
 	public int m_IceCream, m_Cookie;
 	public List<int> m_TypeNeed;
+	public List<int> m_TypeQuantity;
+	public int m_Moves;
+	public int[] m_StarScore;
 }
 
 public class FishInfo { public int row, col, width, height; }
