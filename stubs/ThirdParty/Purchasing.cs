@@ -96,7 +96,7 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		static bool s_ApproveNext;
+		internal static bool s_ApproveNext;
 
 		/// <summary>Answers at once through OnInitialized, with a controller over the added products.</summary>
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

@@ -121,6 +121,7 @@ namespace UnityEngine
 			EventSystem.current = null;
 			Camera.s_Main = null;
 			PlayerPrefs.Reload();
+			UnityEngine.Purchasing.UnityPurchasing.s_ApproveNext = false;
 			Random.InitState(seed);
 			s_DontDestroy = new SceneData { Handle = -1, Name = "DontDestroyOnLoad", Loaded = true };
 			s_Active = null;
