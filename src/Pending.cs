@@ -103,7 +103,6 @@ public class BoardPosition
 	public static BoardPosition operator +(BoardPosition a, BoardPosition b) { return null; }
 }
 
-
 public class Fomation
 {
 	public List<BoardPosition> m_CellList;
@@ -170,37 +169,6 @@ public static class ScoreConfig
 	public static int FORMATION_BASE, FORMATION_INCREMENT, BOMB_TILE, MOVE_LEFT;
 }
 
-public class MissionManager : MonoBehaviour
-{
-	public void SetMissionFromLevelInfo(LevelInfo li) { }
-	public int GetMode() { return 0; }
-	public int GetCurrentGameMode() { return 0; }
-	public bool IsBossMode() { return false; }
-	public bool IsChickenRunMode() { return false; }
-	public bool IsInChesireMode() { return false; }
-	public void ExitCheshrieMode() { }
-	public bool IsMissionComplete() { return false; }
-	public bool IsMovesLeft() { return false; }
-	public int GetMovesLeft() { return 0; }
-	public void AddMoves() { }
-	public void DecreseMove() { }
-	public void AddScore(int score) { }
-	public int GetScore() { return 0; }
-	public int GetStar() { return 0; }
-	public int GetFomationScore(Fomation fm) { return 0; }
-	public void CheckEndGame(ref bool levelEnd, ref bool win) { }
-	public void ShowEndGame(bool win) { }
-	public void RunOutOfMoves() { }
-	public void PlayWinEffect() { }
-	public void PlayLostEffect() { }
-	public void OnTileMoved() { }
-	public void BossMove(Cell a, Cell b) { }
-	public void OnChickenRelease(Tile tile) { }
-	public void HandleFishFree(Fish f) { }
-	public void GetCurrentDemand(ref List<int> demand, ref List<int> value) { }
-	public bool WillBeEarn(TileType type, int color, ref Vector3 targetPos, ref int orderID, ref bool cheshireMode) { return false; }
-}
-
 public class LevelInfo
 {
 	public int m_Width, m_Height;
@@ -236,86 +204,6 @@ public class SpawnerInfo { public int row, col, id; }
 public class ConvayorInfo { public int row, col, prev, next; }
 public class SaveZoneInfo { public int row, col; }
 public class StartBoostInfo { public int row, col, type, direction; }
-
-public class Fairy : MonoBehaviour
-{
-	public bool m_IsFacebookFriend;
-	public string m_Uid;
-	public int m_Type;
-	public bool IsAvaiable { get; set; }
-	public bool IsMatch(Fairy other) { return false; }
-	public void SetFacebookFriend(string uid) { }
-	public void SetVirtualFriend(int type) { }
-	public void SetAsAvatar() { }
-	public void BreakAvatar() { }
-}
-
-public class Queen : MonoBehaviour
-{
-	public void MakeAMove(Vector3 position, int direction) { }
-	public void SetWinTrigger() { }
-	public void SetLoseTrigger() { }
-}
-
-public class Flamingo : MonoBehaviour
-{
-	public int m_ID;
-	public bool IsWating() { return false; }
-	public void SetWaiting() { }
-	public void EatFish(Fish fish) { }
-	public void Reset() { }
-	public void SetFailTrigger() { }
-}
-
-public class Order : MonoBehaviour
-{
-	public bool Disabled { get; set; }
-	public void SetOrder(TileType type, int color, int quantity, bool b = false) { }
-	public new TileType GetType() { return TileType.NONE; }
-	public bool IsCompleted() { return false; }
-	public bool Take(TileType type, int color) { return false; }
-	public bool WillTake(TileType type, int color) { return false; }
-	public int GetColor() { return 0; }
-	public int GetQuantity() { return 0; }
-	public void Appear() { }
-	public void Disappear() { }
-	public void Hightlight() { }
-}
-
-public class Guest : MonoBehaviour
-{
-	public bool finishedAnim;
-	public void SetCharacter(Character c) { }
-	public void Feed() { }
-	public void FinishOrder() { }
-	public void Reset() { }
-	public void SetAppearTrigger() { }
-	public void SetFailTrigger() { }
-	public void SetSleepTrigger() { }
-}
-
-public class Twin : MonoBehaviour
-{
-	public void Feed() { }
-	public void SetFinishTrigger() { }
-	public void SetFailTrigger() { }
-}
-
-public class Cheshire : MonoBehaviour
-{
-	public void Feed() { }
-	public void FinishOrder() { }
-	public void Reset() { }
-}
-
-public class CheshireOrder : MonoBehaviour
-{
-	public void SetOrder(TileType type, int[] colors, int quantity) { }
-	public bool IsCompleted() { return false; }
-	public bool Take(TileType type, int color) { return false; }
-	public bool WillTake(TileType type, int color) { return false; }
-	public void Disappear() { }
-}
 
 public class ProfileManager : MonoBehaviour
 {
@@ -394,33 +282,6 @@ public class TimeRefillUnit
 	public string GetTimeToNextAdd(int n) { return null; }
 }
 
-public class UITutorial : MonoBehaviour
-{
-	public bool IsOn() { return false; }
-	public void ShowTutorial(int id) { }
-	public void ShowTutorial(string id) { }
-}
-
-public class FlyCoin : MonoBehaviour { public void SetAmount(int amount) { } }
-
-public class PlayerAvatar : MonoBehaviour
-{
-	public IEnumerator SetLevel(int level, bool move) { yield break; }
-	public IEnumerator MoveToPrize(int level) { yield break; }
-	public IEnumerator coResetLevel() { yield break; }
-}
-
-public class ChesireLabel : MonoBehaviour { public void SetTurnLeft(int n) { } }
-
-public class MyImageLoader : MonoBehaviour
-{
-	public string m_Path;
-	public void Refresh() { }
-}
-
-public class UIContinue : MonoBehaviour { public void Show() { } }
-public class UIAskForReview : MonoBehaviour { public void Show(int level) { } }
-public class UIPanelPrize : MonoBehaviour { public IEnumerator coShowPrize() { yield break; } }
 public class CheeringText : MonoBehaviour { public void SetScore(int score) { } }
 
 public class Explosion : MonoBehaviour
