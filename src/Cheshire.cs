@@ -32,6 +32,5 @@ public class Cheshire : MonoBehaviour {
 	public void Reset() {
 		m_Finishing = false;
 		GetComponent<Animator> ().SetTrigger ("Appear");
-		SoundManager.Instance.PlayCheshireAppear ();
 	}
 }

@@ -299,7 +299,7 @@ public class MissionManager : MonoBehaviour {
 		}
 	}
 
-	// ---------------------------------------------------------------- earned tiles and pieces
+	// ---------------------------------------------------------------- earned tiles, freed pieces, the queen
 
 	/// <summary>
 	/// Whether an exploding tile goes to an order, and where: the Cheshire order while the cat is
@@ -312,13 +312,6 @@ public class MissionManager : MonoBehaviour {
 		return m_Mode == LevelTargetType.ORDER && m_GuestMode.WillBeEarn (type, color, ref targetPos, ref orderID);
 	}
 
-	/// <summary>A tile that WillBeEarn sent away has reached its order.</summary>
-	public bool OnTileEarn(TileType type, int color, int orderID, bool cheshireMode) {
-		if (cheshireMode)
-			return m_CheshireMode.OnTileEarn (type, color);
-		return m_GuestMode.OnTileEarn (type, color, orderID);
-	}
-
 	public void GetCurrentDemand(ref List<int> demand, ref List<int> value) {
 		if (m_Mode == LevelTargetType.ORDER)
 			m_GuestMode.GetCurrentDemand (ref demand, ref value);
@@ -328,24 +321,8 @@ public class MissionManager : MonoBehaviour {
 		m_FishMode.FeedFlamingo (f);
 	}
 
-	/// <summary>A cracked cookie (a pooled "Cookie") flies to the dish.</summary>
-	public void HandleCookieCrack(Cookie cookie) {
-		m_CookieMode.HandleCookieCrack (cookie);
-	}
-
 	public void OnChickenRelease(Tile tile) {
 		m_ChickenMode.OnChickenRelease (tile);
-	}
-
-	/// <summary>A fairy tile left the board through a save zone: it flies to its friend's avatar.</summary>
-	public void OnFairyRelease(Tile tile) {
-		m_BossMode.OnFairyRelease (tile);
-	}
-
-	/// <summary>A fairy tile new on the board takes the identity of the next friend to rescue.</summary>
-	public void SetFairyType(Fairy fairy) {
-		if (m_Mode == LevelTargetType.BOSS)
-			m_BossMode.SetFairyType (fairy);
 	}
 
 	/// <summary>The queen takes her turn: she points at the swap of a and b.</summary>
