@@ -6,8 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh engine for each test: a fixed random seed and its own PlayerPrefs, analytics and
-/// notification files in a new folder.
+/// A fresh engine for each test: a fixed random seed and its own PlayerPrefs, analytics,
+/// notification, Facebook and game server files in a new folder, logged in to no account.
 /// </summary>
 public abstract class Fresh : IDisposable
 {
@@ -20,6 +20,9 @@ public abstract class Fresh : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(m_Dir, "persistent"));
 		Environment.SetEnvironmentVariable("VELSAZO_ANALYTICS", Path.Combine(m_Dir, "analytics.csv"));
 		Environment.SetEnvironmentVariable("VELSAZO_NOTIFICATIONS", Path.Combine(m_Dir, "notifications.json"));
+		Environment.SetEnvironmentVariable("FACEBOOK_DATA", Path.Combine(m_Dir, "facebook"));
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+		Environment.SetEnvironmentVariable("GAMESERVER_DATA", Path.Combine(m_Dir, "gameserver"));
 		Engine.Echo = false;
 		Engine.Reset(7);
 		Refrigerator.Instance = null;
