@@ -734,7 +734,7 @@ public class GameManager : MonoBehaviour
 
     public bool IsAllowWatchToContinue()
     {
-        return m_OnlineConfig.allowAds;
+        return m_OnlineConfig.allowWatchToContiue;
     }
 
     public void ShowVideoAds()
