@@ -233,6 +233,11 @@ public class Tile : MonoBehaviour
 			case TileType.JELLY_SPLASH:
 				m_JellySplash.PlayExplosion(1);
 				break;
+			case TileType.CHESIRE:
+				// A cat whose countdown ran out puts its own order over the level's.
+				if (m_Color == 0)
+					GameManager.Instance.MissionMgrInstance.EnterCheshireMode();
+				break;
 		}
 
 		if (TryEarn())
@@ -307,7 +312,8 @@ public class Tile : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Cheshire cats count down once per move; at 0 the cat leaves the board (Board.CheckCheshireExplode).
+	/// Cheshire cats count down once per move; at 0 the cat leaves the board (Board.CheckCheshireExplode)
+	/// and its order comes.
 	/// </summary>
 	public void CheshireCountdown()
 	{
