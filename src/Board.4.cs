@@ -71,7 +71,6 @@ public partial class Board : MonoBehaviour {
 		{
 			score += ScoreConfig.FORMATION_BASE + ScoreConfig.FORMATION_INCREMENT * j;
 		}
-		GameManager.Instance.MissionMgrInstance.AddScore(score);
 		// The score text is placed at the average position of the matched cells.
 		ShowScoreText(score, new Vector3(sx / fm.m_CellList.Count, sy / fm.m_CellList.Count, 0f), 0.0f);
 	}
