@@ -1,13 +1,29 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The host's commands: run SECONDS advances game time, prefs prints the saved PlayerPrefs.
+/// The host's commands, one a line: run SECONDS, click NAME, touch NAME, drag NAME DIRECTION,
+/// key KEY, show, prefs. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
 /// </summary>
 public class Commands
 {
+	static readonly Dictionary<TileType, string> Codes = new Dictionary<TileType, string>
+	{
+		{ TileType.COLOR, "c" }, { TileType.VERTICAL, "v" }, { TileType.HORIZONAL, "h" }, { TileType.WRAPPED, "w" },
+		{ TileType.BUTTERFLY, "b" }, { TileType.COLOR_RUN, "r" }, { TileType.BOMB, "**" }, { TileType.RANDOM, "??" },
+		{ TileType.NUTELLA, "NU" }, { TileType.JELLY_SPLASH, "JS" }, { TileType.ICE_CUBE1, "I1" }, { TileType.ICE_CUBE2, "I2" },
+		{ TileType.ICE_CUBE3, "I3" }, { TileType.ICE_CUBE4, "I4" }, { TileType.JAM, "JM" }, { TileType.CREAMCAKE_1, "K1" },
+		{ TileType.CREAMCAKE_2, "K2" }, { TileType.CREAMCAKE_3, "K3" }, { TileType.CANDYBAG, "CB" }, { TileType.CHESIRE, "CH" },
+		{ TileType.CHOCOLATE, "CO" }, { TileType.SPIDER, "SP" }, { TileType.CHOCOLATE_BALL, "CL" }, { TileType.FAIRY, "FA" },
+		{ TileType.GREEN_JELLY, "GJ" }, { TileType.CHICKEN, "CK" }, { TileType.CHICKEN_TARGET, "CT" }, { TileType.CHICKEN_FLY, "CF" },
+		{ TileType.GIFT_BOX, "GB" },
+	};
+
 	readonly TextWriter m_Out;
 
 	public Commands(TextWriter output)
@@ -15,21 +31,120 @@ public class Commands
 		m_Out = output;
 	}
 
-	/// <summary>Runs one command line; false when the line is not a known command.</summary>
+	/// <summary>Runs one command line; false when the command is unknown or its object is not there.</summary>
 	public bool Execute(string line)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0 || words[0].StartsWith("#")) return true;
+		m_Out.WriteLine("> " + string.Join(" ", words));
+		string name = words.Length > 1 ? words[1] : "";
 		switch (words[0])
 		{
 			case "run":
-				Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+				Engine.Run(float.Parse(name, CultureInfo.InvariantCulture));
+				return true;
+			case "click":
+				Button button = Find(name).Select(go => go.GetComponent<Button>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable);
+				if (button == null) return Fail("No active button " + name);
+				Engine.Click(button);
+				Engine.Step();
+				return true;
+			case "touch":
+				return Touch(name, Vector3.zero);
+			case "drag":
+				Vector3 dir = words.Length < 3 ? Vector3.zero : words[2] == "up" ? Vector3.up : words[2] == "down" ? Vector3.down
+					: words[2] == "left" ? Vector3.left : words[2] == "right" ? Vector3.right : Vector3.zero;
+				return dir == Vector3.zero ? Fail("drag NAME up|down|left|right") : Touch(name, dir * Board.m_CellSize);
+			case "key":
+				if (!Enum.TryParse(name, out KeyCode key)) return Fail("Unknown key " + name);
+				Engine.PressKey(key);
+				Engine.Step();
+				Engine.Step();
+				return true;
+			case "show":
+				Show();
 				return true;
 			case "prefs":
 				foreach (var kv in Engine.Prefs) m_Out.WriteLine(kv.Key + " = " + kv.Value);
 				return true;
 		}
-		m_Out.WriteLine("Unknown command: " + line);
+		return Fail("Unknown command: " + line.Trim());
+	}
+
+	bool Fail(string message)
+	{
+		m_Out.WriteLine(message);
 		return false;
+	}
+
+	/// <summary>The active objects of that name, or whose path ends with that path.</summary>
+	static IEnumerable<GameObject> Find(string path)
+		=> Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+
+	/// <summary>Presses the screen where the object is for a frame (moving by the world offset while held), then lets go.</summary>
+	bool Touch(string name, Vector3 move)
+	{
+		GameObject go = Find(name).FirstOrDefault();
+		if (go == null) return Fail("No active object " + name);
+		Vector3 p = go.transform.position;
+		Engine.MousePosition = Camera.main.WorldToScreenPoint(p);
+		Engine.MouseButton = true;
+		Engine.Step();
+		if (move != Vector3.zero)
+		{
+			Engine.MousePosition = Camera.main.WorldToScreenPoint(p + move);
+			Engine.Step();
+		}
+		Engine.MouseButton = false;
+		Engine.Step();
+		return true;
+	}
+
+	/// <summary>The loaded scenes, open popups, visible texts, the map's levels and the board.</summary>
+	public void Show()
+	{
+		m_Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
+		m_Out.WriteLine("popups: " + string.Join(", ", Engine.FindAll<UIPopup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.name)));
+		foreach (Text t in Engine.FindAll<Text>())
+		{
+			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text)) continue;
+			bool styled = t.transform.parent != null && t.transform.parent.GetComponent<StyleText>() != null;
+			if (styled && t.name == "TextShadow") continue;
+			m_Out.WriteLine("  " + Engine.PathOf(styled ? t.transform.parent.gameObject : t.gameObject) + ": " + t.text);
+		}
+		GameManager gm = GameManager.Instance;
+		List<LevelButton> levels = Engine.FindAll<LevelButton>().OrderBy(b => b.m_LevelNumber).ToList();
+		if (gm != null && levels.Count > 0)
+		{
+			bool isEvent = levels[0].m_IsEvent;
+			int current = isEvent ? gm.GetCurrentLevelEvent() : gm.GetCurrentLevel();
+			List<string> open = levels.Where(b => b.m_LevelNumber <= current).Select(b => b.name + " " + (b.m_LevelNumber == current ? "current"
+				: "won " + (isEvent ? gm.GetLevelResultEvent(b.m_LevelNumber) : gm.GetLevelResult(b.m_LevelNumber)) + " stars")).ToList();
+			LevelButton[] locked = levels.Where(b => b.m_LevelNumber > current).ToArray();
+			if (locked.Length > 0) open.Add(locked[0].name + (locked.Length > 1 ? "-" + locked[locked.Length - 1].name : "") + " locked");
+			m_Out.WriteLine("levels: " + string.Join(", ", open));
+		}
+		Board board = gm != null ? gm.BoardInstance : null;
+		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
+		{
+			m_Out.WriteLine("board: level " + board.CurrentLevel + ", score " + gm.MissionMgrInstance.GetScore() + ", moves left " + gm.MissionMgrInstance.GetMovesLeft());
+			for (int row = 0; row < board.m_Height; row++)
+			{
+				string[] cells = new string[board.m_Width];
+				for (int col = 0; col < board.m_Width; col++) cells[col] = Code(Engine.Find("Cell(" + row + "," + col + ")"));
+				m_Out.WriteLine("  " + string.Join(" ", cells));
+			}
+		}
+	}
+
+	/// <summary>Two letters a cell: see the README's tile codes.</summary>
+	static string Code(GameObject go)
+	{
+		Cell cell = go != null ? go.GetComponent<Cell>() : null;
+		if (cell == null || cell.IsInvalid()) return "  ";
+		Tile tile = cell.m_Tile;
+		if (tile == null) return "..";
+		string code = Codes.TryGetValue(tile.m_Type, out string c) ? c : "?" + (int)tile.m_Type;
+		return code.Length == 1 ? code + tile.m_Color : code;
 	}
 }

@@ -1,18 +1,25 @@
-using System;
 using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The start: loads the first scene and reads commands, one a line, from the file named on the
-/// command line or from standard input.
+/// The start: boots the game (a fixed random seed unless --seed N gives one) and reads commands,
+/// one a line, from the file named on the command line or from standard input. The exit code is
+/// 1 after an unknown command or a missing object, or when the game threw an exception.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Engine.Reset();
-		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
-		Commands commands = new Commands(Console.Out);
+		int seed = 0;
+		string file = null;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--seed" && i + 1 < args.Length) seed = int.Parse(args[++i]);
+			else file = args[i];
+		}
+		Game.Boot(seed);
+		TextReader input = file != null ? new StreamReader(file) : System.Console.In;
+		Commands commands = new Commands(System.Console.Out);
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
 		{

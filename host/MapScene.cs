@@ -1,0 +1,191 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// "ProgMap" and the event map "ProgMapEvent1": the world map of level buttons on the spline with
+/// the player's avatar, and the map's bars, buttons and popups under "Canvas".
+/// </summary>
+public static class MapScene
+{
+	/// <summary>World units between two worlds of 15 levels, as UIProgMap.AddNewWorld places them.</summary>
+	const float WorldHeight = 21.52f;
+
+	public static void Build(bool eventMode)
+	{
+		Transform canvas = Make.Canvas();
+		UIProgMap map = Make.Ui<UIProgMap>("UIProgMap", canvas);
+		Transform t = map.transform;
+		map.m_IsEventMode = eventMode;
+		map.m_ScrollPanel = (RectTransform)Make.Ui("Panel", Make.Ui("WorldMap", t).transform).transform;
+
+		Transform worlds = Make.Go("WorldMap").transform;
+		map.m_WorldMapTransform = worlds;
+		map.m_SPLine = Make.Go<Spline>("Spline");
+		int levels = eventMode ? GlobalConfig.EVENT_MAX_LEVEL : GlobalConfig.MAX_LEVEL;
+		for (int w = 0; w * 15 < levels; w++)
+		{
+			Transform world = Make.Go("World" + (w + 1), worlds, 0, w * WorldHeight).transform;
+			Make.Go<MyImageLoader>("Background", world).m_Path = eventMode ? "update1" : "map" + (w + 1).ToString("00");
+			Make.Go<SpriteRenderer>("Cloud", world);
+			for (int n = w * 15 + 1; n <= Mathf.Min(levels, w * 15 + 15); n++)
+				map.m_SPLine.splineNodesArray.Add(Level(world, n, eventMode).GetComponent<SplineNode>());
+		}
+		Make.Go<SpriteRenderer>("Cloud", worlds, 0, WorldHeight * (levels + 14) / 15);
+		map.m_PlayerAvatar = Make.Go<PlayerAvatar>("PlayerAvatar", worlds);
+		if (eventMode) map.m_PrizeBox = Make.Animator(Make.Go("PrizeBox", worlds, 0, Position(levels + 1).y));
+
+		UILivesBar lives = Make.Ui<UILivesBar>("LivesBar", t);
+		lives.m_UITextLives = Make.Text(lives.transform, "Lives");
+		lives.m_UITextTimer = Make.Text(lives.transform, "Timer");
+		lives.m_ButtonAdd = Make.Button(lives.transform, "ButtonAdd", map, "OnAddLives");
+		map.m_UILivesBar = lives;
+		UICoinBar coins = Make.Ui<UICoinBar>("CoinBar", t);
+		coins.m_CoinText = Make.Text(coins.transform, "Coin");
+
+		UIMessageBox box = Popups.MessageBox(canvas);
+		UIPopup shop = map.m_PanelShop = Popups.Shop(canvas);
+		Make.Button(coins.transform, "ButtonAddCoin", map, "OnAddCoin", shop, "Show");
+		UIPopup credits = map.m_UICredits = Popups.Plain(canvas, "UICredits");
+		map.m_PanelSetting = Popups.Setting(canvas, credits, false);
+		UIPopup invite = Popups.Invite(canvas);
+		map.m_PanelInvite = invite.gameObject;
+		map.m_OzPopup = Popups.Plain(canvas, "OzPopup");
+		Make.Button(map.m_OzPopup.transform, "ButtonGo", map, "OnOpenBubble");
+		map.m_UIAskForLives = Popups.AskForLives(canvas, shop, invite, box, map.m_OzPopup);
+		map.m_Tutorial = Make.Ui<UITutorial>("Tutorial", canvas);
+		UIPanelBooster booster = Popups.Booster(canvas, shop);
+		map.m_PanelLevelInfo = Popups.LevelInfo(canvas, false, booster, shop, Popups.Of(map.m_UIAskForLives), invite, map.m_Tutorial).gameObject;
+		map.m_PanelMessage = Message(canvas, box);
+		map.m_PanelDailyQuest = DailyQuest(canvas);
+		map.m_PanelAchievements = Achievements(canvas);
+		map.m_PanelDailyGift = DailyGift(canvas);
+		UIFreeStuff free = Make.Popup<UIFreeStuff>(canvas, "PanelFreeStuff");
+		Make.Button(free.transform, "ButtonLike", free, "OnLikeFB");
+		Make.Button(free.transform, "ButtonShare", free, "OnShare");
+		Make.Close(free.gameObject, panel: free);
+		map.m_PanelFreeStuff = Popups.Of(free);
+		map.m_UISpinner = Popups.Plain(canvas, "UISpinner");
+		map.m_PanelAskReview = Popups.Of(Make.Popup<UIAskForReview>(canvas, "PanelAskReview"));
+		map.m_PanelEventPopup = Popups.Plain(canvas, "PanelEventPopup");
+		Make.Button(map.m_PanelEventPopup.transform, "ButtonGo", map, "OnEventScene");
+		map.m_PrizePopup = Popups.Of(Make.Popup<UIPanelPrize>(canvas, "PrizePopup"));
+
+		Make.Button(t, "ButtonSetting", map, "OnSetting");
+		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon");
+		map.m_NotifIcon = Make.Image(Make.Button(t, "ButtonDailyQuest", map, "OnDailyQuest").transform, "NotifIcon");
+		Make.Button(t, "ButtonDailyGift", map, "OnDailyGift");
+		Make.Button(t, "ButtonAchievements", map, "OnAchievements");
+		Make.Button(t, "ButtonShop", map, "ShowShop");
+		Make.Button(t, "ButtonFreeStuff", map, "OnFreeStuff");
+		Make.Button(t, "ButtonSpin", map, "OnSpin");
+		if (eventMode) Make.Button(t, "ButtonBack", map, "OnBackToProgMap");
+		else Make.Button(t, "ButtonEvent", map, "OnEventButtonClick");
+	}
+
+	/// <summary>Where level n sits on the map: 15 a world, up a winding path from the screen's foot.</summary>
+	static Vector3 Position(int n) => new Vector3(2f * Mathf.Sin(n - 1), -5.5f + (n - 1) % 15 * 1.435f);
+
+	/// <summary>A level's button: its animator, mode skeleton, number label and four friend avatars.</summary>
+	static LevelButton Level(Transform world, int n, bool isEvent)
+	{
+		Vector3 p = Position(n);
+		LevelButton b = Make.Go<LevelButton>("Level" + n, world, p.x, p.y);
+		Make.Add<SplineNode>(b.gameObject);
+		b.m_LevelNumber = n;
+		b.m_IsEvent = isEvent;
+		b.m_Type = isEvent ? LevelTargetType.CHICKEN_RUN : LevelInfo.GetLevelInfo(n).m_LevelTarget.m_TargetType;
+		b.m_Animator = Make.Animator(b.gameObject);
+		b.m_SkeletonAnimator = Make.Go<SkeletonAnimator>("Skeleton", b.transform);
+		Make.Add<MeshRenderer>(b.m_SkeletonAnimator.gameObject);
+		b.m_LevelText = Make.Go<ChesireLabel>("LevelText", b.transform);
+		b.m_FriendAvatarList = new FriendAvatar[4];
+		for (int i = 0; i < 4; i++)
+		{
+			FriendAvatar a = Make.Go<FriendAvatar>("Avatar" + (i + 1), b.transform, 0.5f * i - 0.75f, 0.9f, false);
+			Make.Add<SpriteRenderer>(a.gameObject);
+			Make.Go<SpriteRenderer>("Frame", a.transform);
+			b.m_FriendAvatarList[i] = a;
+		}
+		return b;
+	}
+
+	static UIPopup Message(Transform canvas, UIMessageBox box)
+	{
+		UIPanelMessage panel = Make.Popup<UIPanelMessage>(canvas, "PanelMessage");
+		panel.m_Root = (RectTransform)Make.Ui("Content", Make.Ui("ScrollView", panel.transform).transform).transform;
+		panel.m_NoMessageText = Make.Text(panel.transform, "NoMessage", "No message").gameObject;
+		panel.m_MessageBox = box;
+		panel.m_RequestPrefab = Engine.MakePrefab(() =>
+		{
+			UIRequest r = Make.Button<UIRequest>(null, "Request", "OnClick");
+			r.m_Text = Make.Text(r.transform, "Text");
+			r.m_FriendAvatar = Popups.Avatar(r.transform);
+			r.m_ButtonText = Make.Style(r.transform, "StyleText");
+			return r.gameObject;
+		});
+		Make.Close(panel.gameObject, panel: panel);
+		return Popups.Of(panel);
+	}
+
+	static UIPopup DailyQuest(Transform canvas)
+	{
+		UIPanelDailyQuest panel = Make.Popup<UIPanelDailyQuest>(canvas, "PanelDailyQuest");
+		panel.m_Root = (RectTransform)Make.Ui("Content", panel.transform).transform;
+		panel.m_QuestPrefab = Engine.MakePrefab(() =>
+		{
+			UIQuest q = Make.Ui<UIQuest>("Quest", null);
+			q.m_TextDescription = Make.Text(q.transform, "Description");
+			q.m_TextProgress = Make.Text(q.transform, "Progress");
+			q.m_ImageProgress = (RectTransform)Make.Image(q.transform, "ProgressImage").transform;
+			return q.gameObject;
+		});
+		Make.Close(panel.gameObject);
+		return Popups.Of(panel);
+	}
+
+	static UIPopup Achievements(Transform canvas)
+	{
+		UIPanelAchievement panel = Make.Popup<UIPanelAchievement>(canvas, "PanelAchievements");
+		panel.m_Root = (RectTransform)Make.Ui("Content", panel.transform).transform;
+		panel.m_AchievementPrefab = Engine.MakePrefab(() =>
+		{
+			UIAchievement a = Make.Ui<UIAchievement>("Achievement", null);
+			Transform t = a.transform;
+			a.m_TextTitle = Make.Text(t, "Title");
+			a.m_TextDescription = Make.Text(t, "Description");
+			a.m_ProgressBar = Make.Ui("ProgressBar", t);
+			a.m_ImageProgress = (RectTransform)Make.Image(a.m_ProgressBar.transform, "ProgressImage").transform;
+			a.m_TextProgress = Make.Text(a.m_ProgressBar.transform, "Progress");
+			a.m_TextCoin = Make.Text(t, "Coin");
+			a.m_ClaimButton = Make.Button(t, "ButtonClaim", a, "OnClaim").gameObject;
+			a.m_TextCompleted = Make.Text(t, "Completed", "Completed").gameObject;
+			a.m_TropyImage = Make.Image(t, "Trophy");
+			return a.gameObject;
+		});
+		Make.Close(panel.gameObject, panel: panel);
+		return Popups.Of(panel);
+	}
+
+	/// <summary>The seven days of the daily gift.</summary>
+	static UIPopup DailyGift(Transform canvas)
+	{
+		UIDailyGifts panel = Make.Popup<UIDailyGifts>(canvas, "PanelDailyGift");
+		panel.m_UIGiftBox = new UIGiftBox[7];
+		for (int i = 0; i < 7; i++)
+		{
+			UIGiftBox box = Make.Ui<UIGiftBox>("Day" + (i + 1), panel.transform);
+			Transform t = box.transform;
+			box.m_Day = i + 1;
+			box.m_BackgroundImage = Make.Image(t, "Background");
+			box.m_StyleTextOn = Make.Style(t, "DayOn").gameObject;
+			box.m_StyleTextOff = Make.Style(t, "DayOff").gameObject;
+			box.m_TextAmount = Make.Style(t, "TextAmount", (10 * (i + 1)).ToString()).gameObject;
+			box.m_CheckIcon = Make.Image(t, "Check").gameObject;
+			Make.Image(t, "Prize");
+			Make.Image(t, "Prize1", false);
+			panel.m_UIGiftBox[i] = box;
+		}
+		Make.Close(panel.gameObject, panel: panel);
+		return Popups.Of(panel);
+	}
+}

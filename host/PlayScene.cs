@@ -1,0 +1,191 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// "PlayScene": the in-game UI (created first: the mode scripts find its parts in their Awake),
+/// the board with its prefabs, the mission manager and the six mode objects, closed until their
+/// level's mode enables one.
+/// </summary>
+public static class PlayScene
+{
+	public static void Build()
+	{
+		Transform canvas = Make.Canvas();
+		UIIngame ui = Make.Ui<UIIngame>("UIIngame", canvas);
+		Hud(ui);
+
+		UIMessageBox box = ui.m_MessageBox = Popups.MessageBox(canvas);
+		UIPopup shop = ui.m_UIShopPopup = Popups.Shop(canvas);
+		ui.m_UIPanelSetting = Popups.Setting(canvas, Popups.Plain(canvas, "UICredits"), true);
+		UIPopup invite = Popups.Invite(canvas);
+		UIAskForLives lives = Popups.AskForLives(canvas, shop, invite, box, Popups.Plain(canvas, "OzPopup"));
+		ui.m_Tutorial = Make.Ui<UITutorial>("Tutorial", canvas);
+		UIPanelBooster booster = Popups.Booster(canvas, shop);
+		ui.m_UIBuyBooster = Popups.Of(booster);
+		ui.m_UILevelInfo = Popups.Of(Popups.LevelInfo(canvas, true, booster, shop, Popups.Of(lives), invite, ui.m_Tutorial));
+		UIContinue rebuy = Make.Popup<UIContinue>(canvas, "PanelContinue");
+		Make.Button(rebuy.transform, "ButtonContinue", ui, "OnRebuy");
+		Make.Button(rebuy.transform, "ButtonWatch", ui, "OnWatchToContinue");
+		Make.Button(rebuy.transform, "ButtonClose", ui, "OnDontRebuy");
+		ui.m_UIRebuy = Popups.Of(rebuy);
+		Result(canvas, invite);
+
+		Board board = Make.Go<Board>("Board");
+		Make.Animator(Make.Go("Scrambler", board.transform, active: false), new Engine.State("Scramble"), new Engine.State("ScrambleEnd", 0.5f, "End"));
+		board.m_CellPrefab = Prefabs.Cell();
+		board.m_TilePrefab = Prefabs.Tile();
+		board.m_CellBorderPrefab = Prefabs.CellBorder();
+		board.m_FxStarPrefab = Engine.MakePrefab(() => Prefabs.Effect("FxStar"));
+		board.m_Table = Make.Go<SpriteRenderer>("Table", board.transform).gameObject;
+		board.m_Background = Picture("Background");
+		board.m_MiniMap = Picture("MiniMap");
+		board.m_FXSelect = Make.Animator(Make.Go("FXSelect", active: false), new Engine.State("Select"), new Engine.State("Target", 1f, "Target")).gameObject;
+		board.m_EndGaneText = Make.Style(canvas, "EndGameText", "Juicy!", false).gameObject;
+		board.m_TestingDashboard = Make.Ui<TestingDashboard>("TestingDashboard", canvas, false);
+		board.m_TestingDashboard.m_Text = Make.Text(board.m_TestingDashboard.transform, "Text");
+
+		Make.Go<MissionManager>("MissionManager");
+		Modes();
+	}
+
+	/// <summary>A board picture that loads its image when its path is set.</summary>
+	static SpriteRenderer Picture(string name)
+	{
+		SpriteRenderer r = Make.Go<SpriteRenderer>(name, active: false);
+		Make.Add<MyImageLoader>(r.gameObject);
+		return r;
+	}
+
+	/// <summary>The bars, order dishes, boosters and level banner that the board and the modes find by name.</summary>
+	static void Hud(UIIngame ui)
+	{
+		Transform t = ui.transform;
+		UIScoreBar score = Make.Ui<UIScoreBar>("ScoreBar", t);
+		score.m_StarRot = new float[] { 0, -60, -120, -180 };
+		score.m_RotImage = Make.Image(score.transform, "Rot");
+		score.m_StartList = new Image[3];
+		for (int i = 0; i < 3; i++) score.m_StartList[i] = Make.Image(score.transform, "Star" + (i + 1), false);
+		Popups.StarBar(t);
+		Make.Animator(Make.Style(Make.Ui("OrderBar", t).transform, "StyleText").gameObject);
+		Transform orders = Make.Ui("Orders", t, false).transform;
+		for (int i = 1; i <= 3; i++)
+		{
+			Order order = Make.Ui<Order>("Order" + i, orders);
+			Make.Image(Make.Ui("Foo", order.transform).transform, "Image");
+		}
+		Transform boss = Make.Ui("Boss", t, false).transform;
+		Make.Text(boss, "GreenLeft");
+		Make.Text(boss, "RedLeft");
+		GameObject chicken = Make.Animator(Make.Ui("Order", Make.Ui("ChickenOrder", t, false).transform)).gameObject;
+		Make.Text(Make.Ui("Foo", chicken.transform).transform, "Text");
+		GameObject dish = Make.Animator(Make.Ui("CookieDish", t, false)).gameObject;
+		Order cookie = Make.Ui<Order>("Cookie", dish.transform);
+		Make.Image(cookie.transform, "Image");
+		Make.Text(cookie.transform, "Quantity");
+
+		ui.m_Boosters = new UIBooster[4];
+		for (int i = 0; i < 4; i++)
+		{
+			Button b = Make.Button(t, "Booster" + (i + 1), ui, "OnBoosterSelect", i + 1);
+			Make.Animator(b.gameObject, new Engine.State("btnBoostIdle"), new Engine.State("btnBoostSelfi"));
+			Transform image = Make.Image(b.transform, "Image1").transform;
+			Make.Text(image, "Text");
+			Make.Text(image, "TextPlus", "+");
+			ui.m_Boosters[i] = Make.Add<UIBooster>(b.gameObject);
+		}
+		ui.m_LevelDescriptionText = Make.Text(Make.Ui("LevelDescription", t, false).transform, "Text");
+		Make.Button(t, "ButtonSetting", ui, "OnSetting");
+	}
+
+	/// <summary>The level's result: win or lose view, stars, score, lives and the friends' scores.</summary>
+	static void Result(Transform canvas, UIPopup invite)
+	{
+		UIPanelResult r = Make.Popup<UIPanelResult>(canvas, "PanelResult");
+		Transform t = r.transform;
+		r.m_LevelText = Make.Style(t, "LevelText");
+		r.m_ScoreText = Make.Text(t, "Score");
+		r.m_BestScoreText = Make.Text(t, "BestScore");
+		r.m_WinObject = Make.Ui("Win", t);
+		Make.Button(r.m_WinObject.transform, "ButtonNext", r, "OnNext");
+		r.m_LoseObject = Make.Ui("Lose", t);
+		Make.Style(Make.Button(r.m_LoseObject.transform, "ButtonReplay", r, "OnReplay").transform, "StyleText", "Replay");
+		r.m_LostLiveText = Make.Text(r.m_LoseObject.transform, "LostLive");
+		r.m_LivesSlot = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject slot = Make.Ui("Live" + (i + 1), r.m_LoseObject.transform);
+			Make.Animator(slot, new Engine.State("LiveIdle"), new Engine.State("LiveBreak"));
+			Make.Image(slot.transform, "LiveImage");
+			Make.Image(slot.transform, "LiveBreak");
+			r.m_LivesSlot[i] = slot;
+		}
+		r.m_WinSprite = Make.Sprites(5);
+		r.m_LoseSprite = Make.Sprites(5);
+		r.m_ModeImage = Make.Image(t, "ModeImage");
+		r.m_PlayerBar = Popups.PlayerBar(t);
+		r.m_MiniMap = Popups.MiniMap(t);
+		r.m_StarBar = Popups.StarBar(t);
+		r.m_FacebookText = Make.Style(Make.Button(t, "ButtonFacebook", r, "OnFacebook").transform, "StyleText");
+		r.m_InvitePopup = invite;
+		Make.Button(t, "ButtonInvite", r, "OnInviteFriend");
+		Make.Button(t, "ButtonHome", r, "OnHome");
+	}
+
+	/// <summary>The six modes, each closed until the level's mode enables it.</summary>
+	static void Modes()
+	{
+		GuestMode guest = Make.Go<GuestMode>("GuestMode", active: false);
+		for (int i = 1; i <= 3; i++) Make.Add<Guest>(Prefabs.Spine("Guest" + i)).transform.SetParent(guest.transform, false);
+		guest.m_Alice = Alice(guest.transform);
+
+		FishMode fish = Make.Go<FishMode>("FishMode", active: false);
+		fish.m_FlamingoList = new Flamingo[7];
+		for (int i = 0; i < 7; i++)
+		{
+			Flamingo f = Make.Add<Flamingo>(Prefabs.Spine("Flamingo" + (i + 1)));
+			f.transform.SetParent(fish.transform, false);
+			f.m_ID = i;
+			fish.m_FlamingoList[i] = f;
+		}
+		fish.m_Alice = Alice(fish.transform);
+
+		CookieMode cookie = Make.Go<CookieMode>("CookieMode", active: false);
+		cookie.m_Twin1 = Make.Add<Twin>(Prefabs.Spine("Twin"));
+		cookie.m_Twin1.transform.SetParent(cookie.transform, false);
+		cookie.m_TwinRenderer = cookie.m_Twin1.GetComponent<MeshRenderer>();
+		cookie.m_Twin2Renderer = Make.Add<MeshRenderer>(Make.Go("Twin2", cookie.transform));
+		cookie.m_Twin1Mat = new Material { name = "TWIN1" };
+		cookie.m_Twin2Mat = new Material { name = "TWIN2" };
+		cookie.m_Alice = Alice(cookie.transform);
+
+		BossMode boss = Make.Go<BossMode>("BossMode", active: false);
+		boss.m_Queen = Queen(boss.transform);
+		boss.m_FairyPrefab = Prefabs.Fairy();
+
+		ChickenMode chicken = Make.Go<ChickenMode>("ChickenMode", active: false);
+		chicken.m_Queen = Queen(chicken.transform);
+		chicken.m_FairyPrefab = Prefabs.Fairy();
+		chicken.m_Chicken = Make.Animator(Make.Go("Chicken", chicken.transform));
+
+		CheshireMode cheshire = Make.Go<CheshireMode>("CheshireMode", active: false);
+		cheshire.m_Cheshire = Make.Add<Cheshire>(Prefabs.Spine("Cheshire"));
+		cheshire.m_Cheshire.transform.SetParent(cheshire.transform, false);
+		cheshire.m_Dishes = Make.Go("Dishes", cheshire.transform, active: false);
+		cheshire.m_Order = Make.Go<CheshireOrder>("Order", cheshire.m_Dishes.transform, active: false);
+		cheshire.m_OrdersTaget = Make.Go("Target", cheshire.m_Order.transform).transform;
+	}
+
+	static GameObject Alice(Transform parent)
+	{
+		GameObject alice = Prefabs.Spine("Alice");
+		alice.transform.SetParent(parent, false);
+		return alice;
+	}
+
+	static Queen Queen(Transform parent)
+	{
+		Queen queen = Make.Add<Queen>(Prefabs.Spine("Queen"));
+		queen.transform.SetParent(parent, false);
+		return queen;
+	}
+}

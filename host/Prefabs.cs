@@ -1,0 +1,125 @@
+using UnityEngine;
+
+/// <summary>
+/// The prefabs the game loads with Resources.Load, and the board's prefab fields.
+/// </summary>
+public static class Prefabs
+{
+	static readonly string[] Guests = { "BlueAbsolem", "OrangeFlower", "PurpleDodo", "GreenHatMaker", "RedRabbit", "YellowMouse", "UglyFrog", "MrPumpkin" };
+
+	public static void Register()
+	{
+		Engine.RegisterPrefab("Prefab/Score", () => Make.Go<ScoreText>("Score").gameObject);
+		Engine.RegisterPrefab("Prefab/BonusStar", () => Make.Go<BonusStar>("BonusStar").gameObject);
+		foreach (string guest in Guests)
+			Engine.RegisterPrefab("Prefab/" + guest, () => Spine(guest));
+		Engine.RegisterPrefab("Prefab/Cookie", () =>
+		{
+			GameObject go = Sprite("Cookie");
+			Make.Add<Cookie>(go);
+			Make.Add<Flyer>(go);
+			return go;
+		});
+		Engine.RegisterPrefab("Prefab/CheeringText", () => Animated<CheeringText>("CheeringText"));
+		Engine.RegisterPrefab("Prefab/BoostFX", () => Animated<BoostFX>("BoostFX"));
+		Engine.RegisterPrefab("Prefab/FxIceBreak", () => Effect("FxIceBreak"));
+		Engine.RegisterPrefab("Prefab/FxGroundIce", () => Effect("FxGroundIce"));
+		Engine.RegisterPrefab("Prefab/FxCookie", () => Effect("FxCookie"));
+		Engine.RegisterPrefab("Prefab/Spider", () =>
+		{
+			GameObject go = Effect("Spider");
+			Make.Add<Spider>(go).m_Animator = go.GetComponent<Animator>();
+			return go;
+		});
+		Engine.RegisterPrefab("Prefab/Fish", () => Sprite<Fish>("Fish").gameObject);
+		Engine.RegisterPrefab("Prefab/Convayor", () => Sprite<Convayor>("Convayor").gameObject);
+		Engine.RegisterPrefab("Prefab/SaveZone", () =>
+		{
+			GameObject go = Effect("SaveZone");
+			Make.Add<SaveZone>(go).m_Animator = go.GetComponent<Animator>();
+			return go;
+		});
+		Engine.RegisterPrefab("Prefab/Way", () => Marked<Way>("Way").gameObject);
+		Engine.RegisterPrefab("Prefab/Spawner", () =>
+		{
+			Spawner spawner = Marked<Spawner>("Spawner");
+			spawner.m_ScoreText = spawner.transform.Find("Score").GetComponent<ScoreText>();
+			return spawner.gameObject;
+		});
+		Engine.RegisterPrefab("Prefab/StartBoost", () =>
+		{
+			StartBoost boost = Make.Go<StartBoost>("StartBoost");
+			boost.m_SpriteList = Make.Sprites(3);
+			boost.m_Image = Make.Go<SpriteRenderer>("Image", boost.transform);
+			boost.m_DirectionImage = new SpriteRenderer[4];
+			for (int i = 0; i < 4; i++) boost.m_DirectionImage[i] = Make.Go<SpriteRenderer>("Direction" + i, boost.transform);
+			return boost.gameObject;
+		});
+		Engine.RegisterPrefab("Effect/Explosion", () => Animated<Explosion>("Explosion"));
+		Engine.RegisterPrefab("Effect/RingEffect", () => Effect("RingEffect"));
+		Engine.RegisterPrefab("Effect/Trail2", () => Make.Go<MyTrail>("Trail2").gameObject);
+		Engine.RegisterPrefab("Effect/FxNutella", () => Effect("FxNutella"));
+		Engine.RegisterPrefab("Effect/ButterFly", () => Animated<ButterFly>("ButterFly"));
+	}
+
+	/// <summary>Board.m_CellPrefab: a cell with its "Border" holder.</summary>
+	public static GameObject Cell() => Engine.MakePrefab(() =>
+	{
+		GameObject go = Sprite<Cell>("Cell").gameObject;
+		Make.Go("Border", go.transform);
+		return go;
+	});
+
+	/// <summary>Board.m_TilePrefab.</summary>
+	public static GameObject Tile() => Engine.MakePrefab(() => Animated<Tile>("Tile"));
+
+	/// <summary>Board.m_CellBorderPrefab: the "Left" and "Right" ends and their three sprites.</summary>
+	public static GameObject CellBorder() => Engine.MakePrefab(() =>
+	{
+		CellBorder border = Make.Go<CellBorder>("CellBorder");
+		border.m_SpriteList = Make.Sprites(3);
+		Make.Go<SpriteRenderer>("Left", border.transform);
+		Make.Go<SpriteRenderer>("Right", border.transform);
+		return border.gameObject;
+	});
+
+	/// <summary>The fairy (a friend to rescue) of the boss and chicken modes.</summary>
+	public static GameObject Fairy() => Engine.MakePrefab(() => Spine("Fairy", typeof(Fairy)));
+
+	public static GameObject Effect(string name)
+	{
+		GameObject go = Sprite(name);
+		Make.Animator(go);
+		return go;
+	}
+
+	static GameObject Animated<T>(string name) where T : Component
+	{
+		GameObject go = Effect(name);
+		Make.Add<T>(go);
+		return go;
+	}
+
+	static GameObject Sprite(string name) => Make.Go<SpriteRenderer>(name).gameObject;
+
+	static T Sprite<T>(string name) where T : Component => Make.Add<T>(Sprite(name));
+
+	/// <summary>A Spine character: its skeleton, mesh and animator, and the given scripts.</summary>
+	public static GameObject Spine(string name, params System.Type[] scripts)
+	{
+		GameObject go = Make.Go<SkeletonAnimator>(name).gameObject;
+		Make.Add<MeshRenderer>(go);
+		Make.Animator(go);
+		foreach (System.Type t in scripts) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>An object with the "Score" label and the "Image" mark of spawners and ways.</summary>
+	static T Marked<T>(string name) where T : Component
+	{
+		T c = Make.Go<T>(name);
+		Make.Go<ScoreText>("Score", c.transform);
+		Make.Go<SpriteRenderer>("Image", c.transform);
+		return c;
+	}
+}
