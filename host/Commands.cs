@@ -104,10 +104,13 @@ public class Commands
 	public void Show()
 	{
 		m_Out.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
-		m_Out.WriteLine("popups: " + string.Join(", ", Engine.FindAll<UIPopup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.name)));
+		IEnumerable<string> tutorials = Engine.FindAll<UITutorial>().Where(t => t.IsOn())
+			.SelectMany(t => t.transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name));
+		m_Out.WriteLine("popups: " + string.Join(", ", Engine.FindAll<UIPopup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.name).Concat(tutorials)));
 		foreach (Text t in Engine.FindAll<Text>())
 		{
-			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text)) continue;
+			// A level's number is part of the map's levels line below.
+			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text) || t.GetComponent<ChesireLabel>() != null) continue;
 			bool styled = t.transform.parent != null && t.transform.parent.GetComponent<StyleText>() != null;
 			if (styled && t.name == "TextShadow") continue;
 			m_Out.WriteLine("  " + Engine.PathOf(styled ? t.transform.parent.gameObject : t.gameObject) + ": " + t.text);

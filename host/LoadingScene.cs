@@ -15,7 +15,7 @@ public static class LoadingScene
 			new Engine.State("LoadingDisAppear", 0.5f, evt: "OnDisAppearAnimEnded"));
 		UILoadingScene loading = Make.Add<UILoadingScene>(go);
 		UILoadingBar bar = Make.Ui<UILoadingBar>("LoadingBar", go.transform);
-		bar.m_ProgressImage = (RectTransform)Make.Image(bar.transform, "Progress").transform;
+		bar.m_ProgressImage = Make.Rect("Progress", bar.transform);
 		bar.m_StartPos = -300;
 		bar.m_EndPos = 300;
 		loading.m_LoadingBar = bar;

@@ -24,6 +24,8 @@ public static class Make
 		return go;
 	}
 
+	public static RectTransform Rect(string name, Transform parent) => (RectTransform)Ui(name, parent).transform;
+
 	static void Place(GameObject go, Transform parent, float x, float y, bool active)
 	{
 		if (parent != null) go.transform.SetParent(parent, false);

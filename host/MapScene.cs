@@ -16,7 +16,7 @@ public static class MapScene
 		UIProgMap map = Make.Ui<UIProgMap>("UIProgMap", canvas);
 		Transform t = map.transform;
 		map.m_IsEventMode = eventMode;
-		map.m_ScrollPanel = (RectTransform)Make.Ui("Panel", Make.Ui("WorldMap", t).transform).transform;
+		map.m_ScrollPanel = Make.Rect("Panel", Make.Ui("WorldMap", t).transform);
 
 		Transform worlds = Make.Go("WorldMap").transform;
 		map.m_WorldMapTransform = worlds;
@@ -25,10 +25,9 @@ public static class MapScene
 		for (int w = 0; w * 15 < levels; w++)
 		{
 			Transform world = Make.Go("World" + (w + 1), worlds, 0, w * WorldHeight).transform;
-			Make.Go<MyImageLoader>("Background", world).m_Path = eventMode ? "update1" : "map" + (w + 1).ToString("00");
+			Make.Add<MyImageLoader>(Make.Go<SpriteRenderer>("Background", world).gameObject).m_Path = eventMode ? "update1" : "map" + (w + 1).ToString("00");
 			Make.Go<SpriteRenderer>("Cloud", world);
-			for (int n = w * 15 + 1; n <= Mathf.Min(levels, w * 15 + 15); n++)
-				map.m_SPLine.splineNodesArray.Add(Level(world, n, eventMode).GetComponent<SplineNode>());
+			for (int n = w * 15 + 1; n <= Mathf.Min(levels, w * 15 + 15); n++) Level(world, n, eventMode);
 		}
 		Make.Go<SpriteRenderer>("Cloud", worlds, 0, WorldHeight * (levels + 14) / 15);
 		map.m_PlayerAvatar = Make.Go<PlayerAvatar>("PlayerAvatar", worlds);
@@ -52,7 +51,7 @@ public static class MapScene
 		map.m_OzPopup = Popups.Plain(canvas, "OzPopup");
 		Make.Button(map.m_OzPopup.transform, "ButtonGo", map, "OnOpenBubble");
 		map.m_UIAskForLives = Popups.AskForLives(canvas, shop, invite, box, map.m_OzPopup);
-		map.m_Tutorial = Make.Ui<UITutorial>("Tutorial", canvas);
+		map.m_Tutorial = Popups.Tutorial(canvas, "111");
 		UIPanelBooster booster = Popups.Booster(canvas, shop);
 		map.m_PanelLevelInfo = Popups.LevelInfo(canvas, false, booster, shop, Popups.Of(map.m_UIAskForLives), invite, map.m_Tutorial).gameObject;
 		map.m_PanelMessage = Message(canvas, box);
@@ -65,10 +64,17 @@ public static class MapScene
 		Make.Close(free.gameObject, panel: free);
 		map.m_PanelFreeStuff = Popups.Of(free);
 		map.m_UISpinner = Popups.Plain(canvas, "UISpinner");
-		map.m_PanelAskReview = Popups.Of(Make.Popup<UIAskForReview>(canvas, "PanelAskReview"));
+		UIAskForReview review = Make.Popup<UIAskForReview>(canvas, "PanelAskReview");
+		review.m_StoreURL = "http://store.example/review";
+		Make.Button(review.transform, "ButtonRate", review, "OnRate");
+		Make.Button(review.transform, "ButtonLater", review, "OnLater");
+		map.m_PanelAskReview = Popups.Of(review);
 		map.m_PanelEventPopup = Popups.Plain(canvas, "PanelEventPopup");
 		Make.Button(map.m_PanelEventPopup.transform, "ButtonGo", map, "OnEventScene");
-		map.m_PrizePopup = Popups.Of(Make.Popup<UIPanelPrize>(canvas, "PrizePopup"));
+		UIPanelPrize prize = Make.Popup<UIPanelPrize>(canvas, "PrizePopup");
+		prize.m_Prize = Make.Image(prize.transform, "Prize", false).gameObject;
+		Make.Button(prize.transform, "ButtonClose", prize, "OnClose");
+		map.m_PrizePopup = Popups.Of(prize);
 
 		Make.Button(t, "ButtonSetting", map, "OnSetting");
 		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon");
@@ -86,7 +92,7 @@ public static class MapScene
 	static Vector3 Position(int n) => new Vector3(2f * Mathf.Sin(n - 1), -5.5f + (n - 1) % 15 * 1.435f);
 
 	/// <summary>A level's button: its animator, mode skeleton, number label and four friend avatars.</summary>
-	static LevelButton Level(Transform world, int n, bool isEvent)
+	static void Level(Transform world, int n, bool isEvent)
 	{
 		Vector3 p = Position(n);
 		LevelButton b = Make.Go<LevelButton>("Level" + n, world, p.x, p.y);
@@ -97,22 +103,15 @@ public static class MapScene
 		b.m_Animator = Make.Animator(b.gameObject);
 		b.m_SkeletonAnimator = Make.Go<SkeletonAnimator>("Skeleton", b.transform);
 		Make.Add<MeshRenderer>(b.m_SkeletonAnimator.gameObject);
-		b.m_LevelText = Make.Go<ChesireLabel>("LevelText", b.transform);
+		b.m_LevelText = Make.Add<ChesireLabel>(Make.Text(b.transform, "LevelText").gameObject);
 		b.m_FriendAvatarList = new FriendAvatar[4];
-		for (int i = 0; i < 4; i++)
-		{
-			FriendAvatar a = Make.Go<FriendAvatar>("Avatar" + (i + 1), b.transform, 0.5f * i - 0.75f, 0.9f, false);
-			Make.Add<SpriteRenderer>(a.gameObject);
-			Make.Go<SpriteRenderer>("Frame", a.transform);
-			b.m_FriendAvatarList[i] = a;
-		}
-		return b;
+		for (int i = 0; i < 4; i++) b.m_FriendAvatarList[i] = Popups.MapAvatar(b.transform, "Avatar" + (i + 1), 0.5f * i - 0.75f, 0.9f);
 	}
 
 	static UIPopup Message(Transform canvas, UIMessageBox box)
 	{
 		UIPanelMessage panel = Make.Popup<UIPanelMessage>(canvas, "PanelMessage");
-		panel.m_Root = (RectTransform)Make.Ui("Content", Make.Ui("ScrollView", panel.transform).transform).transform;
+		panel.m_Root = Make.Rect("Content", Make.Ui("ScrollView", panel.transform).transform);
 		panel.m_NoMessageText = Make.Text(panel.transform, "NoMessage", "No message").gameObject;
 		panel.m_MessageBox = box;
 		panel.m_RequestPrefab = Engine.MakePrefab(() =>
@@ -130,13 +129,13 @@ public static class MapScene
 	static UIPopup DailyQuest(Transform canvas)
 	{
 		UIPanelDailyQuest panel = Make.Popup<UIPanelDailyQuest>(canvas, "PanelDailyQuest");
-		panel.m_Root = (RectTransform)Make.Ui("Content", panel.transform).transform;
+		panel.m_Root = Make.Rect("Content", panel.transform);
 		panel.m_QuestPrefab = Engine.MakePrefab(() =>
 		{
 			UIQuest q = Make.Ui<UIQuest>("Quest", null);
 			q.m_TextDescription = Make.Text(q.transform, "Description");
 			q.m_TextProgress = Make.Text(q.transform, "Progress");
-			q.m_ImageProgress = (RectTransform)Make.Image(q.transform, "ProgressImage").transform;
+			q.m_ImageProgress = Make.Rect("ProgressImage", q.transform);
 			return q.gameObject;
 		});
 		Make.Close(panel.gameObject);
@@ -146,7 +145,7 @@ public static class MapScene
 	static UIPopup Achievements(Transform canvas)
 	{
 		UIPanelAchievement panel = Make.Popup<UIPanelAchievement>(canvas, "PanelAchievements");
-		panel.m_Root = (RectTransform)Make.Ui("Content", panel.transform).transform;
+		panel.m_Root = Make.Rect("Content", panel.transform);
 		panel.m_AchievementPrefab = Engine.MakePrefab(() =>
 		{
 			UIAchievement a = Make.Ui<UIAchievement>("Achievement", null);
@@ -154,7 +153,7 @@ public static class MapScene
 			a.m_TextTitle = Make.Text(t, "Title");
 			a.m_TextDescription = Make.Text(t, "Description");
 			a.m_ProgressBar = Make.Ui("ProgressBar", t);
-			a.m_ImageProgress = (RectTransform)Make.Image(a.m_ProgressBar.transform, "ProgressImage").transform;
+			a.m_ImageProgress = Make.Rect("ProgressImage", a.m_ProgressBar.transform);
 			a.m_TextProgress = Make.Text(a.m_ProgressBar.transform, "Progress");
 			a.m_TextCoin = Make.Text(t, "Coin");
 			a.m_ClaimButton = Make.Button(t, "ButtonClaim", a, "OnClaim").gameObject;
@@ -179,7 +178,7 @@ public static class MapScene
 			box.m_BackgroundImage = Make.Image(t, "Background");
 			box.m_StyleTextOn = Make.Style(t, "DayOn").gameObject;
 			box.m_StyleTextOff = Make.Style(t, "DayOff").gameObject;
-			box.m_TextAmount = Make.Style(t, "TextAmount", (10 * (i + 1)).ToString()).gameObject;
+			box.m_TextAmount = Make.Style(t, "TextAmount", global::DailyGift.m_Reward[i].ToString()).gameObject;
 			box.m_CheckIcon = Make.Image(t, "Check").gameObject;
 			Make.Image(t, "Prize");
 			Make.Image(t, "Prize1", false);

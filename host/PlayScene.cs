@@ -19,16 +19,17 @@ public static class PlayScene
 		ui.m_UIPanelSetting = Popups.Setting(canvas, Popups.Plain(canvas, "UICredits"), true);
 		UIPopup invite = Popups.Invite(canvas);
 		UIAskForLives lives = Popups.AskForLives(canvas, shop, invite, box, Popups.Plain(canvas, "OzPopup"));
-		ui.m_Tutorial = Make.Ui<UITutorial>("Tutorial", canvas);
+		ui.m_Tutorial = Popups.Tutorial(canvas, "11", "21", "32", "41", "43", "71", "75", "211", "Event1");
 		UIPanelBooster booster = Popups.Booster(canvas, shop);
 		ui.m_UIBuyBooster = Popups.Of(booster);
 		ui.m_UILevelInfo = Popups.Of(Popups.LevelInfo(canvas, true, booster, shop, Popups.Of(lives), invite, ui.m_Tutorial));
 		UIContinue rebuy = Make.Popup<UIContinue>(canvas, "PanelContinue");
+		rebuy.m_Text = Make.Text(rebuy.transform, "Text");
 		Make.Button(rebuy.transform, "ButtonContinue", ui, "OnRebuy");
-		Make.Button(rebuy.transform, "ButtonWatch", ui, "OnWatchToContinue");
+		rebuy.m_WatchButton = Make.Button(rebuy.transform, "ButtonWatch", ui, "OnWatchToContinue").gameObject;
 		Make.Button(rebuy.transform, "ButtonClose", ui, "OnDontRebuy");
 		ui.m_UIRebuy = Popups.Of(rebuy);
-		Result(canvas, invite);
+		UIPopup result = Result(canvas, invite);
 
 		Board board = Make.Go<Board>("Board");
 		Make.Animator(Make.Go("Scrambler", board.transform, active: false), new Engine.State("Scramble"), new Engine.State("ScrambleEnd", 0.5f, "End"));
@@ -44,8 +45,11 @@ public static class PlayScene
 		board.m_TestingDashboard = Make.Ui<TestingDashboard>("TestingDashboard", canvas, false);
 		board.m_TestingDashboard.m_Text = Make.Text(board.m_TestingDashboard.transform, "Text");
 
-		Make.Go<MissionManager>("MissionManager");
-		Modes();
+		MissionManager mission = Make.Go<MissionManager>("MissionManager");
+		mission.m_PanelResult = result;
+		mission.m_ScoreText = Make.Text(ui.transform.Find("ScoreBar"), "Score");
+		mission.m_MovesText = Make.Text(ui.transform, "Moves");
+		Modes(mission);
 	}
 
 	/// <summary>A board picture that loads its image when its path is set.</summary>
@@ -71,7 +75,7 @@ public static class PlayScene
 		for (int i = 1; i <= 3; i++)
 		{
 			Order order = Make.Ui<Order>("Order" + i, orders);
-			Make.Image(Make.Ui("Foo", order.transform).transform, "Image");
+			Dish(order, Make.Image(Make.Ui("Foo", order.transform).transform, "Image"));
 		}
 		Transform boss = Make.Ui("Boss", t, false).transform;
 		Make.Text(boss, "GreenLeft");
@@ -80,8 +84,7 @@ public static class PlayScene
 		Make.Text(Make.Ui("Foo", chicken.transform).transform, "Text");
 		GameObject dish = Make.Animator(Make.Ui("CookieDish", t, false)).gameObject;
 		Order cookie = Make.Ui<Order>("Cookie", dish.transform);
-		Make.Image(cookie.transform, "Image");
-		Make.Text(cookie.transform, "Quantity");
+		Dish(cookie, Make.Image(cookie.transform, "Image"));
 
 		ui.m_Boosters = new UIBooster[4];
 		for (int i = 0; i < 4; i++)
@@ -97,8 +100,17 @@ public static class PlayScene
 		Make.Button(t, "ButtonSetting", ui, "OnSetting");
 	}
 
+	/// <summary>An order's dish: the wanted tile's picture (one of ten), the count left and its animator.</summary>
+	static void Dish(Order order, Image image)
+	{
+		order.m_Image = image;
+		order.m_Sprites = Make.Sprites(10);
+		order.m_QuantityText = Make.Text(order.transform, "Quantity");
+		Make.Animator(order.gameObject);
+	}
+
 	/// <summary>The level's result: win or lose view, stars, score, lives and the friends' scores.</summary>
-	static void Result(Transform canvas, UIPopup invite)
+	static UIPopup Result(Transform canvas, UIPopup invite)
 	{
 		UIPanelResult r = Make.Popup<UIPanelResult>(canvas, "PanelResult");
 		Transform t = r.transform;
@@ -129,16 +141,21 @@ public static class PlayScene
 		r.m_InvitePopup = invite;
 		Make.Button(t, "ButtonInvite", r, "OnInviteFriend");
 		Make.Button(t, "ButtonHome", r, "OnHome");
+		return Popups.Of(r);
 	}
 
 	/// <summary>The six modes, each closed until the level's mode enables it.</summary>
-	static void Modes()
+	static void Modes(MissionManager mission)
 	{
-		GuestMode guest = Make.Go<GuestMode>("GuestMode", active: false);
-		for (int i = 1; i <= 3; i++) Make.Add<Guest>(Prefabs.Spine("Guest" + i)).transform.SetParent(guest.transform, false);
+		GuestMode guest = mission.m_GuestMode = Make.Go<GuestMode>("GuestMode", active: false);
+		for (int i = 0; i < 3; i++)
+		{
+			Guest g = Make.Go<Guest>("Guest" + (i + 1), guest.transform);
+			g.m_ID = i;
+		}
 		guest.m_Alice = Alice(guest.transform);
 
-		FishMode fish = Make.Go<FishMode>("FishMode", active: false);
+		FishMode fish = mission.m_FishMode = Make.Go<FishMode>("FishMode", active: false);
 		fish.m_FlamingoList = new Flamingo[7];
 		for (int i = 0; i < 7; i++)
 		{
@@ -149,7 +166,7 @@ public static class PlayScene
 		}
 		fish.m_Alice = Alice(fish.transform);
 
-		CookieMode cookie = Make.Go<CookieMode>("CookieMode", active: false);
+		CookieMode cookie = mission.m_CookieMode = Make.Go<CookieMode>("CookieMode", active: false);
 		cookie.m_Twin1 = Make.Add<Twin>(Prefabs.Spine("Twin"));
 		cookie.m_Twin1.transform.SetParent(cookie.transform, false);
 		cookie.m_TwinRenderer = cookie.m_Twin1.GetComponent<MeshRenderer>();
@@ -158,21 +175,23 @@ public static class PlayScene
 		cookie.m_Twin2Mat = new Material { name = "TWIN2" };
 		cookie.m_Alice = Alice(cookie.transform);
 
-		BossMode boss = Make.Go<BossMode>("BossMode", active: false);
+		BossMode boss = mission.m_BossMode = Make.Go<BossMode>("BossMode", active: false);
 		boss.m_Queen = Queen(boss.transform);
 		boss.m_FairyPrefab = Prefabs.Fairy();
 
-		ChickenMode chicken = Make.Go<ChickenMode>("ChickenMode", active: false);
+		ChickenMode chicken = mission.m_ChickenMode = Make.Go<ChickenMode>("ChickenMode", active: false);
 		chicken.m_Queen = Queen(chicken.transform);
 		chicken.m_FairyPrefab = Prefabs.Fairy();
 		chicken.m_Chicken = Make.Animator(Make.Go("Chicken", chicken.transform));
 
-		CheshireMode cheshire = Make.Go<CheshireMode>("CheshireMode", active: false);
+		CheshireMode cheshire = mission.m_CheshireMode = Make.Go<CheshireMode>("CheshireMode", active: false);
 		cheshire.m_Cheshire = Make.Add<Cheshire>(Prefabs.Spine("Cheshire"));
 		cheshire.m_Cheshire.transform.SetParent(cheshire.transform, false);
 		cheshire.m_Dishes = Make.Go("Dishes", cheshire.transform, active: false);
-		cheshire.m_Order = Make.Go<CheshireOrder>("Order", cheshire.m_Dishes.transform, active: false);
-		cheshire.m_OrdersTaget = Make.Go("Target", cheshire.m_Order.transform).transform;
+		cheshire.m_Order = Make.Ui<CheshireOrder>("Order", cheshire.m_Dishes.transform, false);
+		Image target = Make.Image(cheshire.m_Order.transform, "Image");
+		cheshire.m_OrdersTaget = target.transform;
+		Dish(cheshire.m_Order, target);
 	}
 
 	static GameObject Alice(Transform parent)

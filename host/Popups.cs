@@ -64,7 +64,20 @@ public static class Popups
 		return Of(s);
 	}
 
-	public static FlyCoin FlyCoin(Transform parent) => Make.Ui<FlyCoin>("FlyCoin", parent, false);
+	public static FlyCoin FlyCoin(Transform parent)
+	{
+		FlyCoin coin = Make.Ui<FlyCoin>("FlyCoin", parent, false);
+		coin.m_AmountText = Make.Text(coin.transform, "Amount");
+		return coin;
+	}
+
+	/// <summary>The tutorial overlay, closed, with one child "Tutorial" + id for each tutorial; a tap closes it.</summary>
+	public static UITutorial Tutorial(Transform canvas, params string[] ids)
+	{
+		UITutorial tutorial = Make.Ui<UITutorial>("Tutorial", canvas, false);
+		foreach (string id in ids) Make.Button(tutorial.transform, "Tutorial" + id, tutorial, "OnClose");
+		return tutorial;
+	}
 
 	/// <summary>Buying boosters (in play) and start boosts (from the level info) for coins.</summary>
 	public static UIPanelBooster Booster(Transform canvas, UIPopup shop)
@@ -97,9 +110,9 @@ public static class Popups
 			return f.gameObject;
 		});
 		ask.m_PanelIngame = Make.Ui("PanelIngame", t);
-		ask.m_IngameRoot = (RectTransform)Make.Ui("Content", ask.m_PanelIngame.transform).transform;
+		ask.m_IngameRoot = Make.Rect("Content", ask.m_PanelIngame.transform);
 		ask.m_PanelInviteAble = Make.Ui("PanelInviteAble", t);
-		ask.m_InviteAbleRoot = (RectTransform)Make.Ui("Content", ask.m_PanelInviteAble.transform).transform;
+		ask.m_InviteAbleRoot = Make.Rect("Content", ask.m_PanelInviteAble.transform);
 		ask.m_CheckIngame = Make.Image(Make.Button(t, "ButtonIngame", ask, "OnIngameFriends").transform, "Check");
 		ask.m_CheckInviteAble = Make.Image(Make.Button(t, "ButtonAll", ask, "OnAllFriends").transform, "Check");
 		ask.m_Title = Make.Style(t, "Title");
@@ -171,7 +184,7 @@ public static class Popups
 	public static UIPlayerBar PlayerBar(Transform parent)
 	{
 		UIPlayerBar bar = Make.Ui<UIPlayerBar>("PlayerBar", parent);
-		bar.m_Root = (RectTransform)Make.Ui("Root", bar.transform).transform;
+		bar.m_Root = Make.Rect("Root", bar.transform);
 		bar.m_FriendSlotPrefab = Engine.MakePrefab(() =>
 		{
 			UIFriendScore s = Make.Button<UIFriendScore>(null, "FriendSlot", "OnClick");
@@ -193,6 +206,15 @@ public static class Popups
 		bar.m_Stars = Make.Children(bar.transform, "Star", 3);
 		bar.m_StarsEffect = Make.Children(bar.transform, "StarEffect", 3, false);
 		return bar;
+	}
+
+	/// <summary>A friend's picture on the map or the board, with its "Frame".</summary>
+	public static FriendAvatar MapAvatar(Transform parent, string name, float x = 0, float y = 0, bool active = false)
+	{
+		FriendAvatar a = Make.Go<FriendAvatar>(name, parent, x, y, active);
+		Make.Add<SpriteRenderer>(a.gameObject);
+		Make.Go<SpriteRenderer>("Frame", a.transform);
+		return a;
 	}
 
 	/// <summary>A friend's picture in the UI.</summary>

@@ -9,7 +9,7 @@ public static class Prefabs
 
 	public static void Register()
 	{
-		Engine.RegisterPrefab("Prefab/Score", () => Make.Go<ScoreText>("Score").gameObject);
+		Engine.RegisterPrefab("Prefab/Score", () => Score("Score", null).gameObject);
 		Engine.RegisterPrefab("Prefab/BonusStar", () => Make.Go<BonusStar>("BonusStar").gameObject);
 		foreach (string guest in Guests)
 			Engine.RegisterPrefab("Prefab/" + guest, () => Spine(guest));
@@ -20,17 +20,17 @@ public static class Prefabs
 			Make.Add<Flyer>(go);
 			return go;
 		});
-		Engine.RegisterPrefab("Prefab/CheeringText", () => Animated<CheeringText>("CheeringText"));
+		Engine.RegisterPrefab("Prefab/CheeringText", () =>
+		{
+			CheeringText cheer = Make.Go<CheeringText>("CheeringText");
+			cheer.m_Text = Make.Text(cheer.transform, "Text");
+			return cheer.gameObject;
+		});
 		Engine.RegisterPrefab("Prefab/BoostFX", () => Animated<BoostFX>("BoostFX"));
 		Engine.RegisterPrefab("Prefab/FxIceBreak", () => Effect("FxIceBreak"));
 		Engine.RegisterPrefab("Prefab/FxGroundIce", () => Effect("FxGroundIce"));
 		Engine.RegisterPrefab("Prefab/FxCookie", () => Effect("FxCookie"));
-		Engine.RegisterPrefab("Prefab/Spider", () =>
-		{
-			GameObject go = Effect("Spider");
-			Make.Add<Spider>(go).m_Animator = go.GetComponent<Animator>();
-			return go;
-		});
+		Engine.RegisterPrefab("Prefab/Spider", () => Spider("Spider", null).gameObject);
 		Engine.RegisterPrefab("Prefab/Fish", () => Sprite<Fish>("Fish").gameObject);
 		Engine.RegisterPrefab("Prefab/Convayor", () => Sprite<Convayor>("Convayor").gameObject);
 		Engine.RegisterPrefab("Prefab/SaveZone", () =>
@@ -43,7 +43,7 @@ public static class Prefabs
 		Engine.RegisterPrefab("Prefab/Spawner", () =>
 		{
 			Spawner spawner = Marked<Spawner>("Spawner");
-			spawner.m_ScoreText = spawner.transform.Find("Score").GetComponent<ScoreText>();
+			spawner.m_ScoreText = spawner.GetComponentInChildren<ScoreText>();
 			return spawner.gameObject;
 		});
 		Engine.RegisterPrefab("Prefab/StartBoost", () =>
@@ -70,8 +70,24 @@ public static class Prefabs
 		return go;
 	});
 
-	/// <summary>Board.m_TilePrefab.</summary>
-	public static GameObject Tile() => Engine.MakePrefab(() => Animated<Tile>("Tile"));
+	/// <summary>Board.m_TilePrefab: the pieces a tile shows for its type, each its own child.</summary>
+	public static GameObject Tile() => Engine.MakePrefab(() =>
+	{
+		Tile tile = Make.Add<Tile>(Effect("Tile"));
+		Transform t = tile.transform;
+		tile.m_GiftBox = Make.Add<GiftBox>(Effect("GiftBox"));
+		tile.m_GiftBox.m_Animator = tile.m_GiftBox.GetComponent<Animator>();
+		tile.m_Chicken = Make.Add<Chicken>(Effect("Chicken"));
+		tile.m_Chicken.m_Animator = tile.m_Chicken.GetComponent<Animator>();
+		tile.m_Fairy = Fairy(t);
+		tile.m_Spider = Spider("Spider", t);
+		tile.m_JellySplash = Make.Add<JellySplash>(Spine("JellySplash"));
+		tile.m_JellySplash.m_Animator = tile.m_JellySplash.GetComponent<Animator>();
+		tile.m_Label = Make.Add<ChesireLabel>(Make.Text(t, "Label").gameObject);
+		foreach (Component piece in new Component[] { tile.m_GiftBox, tile.m_Chicken, tile.m_JellySplash })
+			piece.transform.SetParent(t, false);
+		return tile.gameObject;
+	});
 
 	/// <summary>Board.m_CellBorderPrefab: the "Left" and "Right" ends and their three sprites.</summary>
 	public static GameObject CellBorder() => Engine.MakePrefab(() =>
@@ -84,7 +100,33 @@ public static class Prefabs
 	});
 
 	/// <summary>The fairy (a friend to rescue) of the boss and chicken modes.</summary>
-	public static GameObject Fairy() => Engine.MakePrefab(() => Spine("Fairy", typeof(Fairy)));
+	public static GameObject Fairy() => Engine.MakePrefab(() => Fairy(null).gameObject);
+
+	/// <summary>A fairy: a Spine character showing a friend's picture (a Facebook friend's or one of six).</summary>
+	static Fairy Fairy(Transform parent)
+	{
+		Fairy fairy = Make.Add<Fairy>(Spine("Fairy"));
+		fairy.transform.SetParent(parent, false);
+		fairy.m_Avatar = Popups.MapAvatar(fairy.transform, "Avatar", active: true);
+		fairy.m_VirtualSprites = Make.Sprites(6);
+		return fairy;
+	}
+
+	static Spider Spider(string name, Transform parent)
+	{
+		Spider spider = Make.Add<Spider>(Effect(name));
+		spider.transform.SetParent(parent, false);
+		spider.m_Animator = spider.GetComponent<Animator>();
+		return spider;
+	}
+
+	/// <summary>A number on the board: ScoreText over its Text.</summary>
+	static ScoreText Score(string name, Transform parent)
+	{
+		ScoreText score = Make.Go<ScoreText>(name, parent);
+		score.m_Text = Make.Text(score.transform, "Text");
+		return score;
+	}
 
 	public static GameObject Effect(string name)
 	{
@@ -105,12 +147,11 @@ public static class Prefabs
 	static T Sprite<T>(string name) where T : Component => Make.Add<T>(Sprite(name));
 
 	/// <summary>A Spine character: its skeleton, mesh and animator, and the given scripts.</summary>
-	public static GameObject Spine(string name, params System.Type[] scripts)
+	public static GameObject Spine(string name)
 	{
 		GameObject go = Make.Go<SkeletonAnimator>(name).gameObject;
 		Make.Add<MeshRenderer>(go);
 		Make.Animator(go);
-		foreach (System.Type t in scripts) go.AddComponent(t);
 		return go;
 	}
 
@@ -118,7 +159,7 @@ public static class Prefabs
 	static T Marked<T>(string name) where T : Component
 	{
 		T c = Make.Go<T>(name);
-		Make.Go<ScoreText>("Score", c.transform);
+		Score("Score", c.transform);
 		Make.Go<SpriteRenderer>("Image", c.transform);
 		return c;
 	}

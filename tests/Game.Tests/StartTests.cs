@@ -62,18 +62,21 @@ public class StartTests : Fresh
 
 		Do("run 6");
 		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
-		Assert.Equal(5, GameManager.Instance.GetLives());
-		Assert.Equal(100, GameManager.Instance.GetCoin());
+		Assert.Equal("5", Engine.FindAll<UILivesBar>().Single().m_UITextLives.text);
+		Assert.Equal("100", Engine.FindAll<UICoinBar>().Single().m_CoinText.text);
 		Assert.Equal(1, GameManager.Instance.GetCurrentLevel());
 
-		Do("touch Level1", "run 0.5");
+		Do("click PanelDailyGift/ButtonClose", "run 0.5", "touch Level1", "run 0.5");
 		UILevelInfo info = Engine.FindAll<UILevelInfo>().Single(i => i.gameObject.activeInHierarchy);
 		Assert.Equal("Level 1", info.m_LevelText.m_Text);
 		Assert.Equal("Complete 2 orders!", info.m_ModeDesText.text);
 
-		Do("click PanelLevelInfo/ButtonPlay", "run 8");
-		Assert.Equal("PlayScene", Engine.LoadedScenes.First());
+		Do("click PanelLevelInfo/ButtonPlay", "run 1");
+		Assert.Equal(new[] { "LoadingScene" }, Engine.LoadedScenes);
+		Do("run 7");
+		Assert.Equal(new[] { "PlayScene" }, Engine.LoadedScenes);
 		Assert.Equal(4, GameManager.Instance.GetLives());
+		Do("click Tutorial11", "run 1");
 
 		MissionManager mission = GameManager.Instance.MissionMgrInstance;
 		int moves = mission.GetMovesLeft();
