@@ -69,7 +69,6 @@ public static class PlayScene
 		score.m_RotImage = Make.Image(score.transform, "Rot");
 		score.m_StartList = new Image[3];
 		for (int i = 0; i < 3; i++) score.m_StartList[i] = Make.Image(score.transform, "Star" + (i + 1), false);
-		Popups.StarBar(t);
 		Make.Animator(Make.Style(Make.Ui("OrderBar", t).transform, "StyleText").gameObject);
 		Transform orders = Make.Ui("Orders", t, false).transform;
 		for (int i = 1; i <= 3; i++)
