@@ -13,8 +13,15 @@ public static class MapScene
 	public static void Build(bool eventMode)
 	{
 		Transform canvas = Make.Canvas();
-		UIProgMap map = Make.Ui<UIProgMap>("UIProgMap", canvas);
-		Transform t = map.transform;
+		GameObject mapObject = Make.Ui("UIProgMap", canvas);
+		Transform t = mapObject.transform;
+		// The bars listen for changes from their Start, which runs before the map's Start pays the day's gift.
+		UILivesBar lives = Make.Ui<UILivesBar>("LivesBar", t);
+		lives.m_UITextLives = Make.Text(lives.transform, "Lives");
+		lives.m_UITextTimer = Make.Text(lives.transform, "Timer");
+		UICoinBar coins = Make.Ui<UICoinBar>("CoinBar", t);
+		coins.m_CoinText = Make.Text(coins.transform, "Coin");
+		UIProgMap map = Make.Add<UIProgMap>(mapObject);
 		map.m_IsEventMode = eventMode;
 		map.m_ScrollPanel = Make.Rect("Panel", Make.Ui("WorldMap", t).transform);
 
@@ -33,13 +40,8 @@ public static class MapScene
 		map.m_PlayerAvatar = Make.Go<PlayerAvatar>("PlayerAvatar", worlds);
 		if (eventMode) map.m_PrizeBox = Make.Animator(Make.Go("PrizeBox", worlds, 0, Position(levels + 1).y));
 
-		UILivesBar lives = Make.Ui<UILivesBar>("LivesBar", t);
-		lives.m_UITextLives = Make.Text(lives.transform, "Lives");
-		lives.m_UITextTimer = Make.Text(lives.transform, "Timer");
 		lives.m_ButtonAdd = Make.Button(lives.transform, "ButtonAdd", map, "OnAddLives");
 		map.m_UILivesBar = lives;
-		UICoinBar coins = Make.Ui<UICoinBar>("CoinBar", t);
-		coins.m_CoinText = Make.Text(coins.transform, "Coin");
 
 		UIMessageBox box = Popups.MessageBox(canvas);
 		UIPopup shop = map.m_PanelShop = Popups.Shop(canvas);

@@ -17,40 +17,7 @@ public class StartTests : Fresh
 		Assert.Empty(Engine.Errors);
 	}
 
-	static Tile TileAt(int row, int col) => Engine.Find("Cell(" + row + "," + col + ")")?.GetComponent<Cell>().m_Tile;
-
-	static int ColorAt(int row, int col)
-	{
-		Tile t = row < 0 || col < 0 || row >= 9 || col >= 9 ? null : TileAt(row, col);
-		return t != null && t.m_Type == TileType.COLOR ? t.m_Color : -1;
-	}
-
-	/// <summary>A swap of two plain candies that lines up three of a colour: the cell and the direction.</summary>
-	static (string cell, string dir) FindMove()
-	{
-		(int dr, int dc, string name)[] dirs = { (0, 1, "right"), (1, 0, "down") };
-		for (int r = 0; r < 9; r++)
-			for (int c = 0; c < 9; c++)
-				foreach (var d in dirs)
-				{
-					int a = ColorAt(r, c), b = ColorAt(r + d.dr, c + d.dc);
-					if (a < 0 || b < 0 || a == b) continue;
-					if (Lines(r + d.dr, c + d.dc, a, r, c) || Lines(r, c, b, r + d.dr, c + d.dc)) return ("Cell(" + r + "," + c + ")", d.name);
-				}
-		return (null, null);
-	}
-
-	/// <summary>Whether a candy of this colour moved to (row, col) from (fromRow, fromCol) makes a line of three.</summary>
-	static bool Lines(int row, int col, int color, int fromRow, int fromCol)
-	{
-		int Same(int dr, int dc)
-		{
-			int n = 0;
-			for (int r = row + dr, c = col + dc; (r != fromRow || c != fromCol) && ColorAt(r, c) == color; r += dr, c += dc) n++;
-			return n;
-		}
-		return Same(0, 1) + Same(0, -1) >= 2 || Same(1, 0) + Same(-1, 0) >= 2;
-	}
+	static string Board() => string.Join(",", Engine.FindAll<Cell>().Where(c => c.m_Tile).Select(c => c.name + c.m_Tile.m_Color));
 
 	[Fact]
 	public void BootLeadsThroughTheMapAndLevelOneToAFirstMove()
@@ -63,7 +30,8 @@ public class StartTests : Fresh
 		Do("run 6");
 		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
 		Assert.Equal("5", Engine.FindAll<UILivesBar>().Single().m_UITextLives.text);
-		Assert.Equal("100", Engine.FindAll<UICoinBar>().Single().m_CoinText.text);
+		// The first day's gift has paid its 10 coins.
+		Assert.Equal("110", Engine.FindAll<UICoinBar>().Single().m_CoinText.text);
 		Assert.Equal(1, GameManager.Instance.GetCurrentLevel());
 
 		Do("click PanelDailyGift/ButtonClose", "run 0.5", "touch Level1", "run 0.5");
@@ -80,11 +48,10 @@ public class StartTests : Fresh
 
 		MissionManager mission = GameManager.Instance.MissionMgrInstance;
 		int moves = mission.GetMovesLeft();
-		string before = string.Join(",", Enumerable.Range(0, 81).Select(i => ColorAt(i / 9, i % 9)));
-		var (cell, dir) = FindMove();
-		Assert.NotNull(cell);
-		Do("drag " + cell + " " + dir, "run 4");
-		Assert.NotEqual(before, string.Join(",", Enumerable.Range(0, 81).Select(i => ColorAt(i / 9, i % 9))));
+		string before = Board();
+		// Row 3 holds two candies of colour 0 at columns 5 and 6; the one below column 4 moves up.
+		Do("drag Cell(4,4) up", "run 4");
+		Assert.NotEqual(before, Board());
 		Assert.True(mission.GetScore() > 0);
 		Assert.Equal(moves - 1, mission.GetMovesLeft());
 	}
