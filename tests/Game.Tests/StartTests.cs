@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,16 +6,8 @@ using Xunit;
 /// The start as the host runs it: boot, the loading screen, the map, level 1's info, Play, and a
 /// first move on the board.
 /// </summary>
-public class StartTests : Fresh
+public class StartTests : Play
 {
-	readonly Commands m_Commands = new Commands(new StringWriter());
-
-	void Do(params string[] lines)
-	{
-		foreach (string line in lines) Assert.True(m_Commands.Execute(line), line);
-		Assert.Empty(Engine.Errors);
-	}
-
 	static string Board() => string.Join(",", Engine.FindAll<Cell>().Where(c => c.m_Tile).Select(c => c.name + c.m_Tile.m_Color));
 
 	[Fact]
