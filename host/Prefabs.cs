@@ -39,7 +39,12 @@ public static class Prefabs
 			Make.Add<SaveZone>(go).m_Animator = go.GetComponent<Animator>();
 			return go;
 		});
-		Engine.RegisterPrefab("Prefab/Way", () => Marked<Way>("Way").gameObject);
+		Engine.RegisterPrefab("Prefab/Way", () =>
+		{
+			Way way = Marked<Way>("Way");
+			way.m_ScoreText = way.GetComponentInChildren<ScoreText>();
+			return way.gameObject;
+		});
 		Engine.RegisterPrefab("Prefab/Spawner", () =>
 		{
 			Spawner spawner = Marked<Spawner>("Spawner");

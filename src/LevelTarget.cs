@@ -14,5 +14,5 @@ public class LevelTarget
 	public List<int> m_TypeNeed = new List<int>();
 	public List<int> m_TypeQuantity = new List<int>();
 	public int m_Moves = 20;
-	public int[] m_StarScore = { 3000, 6000, 9000 };
+	public int[] m_StarScore = { 2000, 5000, 8000 };
 }
