@@ -13,11 +13,14 @@ public static class BootScene
 		Transform root = gm.transform;
 		Make.Go<EventManager>("EventManager", root);
 		SoundManager sound = Make.Go<SoundManager>("SoundManager", root);
-		Make.Add<AudioSource>(sound.gameObject);
+		// The map's music plays from the start (on awake, in a loop); the other sources wait for the game's Play.
+		Make.Add<AudioSource>(sound.gameObject).playOnAwake = false;
 		sound.m_ProgmapBG = Make.Go<AudioSource>("ProgmapBG", sound.transform);
+		sound.m_ProgmapBG.loop = true;
 		sound.m_PlaySceneBG = Make.Go<AudioSource>("PlaySceneBG", sound.transform);
 		sound.m_RollingBall = Make.Go<AudioSource>("RollingBall", sound.transform);
 		sound.m_CandyBlast = Make.Go<AudioSource>("CandyBlast", sound.transform);
+		sound.m_PlaySceneBG.playOnAwake = sound.m_RollingBall.playOnAwake = sound.m_CandyBlast.playOnAwake = false;
 		Make.Go<EventWaiter>("EventWaiter", root);
 		Make.Go<EventTracker>("EventTracker", root);
 		SpineTextures(Make.Go<SpineTextureManager>("SpineTextureManager", root));

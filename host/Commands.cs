@@ -115,18 +115,34 @@ public class Commands
 			if (styled && t.name == "TextShadow") continue;
 			m_Out.WriteLine("  " + Engine.PathOf(styled ? t.transform.parent.gameObject : t.gameObject) + ": " + t.text);
 		}
-		GameManager gm = GameManager.Instance;
+		foreach (MyImageLoader picture in Engine.FindAll<MyImageLoader>())
+			if (picture.isActiveAndEnabled && picture.GetComponent<Image>() != null) m_Out.WriteLine("  " + Engine.PathOf(picture.gameObject) + ": picture " + picture.m_Path);
+		foreach (UILoadingBar bar in Engine.FindAll<UILoadingBar>())
+			if (bar.isActiveAndEnabled) m_Out.WriteLine("  " + Engine.PathOf(bar.gameObject) + ": " + Mathf.RoundToInt((bar.m_ProgressImage.anchoredPosition.x - bar.m_StartPos) * 100 / (bar.m_EndPos - bar.m_StartPos)) + "%");
+		foreach (UIPanelSetting s in Engine.FindAll<UIPanelSetting>())
+			if (s.isActiveAndEnabled) m_Out.WriteLine("settings: sound " + OnOff(s.m_SoundImage.sprite == s.m_SoundSprite[1]) + ", music " + OnOff(s.m_MusicImage.sprite == s.m_MusicSprite[1])
+				+ ", notifications " + OnOff(s.m_PushCheckIcon.activeSelf) + ", " + (s.m_FacebookLogoutButton.activeSelf ? "logged in" : "logged out"));
 		List<LevelButton> levels = Engine.FindAll<LevelButton>().OrderBy(b => b.m_LevelNumber).ToList();
-		if (gm != null && levels.Count > 0)
+		if (levels.Count > 0)
 		{
-			bool isEvent = levels[0].m_IsEvent;
-			int current = isEvent ? gm.GetCurrentLevelEvent() : gm.GetCurrentLevel();
-			List<string> open = levels.Where(b => b.m_LevelNumber <= current).Select(b => b.name + " " + (b.m_LevelNumber == current ? "current"
-				: "won " + (isEvent ? gm.GetLevelResultEvent(b.m_LevelNumber) : gm.GetLevelResult(b.m_LevelNumber)) + " stars")).ToList();
-			LevelButton[] locked = levels.Where(b => b.m_LevelNumber > current).ToArray();
-			if (locked.Length > 0) open.Add(locked[0].name + (locked.Length > 1 ? "-" + locked[locked.Length - 1].name : "") + " locked");
-			m_Out.WriteLine("levels: " + string.Join(", ", open));
+			// Runs of buttons that look alike.
+			List<string> looks = new List<string>();
+			for (int i = 0, j; i < levels.Count; i = j + 1)
+			{
+				string look = Look(levels[i]);
+				for (j = i; j + 1 < levels.Count && Look(levels[j + 1]) == look; j++) { }
+				looks.Add(levels[i].name + (j > i ? "-" + levels[j].name : "") + " " + look);
+			}
+			m_Out.WriteLine("levels: " + string.Join(", ", looks));
+			PlayerAvatar avatar = Engine.FindAll<PlayerAvatar>().First();
+			m_Out.WriteLine("avatar: at " + levels.OrderBy(b => (b.transform.position - avatar.transform.position).magnitude).First().name);
+			m_Out.WriteLine("clouds over: " + string.Join(", ", Engine.Objects.Where(go => go.name == "Cloud" && go.activeInHierarchy).Select(go => go.transform.parent.name)));
 		}
+		SoundManager sound = SoundManager.Instance;
+		SpineTextureManager textures = SpineTextureManager.Instance;
+		if (sound != null) m_Out.WriteLine("music: " + string.Join(", ", new[] { sound.m_ProgmapBG, sound.m_PlaySceneBG }.Where(a => a.isPlaying && a.volume > 0).Select(a => a.name)));
+		if (textures != null) m_Out.WriteLine("textures: " + string.Join(", ", textures.m_ProgMapMatList.Concat(textures.m_IngameMatList).Where(m => m.mainTexture != null).Select(m => m.name)));
+		GameManager gm = GameManager.Instance;
 		Board board = gm != null ? gm.BoardInstance : null;
 		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
 		{
@@ -138,6 +154,21 @@ public class Commands
 				m_Out.WriteLine("  " + string.Join(" ", cells));
 			}
 		}
+	}
+
+	static string OnOff(bool on) => on ? "on" : "off";
+
+	/// <summary>A level button's look, from its animator state: "lock", "unlock" or "NIdle" (current), "N" or "0-N" (won with N stars).</summary>
+	static string Look(LevelButton b)
+	{
+		AnimatorStateInfo state = b.m_Animator.GetCurrentAnimatorStateInfo(0);
+		if (state.IsName("lock")) return "locked";
+		for (int n = 0; n <= 3; n++)
+		{
+			if (state.IsName("unlock") || state.IsName(n + "Idle")) return "current";
+			if (state.IsName(n.ToString()) || state.IsName("0-" + n)) return "won " + n + " stars";
+		}
+		return "";
 	}
 
 	/// <summary>Two letters a cell: see the README's tile codes.</summary>

@@ -33,5 +33,6 @@ public class PushMgr
 
 	public void ClearOldFullLivesPush()
 	{
+		VelsazoLib.Instance.RemoveNotificationByID(1);
 	}
 }

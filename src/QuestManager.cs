@@ -6,7 +6,7 @@ using UnityEngine;
 /// The daily quests and achievements listed in Resources/quests, one a line: kind (daily or
 /// achievement), target (a QuestTargetID), number, reward, title and description. Only the targets
 /// the game reports progress for move: stars, butterflies and levels. Progress and claims are kept
-/// in PlayerPrefs by the quest's line, and written by Save.
+/// in PlayerPrefs by the quest's line, and written by Save, which progress calls at once.
 /// </summary>
 public class QuestManager
 {
@@ -80,5 +80,6 @@ public class QuestManager
 				q.collected = Mathf.Min(q.collected + count, q.targetNumber);
 			}
 		}
+		Save();
 	}
 }

@@ -110,6 +110,12 @@ public class SoundManager : MonoBehaviour {
 		EventManager.StartListening("MusicChange", OnMusicChange);
 	}
 
+	// The saved music setting applies from the start: off mutes the map's music, which plays on awake.
+	void Start()
+	{
+		OnMusicChange();
+	}
+
 	/// <summary>
 	/// Gated on music, not sound. It also starts this object's own AudioSource, so one must be
 	/// attached.

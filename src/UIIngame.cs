@@ -130,7 +130,7 @@ public class UIIngame : MonoBehaviour {
 			m_Tutorial.ShowTutorial (21);
 		} else if (GameManager.Instance.BoardInstance.CurrentLevel == 4 && !Refrigerator.Instance.IsEvent) {
 			m_Tutorial.ShowTutorial (41);
-		} else if (GameManager.Instance.BoardInstance.CurrentLevel == GlobalConfig.LEVEL_UNLOCK_BOOST && !GameManager.Instance.IsBoostUnlockedTutorial ()) {
+		} else if (GameManager.Instance.BoardInstance.CurrentLevel == GlobalConfig.LEVEL_UNLOCK_BOOST && !Refrigerator.Instance.IsEvent && !GameManager.Instance.IsBoostUnlockedTutorial ()) {
 			m_Tutorial.ShowTutorial (71);
 			GameManager.Instance.UnLockBoostTutorial ();
 		} else if (GameManager.Instance.BoardInstance.CurrentLevel == 21 && !Refrigerator.Instance.IsEvent) {

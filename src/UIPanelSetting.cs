@@ -28,6 +28,7 @@ public class UIPanelSetting : MonoBehaviour {
 		Refresh();
 		EventManager.StartListening("FacebookStatusChanged",m_FacebookStatusListener);
 		RefreshButtonState();
+		RefreshPushTextState();
 	}
 	
 	// Update is called once per frame

@@ -351,6 +351,7 @@ namespace UnityEngine
 			{
 				b.m_OnEnableCalled = true;
 				if (b is Animator a) a.ResetToEntry();
+				if (b is AudioSource au && au.playOnAwake && au.clip != null) au.Play();
 				Call(b, Msg(b).OnEnable);
 			}
 		}

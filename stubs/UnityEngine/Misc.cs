@@ -298,6 +298,7 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public AudioClip clip;
+		public bool playOnAwake = true;
 		bool m_Playing;
 		public bool isPlaying => m_Playing;
 		public void Play() => m_Playing = true;

@@ -1,0 +1,351 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The map and what hangs off it, run as a player runs them: the loading screen, the online
+/// settings, the map, the level info, the settings, the daily gift and quests, free stuff and the
+/// review prompt, the event map and the notifications.
+/// </summary>
+public class MapTests : Play
+{
+	static readonly TileType[] Candies = { TileType.COLOR, TileType.VERTICAL, TileType.HORIZONAL, TileType.WRAPPED, TileType.BUTTERFLY, TileType.COLOR_RUN };
+
+	/// <summary>What `show` prints now.</summary>
+	string Show()
+	{
+		m_Output.GetStringBuilder().Clear();
+		Do("show");
+		return m_Output.ToString();
+	}
+
+	/// <summary>The planned notifications' ids, in order.</summary>
+	string Notes() => !File.Exists(NotesPath) ? "" : string.Join(",", Regex.Matches(File.ReadAllText(NotesPath), "\"id\": (\\d+)").Select(m => m.Groups[1].Value));
+
+	string NotesPath => Path.Combine(m_Dir, "notifications.json");
+
+	/// <summary>Seconds from now to the planned full-lives notification.</summary>
+	double FullLivesIn()
+	{
+		string time = Regex.Match(File.ReadAllText(NotesPath), "\"id\": 1,[^}]*\"fireTime\": \"([^\"]+)\"").Groups[1].Value;
+		return (DateTime.Parse(time, CultureInfo.InvariantCulture) - DateTime.Now).TotalSeconds;
+	}
+
+	static string Pref(string key) => Engine.Prefs.FirstOrDefault(kv => kv.Key == key).Value;
+
+	/// <summary>
+	/// Wins the level being played as a plain greedy player does (the lowest swap that lines up
+	/// three of a colour), then presses Next and waits on the map.
+	/// </summary>
+	void Win()
+	{
+		for (int n = 0; n < 60 && Engine.Find("PanelResult") == null; n++) Do(Move() ?? "run 2", "run 3");
+		Do("click Win/ButtonNext", "run 8");
+	}
+
+	static string Move()
+	{
+		int[,] g = new int[9, 9];
+		for (int r = 0; r < 9; r++)
+			for (int c = 0; c < 9; c++)
+			{
+				GameObject go = Engine.Find("Cell(" + r + "," + c + ")");
+				Tile t = go != null ? go.GetComponent<Cell>().m_Tile : null;
+				g[r, c] = t != null && Candies.Contains(t.m_Type) ? t.m_Color : -1;
+			}
+		for (int r = 8; r >= 0; r--)
+			for (int c = 0; c < 9; c++)
+			{
+				if (c < 8 && Lines(g, r, c, r, c + 1)) return "drag Cell(" + r + "," + c + ") right";
+				if (r < 8 && Lines(g, r, c, r + 1, c)) return "drag Cell(" + r + "," + c + ") down";
+			}
+		return null;
+	}
+
+	/// <summary>Whether swapping the two candies lines up three of a colour at either.</summary>
+	static bool Lines(int[,] g, int r, int c, int r2, int c2)
+	{
+		if (g[r, c] < 0 || g[r2, c2] < 0) return false;
+		(g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
+		bool lined = Lined(g, r, c) || Lined(g, r2, c2);
+		(g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
+		return lined;
+	}
+
+	static bool Lined(int[,] g, int r, int c)
+	{
+		Func<int, int, bool> same = (i, j) => i >= 0 && j >= 0 && i < 9 && j < 9 && g[i, j] == g[r, c];
+		int h = 1, v = 1;
+		for (int j = c - 1; same(r, j); j--) h++;
+		for (int j = c + 1; same(r, j); j++) h++;
+		for (int i = r - 1; same(i, c); i--) v++;
+		for (int i = r + 1; same(i, c); i++) v++;
+		return h >= 3 || v >= 3;
+	}
+
+	[Fact]
+	public void LoadingScreenShowsATipWithItsPictureAndSwitchesWhenTheTexturesAreDone()
+	{
+		Game.Boot();
+		Do("run 0.1");
+		Assert.Contains("LoadingBar: 0%", Show());
+		Do("run 1");
+		UILoadingScene loading = Engine.FindAll<UILoadingScene>().Single();
+		int tip = Array.IndexOf(GlobalConfig.sTipString, loading.m_TipText.m_Text);
+		Assert.Contains("Tutorial: picture Tutorial/tip" + (tip + 1), Show());
+		// The map is loaded but held back until the 2 seconds and the textures are done.
+		Assert.Contains("LoadingBar: 100%", m_Output.ToString());
+		Assert.Equal(new[] { "LoadingScene" }, Engine.LoadedScenes);
+		Do("run 6", "click PanelDailyGift/ButtonClose", "run 0.5");
+		Assert.Contains("textures: Spine/Map, Spine/Avatar\n", Show());
+		// To a level: its textures loaded, the map's released but the first, which stays.
+		Do("touch Level1", "run 0.5", "click PanelLevelInfo/ButtonPlay", "run 1");
+		Assert.Equal(new[] { "LoadingScene" }, Engine.LoadedScenes);
+		Assert.Contains("textures: Spine/Map, Spine/Alice, Spine/Guests", Show());
+		Do("run 7");
+		Assert.Equal(new[] { "PlayScene" }, Engine.LoadedScenes);
+	}
+
+	[Fact]
+	public void OnlineSettingsChangeTheAdsAndAMissingOrBrokenFileLeavesTheDefaults()
+	{
+		PlayerPrefs.SetInt("CurrentLevel", 5);
+		// The shipped file: ads from level 4, every third end of a level, none at the first.
+		Game.Boot();
+		Do("run 0.1");
+		Assert.True(GameManager.Instance.IsAllowAds());
+		Assert.False(GameManager.Instance.IsTimeToShowAds());
+		string folder = Path.Combine(m_Dir, "www", "config.example", "Config");
+		Environment.SetEnvironmentVariable("UNITY_WWW_ROOT", Path.Combine(m_Dir, "www"));
+		try
+		{
+			// No file, then a page of other text: the defaults, ads from level 6.
+			Game.Boot();
+			Do("run 0.1");
+			Assert.False(GameManager.Instance.IsAllowAds());
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "juicyConfig.txt"), "<html>\r\n<body>Not Found</body>\r\n</html>\r\n");
+			Game.Boot();
+			Do("run 0.1");
+			Assert.False(GameManager.Instance.IsAllowAds());
+			// A broken number ends the reading, as Unity ends a coroutine that throws: what came
+			// before it holds, the rest keeps its default.
+			File.WriteAllText(Path.Combine(folder, "juicyConfig.txt"), "minLevel=5\nadsinterval=x\nshowads=0\n");
+			Game.Boot();
+			Engine.Run(0.1f);
+			Assert.StartsWith("FormatException", Engine.Errors.Single());
+			Assert.True(GameManager.Instance.IsAllowAds() && GameManager.Instance.IsTimeToShowAds());
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_WWW_ROOT", null);
+		}
+	}
+
+	[Fact]
+	public void MapShowsTheLevelsAndAfterAWinWalksToTheNewLevelAndOpensIt()
+	{
+		ToMap();
+		string show = Show();
+		Assert.Contains("levels: Level1 current, Level2-Level150 locked\navatar: at Level1\n", show);
+		Assert.Contains("clouds over: World3, World4, World5, World6, World7, World8, World9, World10, WorldMap\n", show);
+		Assert.Contains("LivesBar/Lives: 5\n  Canvas/UIProgMap/LivesBar/Timer: FULL\n  Canvas/UIProgMap/CoinBar/Coin: 110\n", show);
+
+		StartLevel(1);
+		Win();
+		int stars = GameManager.Instance.GetLevelResult(1);
+		show = Show();
+		Assert.Contains("popups: PanelLevelInfo\n", show);
+		Assert.Contains("PanelLevelInfo/LevelText: Level 2\n", show);
+		Assert.Contains("levels: Level1 won " + stars + " stars, Level2 current, Level3-Level150 locked\navatar: at Level2\n", show);
+
+		// Escape closes the open popup; with none open it leaves the game.
+		Do("key Escape", "run 0.5");
+		Assert.Contains("popups: \n", Show());
+		Assert.False(Engine.QuitRequested);
+		Do("key Escape");
+		Assert.True(Engine.QuitRequested);
+
+		// The buttons show what was saved.
+		Game.Boot();
+		Do("run 7");
+		Assert.Contains("levels: Level1 won " + stars + " stars, Level2 current, Level3-Level150 locked\navatar: at Level2\n", Show());
+	}
+
+	[Fact]
+	public void LevelInfoShowsTheLevelAndPlaysItOrOffersLivesWhenNoneAreLeft()
+	{
+		PlayerPrefs.SetInt("StartBoost1", 2);
+		PlayerPrefs.SetInt("LevelStar10", 2);
+		ToMap(11);
+		Do("touch Level10", "run 0.5");
+		string show = Show();
+		Assert.Contains("PanelLevelInfo/LevelText: Level 10\n  Canvas/PanelLevelInfo/ModeDescription: Crack all the cookies!!\n", show);
+		Assert.Contains("StartBoost1/TextLeft: 2\n  Canvas/PanelLevelInfo/StartBoost2/TextLeft: +\n", show);
+		Assert.Contains("PanelLevelInfo/MiniMap: picture miniMap01\n", show);
+		Assert.Equal(4, Regex.Matches(show, @"PlayerBar/Root/FriendSlot\(Clone\)/Score: \d+").Count);
+		Assert.Equal(2, Engine.FindAll<UIStarBar>().Single(b => b.isActiveAndEnabled).m_Stars.Count(s => s.activeSelf));
+		Do("click StartBoost1", "run 0.2");
+		Assert.DoesNotContain("StartBoost1/TextLeft", Show());
+		Do("click PanelLevelInfo/ButtonPlay", "run 8");
+		Assert.Equal(new[] { "PlayScene" }, Engine.LoadedScenes);
+		Assert.Equal(4, GameManager.Instance.GetLives());
+		Assert.Equal(new[] { true, false, false }, Refrigerator.Instance.PreboostSelect);
+
+		// With no life left, Play opens the panel to get lives and stays on the map.
+		PlayerPrefs.SetInt("Lives", 0);
+		ToMap(11);
+		Do("touch Level11", "run 0.5", "click PanelLevelInfo/ButtonPlay", "run 1");
+		Assert.Contains("PanelAskForLives", Show());
+		Assert.Matches(@"LivesBar/Lives: 0\n  Canvas/UIProgMap/LivesBar/Timer: (20:00|19:5\d)\n", m_Output.ToString());
+		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
+	}
+
+	[Fact]
+	public void SettingsSwitchesPersistAndTakeEffect()
+	{
+		ToMap();
+		Do("click ButtonSetting", "run 0.5");
+		Assert.Contains("settings: sound on, music on, notifications on, logged out\n", Show());
+		Assert.Contains("music: ProgmapBG\n", m_Output.ToString());
+		Do("click PanelSetting/ButtonSound", "click PanelSetting/ButtonMusic", "click PanelSetting/ButtonPush", "click PanelSetting/ButtonLogin", "run 0.5");
+		Assert.Contains("settings: sound off, music off, notifications off, logged in\n", Show());
+		Assert.Contains("music: \n", m_Output.ToString());
+		Assert.Equal("", Notes());
+		Do("click PanelSetting/ButtonLogout", "run 0.2", "click PanelSetting/ButtonCredit", "run 0.5");
+		Assert.Contains("popups: UICredits\n", Show());
+		Assert.Equal("0", Pref("Sound"));
+
+		// After a restart the switches show what was saved and the music stays off.
+		Game.Boot();
+		Do("run 7", "click ButtonSetting", "run 0.5");
+		Assert.Contains("settings: sound off, music off, notifications off, logged out\n", Show());
+		Assert.Contains("music: \n", m_Output.ToString());
+		Do("click PanelSetting/ButtonMusic", "click PanelSetting/ButtonPush", "run 0.2");
+		Assert.Contains("music: ProgmapBG\n", Show());
+		Assert.Equal("2,3,4,5,6,7", Notes());
+
+		// Inside a level, Home asks first; Yes gives the level up.
+		Do("click PanelSetting/ButtonClose", "run 0.5");
+		StartLevel(1);
+		Do("click ButtonSetting", "run 0.5", "click PanelSetting/ButtonHome", "run 0.5");
+		Assert.Contains("popups: PanelQuitConfirm\n", Show());
+		Do("click PanelQuitConfirm/ButtonYes", "run 3");
+		Assert.Contains("Lose/ButtonReplay/StyleText: Replay", Show());
+	}
+
+	[Fact]
+	public void DailyGiftOnANewDayAndQuestRewardsClaimedOnce()
+	{
+		string yesterday = DailyGift.DayKey(DateTime.Today.AddDays(-1));
+		PlayerPrefs.SetString("DailyGiftLastDay", yesterday);
+		PlayerPrefs.SetString("DailyGiftDay", yesterday);
+		PlayerPrefs.SetInt("DailyGiftDayCount", 2);
+		PlayerPrefs.SetString("DailyQuestDay", DailyGift.DayKey(DateTime.Today));
+		// Explorer: one of its two new levels.
+		PlayerPrefs.SetInt("QuestCollected2", 1);
+		Game.Boot();
+		Do("run 7");
+		string show = Show();
+		Assert.Contains("popups: PanelDailyGift\n", show);
+		Assert.Contains("Day1/DayOff: Day 1\n  Canvas/PanelDailyGift/Day2/DayOff: Day 2\n  Canvas/PanelDailyGift/Day3/DayOn: Day 3\n  Canvas/PanelDailyGift/Day3/TextAmount: 20\n", show);
+		Assert.Contains("CoinBar/Coin: 120\n", show);
+		Assert.Equal(new[] { true, true, false }, Engine.FindAll<UIGiftBox>().Take(3).Select(b => b.m_CheckIcon.activeSelf));
+		Do("click PanelDailyGift/ButtonClose", "run 0.5");
+		Assert.Null(Engine.Find("ButtonDailyQuest/NotifIcon"));
+
+		StartLevel(1);
+		Win();
+		Assert.NotNull(Engine.Find("ButtonDailyQuest/NotifIcon"));
+		Assert.Equal("2", Pref("QuestCollected2"));
+		Do("click PanelLevelInfo/ButtonClose", "run 0.5", "click ButtonDailyQuest", "run 0.5");
+		Assert.Matches(@"Quest\(Clone\)/Description: Unlock 2 new levels\n  \S+/Progress: 2/2\n", Show());
+		Do("click PanelDailyQuest/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5", "click ButtonClaim", "run 0.5");
+		Assert.Equal(140, GameManager.Instance.GetCoin());
+		Assert.Equal("1", Pref("QuestClaimed2"));
+		Assert.Null(Engine.Find("ButtonDailyQuest/NotifIcon"));
+		Do("click PanelAchievements/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5");
+		Assert.False(m_Commands.Execute("click ButtonClaim"));
+	}
+
+	[Fact]
+	public void FreeStuffPaysForSharesAndTheFifthWinAsksForAReview()
+	{
+		ToMap();
+		Do("click ButtonFreeStuff", "run 0.5", "click PanelFreeStuff/ButtonLike", "click PanelFreeStuff/ButtonLike", "click PanelFreeStuff/ButtonShare", "run 0.5");
+		Assert.Equal(2, Engine.Log.Count(l => l == "OpenURL: https://www.facebook.com/examplestudio/"));
+		Assert.Equal(new[] { "1", "1" }, new[] { Pref("FreeStuff0"), Pref("FreeStuff1") });
+		Assert.Equal(120, GameManager.Instance.GetCoin());
+		Assert.Equal("", Notes());
+
+		// Five wins since the start, the fifth a new level: level 1, three times again, then level 2.
+		Do("click PanelFreeStuff/ButtonClose", "run 0.5");
+		for (int i = 0; i < 4; i++)
+		{
+			StartLevel(1);
+			Win();
+			if (i == 0) Do("click PanelLevelInfo/ButtonClose", "run 0.5");
+		}
+		StartLevel(2);
+		Win();
+		Assert.Contains("popups: PanelAskReview\n", Show());
+		Do("click PanelAskReview/ButtonRate", "run 0.5");
+		Assert.Contains("OpenURL: http://store.example/review", Engine.Log);
+		Assert.Equal("1", Pref("ReviewStatus"));
+		Assert.Contains("PanelLevelInfo/LevelText: Level 3\n", Show());
+	}
+
+	[Fact]
+	public void EventMapKeepsItsOwnProgressAndGivesItsPrizeOnce()
+	{
+		PlayerPrefs.SetInt("HasNewEvent", 0);
+		PlayerPrefs.SetInt("CurrentLevelEvent", 7);
+		ToMap(3);
+		Do("click ButtonEvent", "run 0.5", "click PanelEventPopup/ButtonGo", "run 8");
+		Assert.Contains("levels: Level1-Level6 won 0 stars, Level7 current, Level8 locked\navatar: at Level7\n", Show());
+		// Event level 7 is not the map's level 7: no booster tutorial.
+		Do("touch Level7", "run 0.5", "click PanelLevelInfo/ButtonPlay", "run 8");
+		Assert.DoesNotContain("Tutorial71", Show());
+		Assert.Contains("LevelDescription/Text: Help the Santa!!", m_Output.ToString());
+		Win();
+		Do("click PanelLevelInfo/ButtonPlay", "run 8");
+		Win();
+		Assert.Contains("popups: PrizePopup\n", Show());
+		Assert.Equal(new[] { "1", "9" }, new[] { Pref("AliceSkin"), Pref("CurrentLevelEvent") });
+		Do("click PrizePopup/ButtonClose", "run 1");
+		Assert.Equal("1", Pref("EventClaimed"));
+		Assert.Equal(3, GameManager.Instance.GetCurrentLevel());
+
+		Do("click ButtonBack", "run 8", "click ButtonEvent", "run 0.5", "click PanelEventPopup/ButtonGo", "run 8");
+		Assert.Contains("popups: \n", Show());
+		Assert.Null(Engine.Find("PrizeBox"));
+	}
+
+	[Fact]
+	public void FullLivesNotificationFollowsTheLivesAndTheSetting()
+	{
+		PlayerPrefs.SetInt("Lives", 4);
+		PlayerPrefs.SetString("LastTimeAddLives", DateTime.Now.AddMinutes(-10).ToString());
+		ToMap();
+		// Three lives: the one on its way in 10 minutes, then one more.
+		StartLevel(1);
+		Assert.Equal("1", Notes());
+		Assert.InRange(FullLivesIn(), 1790, 1800);
+		// Given up before a move, the life comes back: the notification moves to 10 minutes.
+		Do("click ButtonSetting", "run 0.5", "click PanelSetting/ButtonHome", "run 0.5", "click PanelQuitConfirm/ButtonYes", "run 3");
+		Assert.InRange(FullLivesIn(), 590, 600);
+		// Bought to full: none left.
+		Do("click PanelResult/ButtonHome", "run 8", "click LivesBar/ButtonAdd", "run 0.5", "click PanelAskForLives/ButtonBuy", "run 0.5");
+		Assert.Equal("5", Pref("Lives"));
+		Assert.Equal("", Notes());
+
+		// With the notifications off, a life spent plans nothing.
+		Do("click PanelAskForLives/ButtonClose", "run 0.5", "click ButtonSetting", "run 0.5", "click PanelSetting/ButtonPush", "click PanelSetting/ButtonClose", "run 0.5");
+		StartLevel(1);
+		Assert.Equal("", Notes());
+	}
+}
