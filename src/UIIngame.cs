@@ -69,7 +69,9 @@ public class UIIngame : MonoBehaviour {
 				GameManager.Instance.BoardInstance.OnBoosterSelecte (id);
 				m_Boosters [id - 1].OnSelect ();
 			} else {
-				// With none of this booster left, the buy popup opens for this id instead.
+				// With none of this booster left, the board drops any booster selected before and
+				// the buy popup opens for this id instead.
+				GameManager.Instance.BoardInstance.ClearBoostSelect ();
 				m_UIBuyBooster.Show ();
 				m_UIBuyBooster.GetComponent<UIPanelBooster> ().SetBoostID (0, id);
 			}
