@@ -58,7 +58,9 @@ namespace UnityEngine.Events
 		public void Invoke()
 		{
 			InvokePersistent();
-			foreach (UnityAction a in m_Listeners.ToArray()) a();
+			// As Unity does, a listener whose object was destroyed is skipped.
+			foreach (UnityAction a in m_Listeners.ToArray())
+				if (!(a.Target is Object o) || o) a();
 		}
 	}
 }
