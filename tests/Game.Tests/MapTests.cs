@@ -114,27 +114,35 @@ public class MapTests : Play
 	public void OnlineSettingsChangeTheAdsAndAMissingOrBrokenFileLeavesTheDefaults()
 	{
 		PlayerPrefs.SetInt("CurrentLevel", 5);
-		// The shipped file: ads from level 4, every third end of a level, none at the first.
+		// The shipped file holds the plain values: ads from level 6.
 		Game.Boot();
 		Do("run 0.1");
-		Assert.True(GameManager.Instance.IsAllowAds());
-		Assert.False(GameManager.Instance.IsTimeToShowAds());
-		string folder = Path.Combine(m_Dir, "www", "config.example", "Config");
+		Assert.Contains("Found ... ==>watchtocontinue=1\nshowads=1\nadsinterval=2\nminLevel=6\nfirstAdsOverride=1\n<==", Engine.Log);
+		Assert.False(GameManager.Instance.IsAllowAds());
+		string folder = Path.Combine(m_Dir, "www", "config.example", "Config"), file = Path.Combine(folder, "juicyConfig.txt");
 		Environment.SetEnvironmentVariable("UNITY_WWW_ROOT", Path.Combine(m_Dir, "www"));
 		try
 		{
-			// No file, then a page of other text: the defaults, ads from level 6.
+			// Other values: ads from level 5, every third end of a level, none at the first.
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(file, "minLevel=5\r\nadsinterval=3\r\nfirstAdsOverride=0\r\n");
+			Game.Boot();
+			Do("run 0.1");
+			Assert.True(GameManager.Instance.IsAllowAds());
+			Assert.False(GameManager.Instance.IsTimeToShowAds());
+			// A page of other text, then no file: the defaults.
+			File.WriteAllText(file, "<html>\r\n<body>Not Found</body>\r\n</html>\r\n");
 			Game.Boot();
 			Do("run 0.1");
 			Assert.False(GameManager.Instance.IsAllowAds());
-			Directory.CreateDirectory(folder);
-			File.WriteAllText(Path.Combine(folder, "juicyConfig.txt"), "<html>\r\n<body>Not Found</body>\r\n</html>\r\n");
+			File.Delete(file);
 			Game.Boot();
 			Do("run 0.1");
+			Assert.Contains("Error .. 404 Not Found", Engine.Log);
 			Assert.False(GameManager.Instance.IsAllowAds());
 			// A broken number ends the reading, as Unity ends a coroutine that throws: what came
 			// before it holds, the rest keeps its default.
-			File.WriteAllText(Path.Combine(folder, "juicyConfig.txt"), "minLevel=5\nadsinterval=x\nshowads=0\n");
+			File.WriteAllText(file, "minLevel=5\nadsinterval=x\nfirstAdsOverride=0\n");
 			Game.Boot();
 			Engine.Run(0.1f);
 			Assert.StartsWith("FormatException", Engine.Errors.Single());
