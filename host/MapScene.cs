@@ -81,6 +81,7 @@ public static class MapScene
 		Make.Button(t, "ButtonSetting", map, "OnSetting");
 		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon");
 		map.m_NotifIcon = Make.Image(Make.Button(t, "ButtonDailyQuest", map, "OnDailyQuest").transform, "NotifIcon");
+		Make.Text(map.m_NotifIcon.transform, "Mark", "!");
 		Make.Button(t, "ButtonDailyGift", map, "OnDailyGift");
 		Make.Button(t, "ButtonAchievements", map, "OnAchievements");
 		Make.Button(t, "ButtonShop", map, "ShowShop");

@@ -264,18 +264,18 @@ public class MapTests : Play
 		Assert.Contains("CoinBar/Coin: 120\n", show);
 		Assert.Equal(new[] { true, true, false }, Engine.FindAll<UIGiftBox>().Take(3).Select(b => b.m_CheckIcon.activeSelf));
 		Do("click PanelDailyGift/ButtonClose", "run 0.5");
-		Assert.Null(Engine.Find("ButtonDailyQuest/NotifIcon"));
+		Assert.DoesNotContain("NotifIcon/Mark: !", Show());
 
 		StartLevel(1);
 		Win();
-		Assert.NotNull(Engine.Find("ButtonDailyQuest/NotifIcon"));
+		Assert.Contains("ButtonDailyQuest/NotifIcon/Mark: !\n", Show());
 		Assert.Equal("2", Pref("QuestCollected2"));
 		Do("click PanelLevelInfo/ButtonClose", "run 0.5", "click ButtonDailyQuest", "run 0.5");
 		Assert.Matches(@"Quest\(Clone\)/Description: Unlock 2 new levels\n  \S+/Progress: 2/2\n", Show());
 		Do("click PanelDailyQuest/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5", "click ButtonClaim", "run 0.5");
 		Assert.Equal(140, GameManager.Instance.GetCoin());
 		Assert.Equal("1", Pref("QuestClaimed2"));
-		Assert.Null(Engine.Find("ButtonDailyQuest/NotifIcon"));
+		Assert.DoesNotContain("NotifIcon/Mark: !", Show());
 		Do("click PanelAchievements/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5");
 		Assert.False(m_Commands.Execute("click ButtonClaim"));
 	}
