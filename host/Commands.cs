@@ -8,7 +8,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's commands, one a line: run SECONDS, click NAME, touch NAME, drag NAME DIRECTION,
-/// key KEY, show, prefs. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
+/// key KEY, show, prefs; the tools' analysis [FILE], and in the level editor edit ACTION [VALUE [VALUE]]
+/// and save FILE. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
 /// </summary>
 public class Commands
 {
@@ -66,6 +67,31 @@ public class Commands
 				return true;
 			case "prefs":
 				foreach (var kv in Engine.Prefs) m_Out.WriteLine(kv.Key + " = " + kv.Value);
+				return true;
+			case "analysis":
+				string csv = name != "" ? name : Environment.GetEnvironmentVariable("VELSAZO_ANALYTICS") ?? "analytics.csv";
+				if (!File.Exists(csv)) return Fail("No file " + csv);
+				UIAnalysis analysis = new GameObject("UIAnalysis").AddComponent<UIAnalysis>();
+				analysis.csvFile = new TextAsset(File.ReadAllText(csv));
+				analysis.OnAnalysis();
+				UnityEngine.Object.Destroy(analysis.gameObject);
+				return true;
+			case "edit":
+			case "save":
+				LevelEditor editor = Engine.FindAll<LevelEditor>().FirstOrDefault();
+				if (editor == null) return Fail("No level editor: start with --editor LEVEL");
+				if (words[0] == "save")
+				{
+					if (name == "") return Fail("save FILE");
+					editor.Save(name);
+					return true;
+				}
+				if (!Enum.TryParse(name, out editor.m_Action)) return Fail("Unknown editor action " + name);
+				// The first value of TILE, CELL and UPPER_TILE is a name or number of its type.
+				Type kind = editor.m_Action == EditorAction.TILE ? typeof(TileType) : editor.m_Action == EditorAction.CELL ? typeof(CellType)
+					: editor.m_Action == EditorAction.UPPER_TILE ? typeof(UpperTileType) : null;
+				editor.m_Value1 = words.Length < 3 ? 0 : kind == null ? int.Parse(words[2]) : Convert.ToInt32(Enum.Parse(kind, words[2]));
+				editor.m_Value2 = words.Length < 4 ? 0 : int.Parse(words[3]);
 				return true;
 		}
 		return Fail("Unknown command: " + line.Trim());

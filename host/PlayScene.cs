@@ -4,11 +4,12 @@ using UnityEngine.UI;
 /// <summary>
 /// "PlayScene": the in-game UI (created first: the mode scripts find its parts in their Awake),
 /// the board with its prefabs, the mission manager and the six mode objects, closed until their
-/// level's mode enables one.
+/// level's mode enables one. The level editor's "PlayScene" has its board in editor mode, with the
+/// LevelEditor beside it.
 /// </summary>
 public static class PlayScene
 {
-	public static void Build()
+	public static void Build(bool editor)
 	{
 		Transform canvas = Make.Canvas();
 		UIIngame ui = Make.Ui<UIIngame>("UIIngame", canvas);
@@ -32,6 +33,8 @@ public static class PlayScene
 		UIPopup result = Result(canvas, invite);
 
 		Board board = Make.Go<Board>("Board");
+		board.m_EditorMode = editor;
+		if (editor) Make.Add<LevelEditor>(board.gameObject);
 		Make.Animator(Make.Go("Scrambler", board.transform, active: false), new Engine.State("Scramble"), new Engine.State("ScrambleEnd", 0.5f, "End"));
 		board.m_CellPrefab = Prefabs.Cell();
 		board.m_TilePrefab = Prefabs.Tile();

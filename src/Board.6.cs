@@ -1055,6 +1055,9 @@ public partial class Board : MonoBehaviour
         while (run < 100)
         {
             TestResult tr = new TestResult();
+            // Each run starts once the level is set up: the tiles' 0.5 s intro has ended and the
+            // orders, filled after 0.3 s, are the new run's.
+            yield return Yielders.Get(1f);
 
             yield return StartCoroutine(AutoplayUntilWin(tr));
 

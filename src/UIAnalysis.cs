@@ -200,7 +200,7 @@ public class UIAnalysis : MonoBehaviour
 
         for (int i = 0; i < GlobalConfig.MAX_LEVEL; ++i)
         {
-            Debug.Log("Level " + (i + 1) + " played: " + levelList[i].played);
+            Debug.Log("Level " + (i + 1) + " played: " + levelList[i].played + ", win: " + levelList[i].win + ", lose: " + levelList[i].lose + ", giveup: " + levelList[i].giveup + ", rebuy: " + levelList[i].rebuy);
 
             string listPrint = string.Empty;
 

@@ -51,8 +51,8 @@ public class EventTests : Fresh
 		analysis.csvFile = new TextAsset(File.ReadAllText(Path.Combine(m_Dir, "analytics.csv")));
 		analysis.OnAnalysis();
 
-		Assert.Contains("Level 1 played: 2", Engine.Log);
-		Assert.Contains("Level 2 played: 1", Engine.Log);
+		Assert.Contains("Level 1 played: 2, win: 1, lose: 0, giveup: 0, rebuy: 1", Engine.Log);
+		Assert.Contains("Level 2 played: 1, win: 0, lose: 0, giveup: 0, rebuy: 0", Engine.Log);
 		Assert.Contains("Level 1 continuedAsk: 1", Engine.Log);
 		Assert.Contains("Level 2 continuedAsk: 0", Engine.Log);
 		Assert.Empty(Engine.Errors);

@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tools as the host starts them: the play test and the stress test by their switches, the
+/// analytics report over the analytics file after play, the level editor and its saved level.
+/// </summary>
+public class ToolTests : Play
+{
+	void CloseGift() => Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
+
+	[Fact]
+	public void PlayTestAutoplaysTheLevelUntilWonAndShowsTheMoves()
+	{
+		Game.Boot(playtest: true);
+		CloseGift();
+		StartLevel(1);
+		Do("run 8");
+		Match m = Regex.Match(Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>().text,
+			@"^RUN: (\d+)\r\nMoves min: (\d+)\r\nMoves max: (\d+)\r\nMoves average: (\d+)\r\n$");
+		Assert.True(m.Success);
+		int[] v = Enumerable.Range(1, 4).Select(i => int.Parse(m.Groups[i].Value)).ToArray();
+		// Several runs, each won (level 1 gives 20 moves) and the level loaded again for the next.
+		Assert.True(v[0] >= 2 && v[1] >= 1 && v[1] <= v[3] && v[3] <= v[2] && v[2] <= 20, m.Value);
+	}
+
+	[Fact]
+	public void StressTestPlaysLevelAfterLevelThroughTheMap()
+	{
+		Game.Boot(stress: true);
+		Do("run 15");
+		Assert.Equal(new[] { "Level: 1", "Level: 2" }, Engine.Log.Where(l => l.StartsWith("Level: ")));
+		Assert.Contains("Unload: ProgMap", Engine.Log);
+	}
+
+	[Fact]
+	public void AnalyticsReportCountsTheGiveUpOfAPlay()
+	{
+		ToMap();
+		StartLevel(1);
+		Do("click ButtonSetting", "run 1", "click PanelSetting/ButtonHome", "run 1", "click ButtonYes", "run 3", "analysis");
+		Assert.Contains("Level 1 played: 1, win: 0, lose: 0, giveup: 1, rebuy: 0", Engine.Log);
+		Assert.Contains("Level 1 continuedAsk: 0", Engine.Log);
+	}
+
+	[Fact]
+	public void EditorSavesALevelThatLoadsBackEqualAndPlays()
+	{
+		string resources = Engine.ResourcesRoot, root = Path.Combine(m_Dir, "Resources");
+		foreach (string f in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(root, Path.GetRelativePath(resources, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		string file = Path.Combine(root, "level", "3.json");
+		try
+		{
+			Engine.ResourcesRoot = root;
+			Game.Boot(editLevel: 3);
+			Do("run 1", "edit TILE JAM", "touch Cell(4,4)", "edit CELL CELL_INVALID", "touch Cell(0,0)", "edit FISH 2 2", "touch Cell(1,1)",
+				"edit FISH 1 2", "touch Cell(1,1)", "edit WAYOUT 1", "touch Cell(2,2)", "touch Cell(2,2)", "save " + file);
+			string saved = File.ReadAllText(file);
+			LevelInfo li = LevelInfo.LoadFromJson(saved);
+			Assert.Equal((TileType.JAM, CellType.CELL_INVALID, 0), (li.m_TileType[40], li.m_CellType[0], li.m_SaveZoneList.Count));
+			Assert.Equal((1, 1, 1, 2), (li.m_FishLish.Single().row, li.m_FishLish[0].col, li.m_FishLish[0].width, li.m_FishLish[0].height));
+			Assert.Equal(22, li.m_LevelTarget.m_Moves);
+
+			Game.Boot(editLevel: 3);
+			Do("run 1", "save " + file);
+			Assert.Equal(saved, File.ReadAllText(file));
+
+			ToMap(3);
+			StartLevel(3);
+			Assert.Equal(TileType.JAM, CellAt(4, 4).m_Tile.m_Type);
+			Assert.True(CellAt(0, 0).IsInvalid());
+			// Row 5 holds colour 4 at columns 1 and 2; the one at column 4 moves left.
+			Do("drag Cell(5,4) left", "run 3");
+			Assert.Equal(21, GameManager.Instance.MissionMgrInstance.GetMovesLeft());
+		}
+		finally
+		{
+			Engine.ResourcesRoot = resources;
+		}
+	}
+}
