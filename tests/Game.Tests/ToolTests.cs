@@ -10,13 +10,11 @@ using Xunit;
 /// </summary>
 public class ToolTests : Play
 {
-	void CloseGift() => Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
-
 	[Fact]
 	public void PlayTestAutoplaysTheLevelUntilWonAndShowsTheMoves()
 	{
 		Game.Boot(playtest: true);
-		CloseGift();
+		Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
 		StartLevel(1);
 		Do("run 8");
 		Match m = Regex.Match(Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>().text,
