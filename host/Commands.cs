@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -77,9 +78,13 @@ public class Commands
 		return false;
 	}
 
-	/// <summary>The active objects of that name, or whose path ends with that path.</summary>
+	/// <summary>The active objects of that name, or whose path ends with that path; "NAME#N" is the Nth of them.</summary>
 	static IEnumerable<GameObject> Find(string path)
-		=> Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	{
+		int mark = path.LastIndexOf('#');
+		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out int n)) return Find(path.Substring(0, mark)).Skip(n - 1).Take(1);
+		return Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	}
 
 	/// <summary>Presses the screen where the object is for a frame (moving by the world offset while held), then lets go.</summary>
 	bool Touch(string name, Vector3 move)
@@ -127,6 +132,12 @@ public class Commands
 			if (locked.Length > 0) open.Add(locked[0].name + (locked.Length > 1 ? "-" + locked[locked.Length - 1].name : "") + " locked");
 			m_Out.WriteLine("levels: " + string.Join(", ", open));
 		}
+		// The pictures on the map and the board (those in the UI have their names beside them).
+		foreach (FriendAvatar a in Engine.FindAll<FriendAvatar>().Where(a => a.gameObject.activeInHierarchy && a.GetComponent<SpriteRenderer>() != null))
+		{
+			string id = (string)typeof(FriendAvatar).GetField("m_FacebookID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a);
+			if (id != null) m_Out.WriteLine("  " + Engine.PathOf(a.gameObject) + ": picture of " + FriendName(id));
+		}
 		Board board = gm != null ? gm.BoardInstance : null;
 		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
 		{
@@ -138,6 +149,13 @@ public class Commands
 				m_Out.WriteLine("  " + string.Join(" ", cells));
 			}
 		}
+	}
+
+	static string FriendName(string id)
+	{
+		ProfileManager pm = ProfileManager.Instance;
+		for (int i = 0; pm != null && i < pm.GetFriendCount(); i++) if (pm.GetFriendByIndex(i).id == id) return pm.GetFriendByIndex(i).name;
+		return id;
 	}
 
 	/// <summary>Two letters a cell: see the README's tile codes.</summary>

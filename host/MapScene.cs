@@ -80,6 +80,7 @@ public static class MapScene
 
 		Make.Button(t, "ButtonSetting", map, "OnSetting");
 		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon");
+		Make.Text(map.m_NotifIconMessage.transform, "Text", "new message");
 		map.m_NotifIcon = Make.Image(Make.Button(t, "ButtonDailyQuest", map, "OnDailyQuest").transform, "NotifIcon");
 		Make.Button(t, "ButtonDailyGift", map, "OnDailyGift");
 		Make.Button(t, "ButtonAchievements", map, "OnAchievements");

@@ -42,7 +42,9 @@ public static class Popups
 		UIPanelSetting s = Make.Popup<UIPanelSetting>(canvas, "PanelSetting");
 		Transform t = s.transform;
 		s.m_FacebookLoginButton = Make.Button(t, "ButtonLogin", s, "OnFacebookLogin").gameObject;
+		Make.Text(s.m_FacebookLoginButton.transform, "Text", "Connect");
 		s.m_FacebookLogoutButton = Make.Button(t, "ButtonLogout", s, "OnFacebookLogout").gameObject;
+		Make.Text(s.m_FacebookLogoutButton.transform, "Text", "Log out");
 		s.m_SoundImage = Make.Button(t, "ButtonSound", s, "OnSound").GetComponent<Image>();
 		s.m_MusicImage = Make.Button(t, "ButtonMusic", s, "OnMusic").GetComponent<Image>();
 		s.m_SoundSprite = Make.Sprites(2);
@@ -107,6 +109,7 @@ public static class Popups
 			f.m_FriendAvatar = Avatar(f.transform);
 			f.m_NameText = Make.Text(f.transform, "Name");
 			f.m_Icon = Make.Image(f.transform, "Check");
+			Make.Text(f.m_Icon.transform, "Text", "checked");
 			return f.gameObject;
 		});
 		ask.m_PanelIngame = Make.Ui("PanelIngame", t);
@@ -116,7 +119,7 @@ public static class Popups
 		ask.m_CheckIngame = Make.Image(Make.Button(t, "ButtonIngame", ask, "OnIngameFriends").transform, "Check");
 		ask.m_CheckInviteAble = Make.Image(Make.Button(t, "ButtonAll", ask, "OnAllFriends").transform, "Check");
 		ask.m_Title = Make.Style(t, "Title");
-		ask.m_ButtonText = Make.Style(Make.Button(t, "ButtonAsk", ask, "OnAsk").transform, "StyleText");
+		ask.m_ButtonText = Make.Style(Make.Button(t, "ButtonAsk", ask, "OnAsk", Of(ask), "Hide").transform, "StyleText");
 		Make.Close(ask.gameObject, panel: ask);
 		return Of(ask);
 	}

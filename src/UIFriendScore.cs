@@ -65,13 +65,14 @@ public class UIFriendScore : MonoBehaviour
 
 	/// <summary>
 	/// Uses a random avatar and the name at the same index, so m_VirtualFriendName must be at least
-	/// as long as m_VirtualFriendAvatars. m_FacebookID is left as it was.
+	/// as long as m_VirtualFriendAvatars. m_FacebookID is cleared, so a tap sends no life.
 	/// </summary>
 	public void SetVirtualFriend(int rank, int score, bool isMe)
 	{
 		int randomAvatarIndex = Random.Range(0, m_VirtualFriendAvatars.Length);
 
 
+		m_FacebookID = null;
 		m_Rank = rank;
 		m_Score = score;
 		m_IsMe = isMe;

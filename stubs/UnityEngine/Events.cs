@@ -58,7 +58,8 @@ namespace UnityEngine.Events
 		public void Invoke()
 		{
 			InvokePersistent();
-			foreach (UnityAction a in m_Listeners.ToArray()) a();
+			// As Unity does, a listener on a destroyed object is skipped.
+			foreach (UnityAction a in m_Listeners.ToArray()) if (!(a.Target is Object o) || o) a();
 		}
 	}
 }
