@@ -58,8 +58,9 @@ namespace UnityEngine.Events
 		public void Invoke()
 		{
 			InvokePersistent();
-			// As Unity does, a listener on a destroyed object is skipped.
-			foreach (UnityAction a in m_Listeners.ToArray()) if (!(a.Target is Object o) || o) a();
+			// As Unity does, a listener whose object was destroyed is skipped.
+			foreach (UnityAction a in m_Listeners.ToArray())
+				if (!(a.Target is Object o) || o) a();
 		}
 	}
 }
