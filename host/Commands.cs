@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The host's commands, one a line: run SECONDS, click NAME, touch NAME, drag NAME DIRECTION,
-/// key KEY, show, prefs. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
+/// key KEY, show, prefs; the tools' analysis [FILE], and in the level editor edit ACTION [VALUE [VALUE]]
+/// and save FILE. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
 /// </summary>
 public class Commands
 {
@@ -67,6 +69,31 @@ public class Commands
 			case "prefs":
 				foreach (var kv in Engine.Prefs) m_Out.WriteLine(kv.Key + " = " + kv.Value);
 				return true;
+			case "analysis":
+				string csv = name != "" ? name : Environment.GetEnvironmentVariable("VELSAZO_ANALYTICS") ?? "analytics.csv";
+				if (!File.Exists(csv)) return Fail("No file " + csv);
+				UIAnalysis analysis = new GameObject("UIAnalysis").AddComponent<UIAnalysis>();
+				analysis.csvFile = new TextAsset(File.ReadAllText(csv));
+				analysis.OnAnalysis();
+				UnityEngine.Object.Destroy(analysis.gameObject);
+				return true;
+			case "edit":
+			case "save":
+				LevelEditor editor = Engine.FindAll<LevelEditor>().FirstOrDefault();
+				if (editor == null) return Fail("No level editor: start with --editor LEVEL");
+				if (words[0] == "save")
+				{
+					if (name == "") return Fail("save FILE");
+					editor.Save(name);
+					return true;
+				}
+				if (!Enum.TryParse(name, out editor.m_Action)) return Fail("Unknown editor action " + name);
+				// The first value of TILE, CELL and UPPER_TILE is a name or number of its type.
+				Type kind = editor.m_Action == EditorAction.TILE ? typeof(TileType) : editor.m_Action == EditorAction.CELL ? typeof(CellType)
+					: editor.m_Action == EditorAction.UPPER_TILE ? typeof(UpperTileType) : null;
+				editor.m_Value1 = words.Length < 3 ? 0 : kind == null ? int.Parse(words[2]) : Convert.ToInt32(Enum.Parse(kind, words[2]));
+				editor.m_Value2 = words.Length < 4 ? 0 : int.Parse(words[3]);
+				return true;
 		}
 		return Fail("Unknown command: " + line.Trim());
 	}
@@ -77,9 +104,13 @@ public class Commands
 		return false;
 	}
 
-	/// <summary>The active objects of that name, or whose path ends with that path.</summary>
+	/// <summary>The active objects of that name, or whose path ends with that path; "NAME#N" is the Nth of them.</summary>
 	static IEnumerable<GameObject> Find(string path)
-		=> Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	{
+		int mark = path.LastIndexOf('#');
+		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out int n)) return Find(path.Substring(0, mark)).Skip(n - 1).Take(1);
+		return Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	}
 
 	/// <summary>Presses the screen where the object is for a frame (moving by the world offset while held), then lets go.</summary>
 	bool Touch(string name, Vector3 move)
@@ -142,6 +173,12 @@ public class Commands
 		SpineTextureManager textures = SpineTextureManager.Instance;
 		if (sound != null) m_Out.WriteLine("music: " + string.Join(", ", new[] { sound.m_ProgmapBG, sound.m_PlaySceneBG }.Where(a => a.isPlaying && a.volume > 0).Select(a => a.name)));
 		if (textures != null) m_Out.WriteLine("textures: " + string.Join(", ", textures.m_ProgMapMatList.Concat(textures.m_IngameMatList).Where(m => m.mainTexture != null).Select(m => m.name)));
+		// The pictures on the map and the board (those in the UI have their names beside them).
+		foreach (FriendAvatar a in Engine.FindAll<FriendAvatar>().Where(a => a.gameObject.activeInHierarchy && a.GetComponent<SpriteRenderer>() != null))
+		{
+			string id = (string)typeof(FriendAvatar).GetField("m_FacebookID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a);
+			if (id != null) m_Out.WriteLine("  " + Engine.PathOf(a.gameObject) + ": picture of " + FriendName(id));
+		}
 		GameManager gm = GameManager.Instance;
 		Board board = gm != null ? gm.BoardInstance : null;
 		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
@@ -169,6 +206,13 @@ public class Commands
 			if (state.IsName(n.ToString()) || state.IsName("0-" + n)) return "won " + n + " stars";
 		}
 		return "";
+	}
+
+	static string FriendName(string id)
+	{
+		ProfileManager pm = ProfileManager.Instance;
+		for (int i = 0; pm != null && i < pm.GetFriendCount(); i++) if (pm.GetFriendByIndex(i).id == id) return pm.GetFriendByIndex(i).name;
+		return id;
 	}
 
 	/// <summary>Two letters a cell: see the README's tile codes.</summary>
