@@ -432,6 +432,10 @@ public class UIProgMap : MonoBehaviour {
 	public void OnFreeStuff() {
 		SoundManager.Instance.PlayButtonClick ();
 		m_PanelFreeStuff.Show ();
+
+		// test
+		VelsazoLib.Instance.PushNotification (0, "Juicy Candy Blast", "Alice need your help: (Let's get back to candyland!!", 5);
+		GameManager.Instance.TestPush ();
 	}
 
 	public void OnDestroy() {

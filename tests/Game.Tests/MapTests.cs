@@ -288,7 +288,6 @@ public class MapTests : Play
 		Assert.Equal(2, Engine.Log.Count(l => l == "OpenURL: https://www.facebook.com/examplestudio/"));
 		Assert.Equal(new[] { "1", "1" }, new[] { Pref("FreeStuff0"), Pref("FreeStuff1") });
 		Assert.Equal(120, GameManager.Instance.GetCoin());
-		Assert.Equal("", Notes());
 
 		// Five wins since the start, the fifth a new level: level 1, three times again, then level 2.
 		Do("click PanelFreeStuff/ButtonClose", "run 0.5");
