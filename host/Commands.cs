@@ -109,8 +109,8 @@ public class Commands
 		m_Out.WriteLine("popups: " + string.Join(", ", Engine.FindAll<UIPopup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.name).Concat(tutorials)));
 		foreach (Text t in Engine.FindAll<Text>())
 		{
-			// A level's number is part of the map's levels line below.
-			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text) || t.GetComponent<ChesireLabel>() != null) continue;
+			// A level's number is part of the map's levels line below; a Cheshire cat's turns left show.
+			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text) || t.GetComponent<ChesireLabel>() != null && t.transform.parent.GetComponent<Tile>() == null) continue;
 			bool styled = t.transform.parent != null && t.transform.parent.GetComponent<StyleText>() != null;
 			if (styled && t.name == "TextShadow") continue;
 			m_Out.WriteLine("  " + Engine.PathOf(styled ? t.transform.parent.gameObject : t.gameObject) + ": " + t.text);

@@ -49,6 +49,7 @@ public static class PlayScene
 		mission.m_PanelResult = result;
 		mission.m_ScoreText = Make.Text(ui.transform.Find("ScoreBar"), "Score");
 		mission.m_MovesText = Make.Text(ui.transform, "Moves");
+		mission.m_BossBar = ui.transform.Find("Boss/BossBar").GetComponent<UIBossBar>();
 		Modes(mission);
 	}
 
@@ -79,6 +80,11 @@ public static class PlayScene
 		Transform boss = Make.Ui("Boss", t, false).transform;
 		Make.Text(boss, "GreenLeft");
 		Make.Text(boss, "RedLeft");
+		UIBossBar bar = Make.Ui<UIBossBar>("BossBar", boss);
+		bar.m_Green = Make.Rect("Green", bar.transform);
+		bar.m_Red = Make.Rect("Red", bar.transform);
+		bar.m_Delta = 0.002f;
+		bar.m_Bound = 0.02f;
 		GameObject chicken = Make.Animator(Make.Ui("Order", Make.Ui("ChickenOrder", t, false).transform)).gameObject;
 		Make.Text(Make.Ui("Foo", chicken.transform).transform, "Text");
 		GameObject dish = Make.Animator(Make.Ui("CookieDish", t, false)).gameObject;
@@ -204,6 +210,9 @@ public static class PlayScene
 	{
 		Queen queen = Make.Add<Queen>(Prefabs.Spine("Queen"));
 		queen.transform.SetParent(parent, false);
+		queen.m_Magic = Prefabs.Effect("Magic");
+		queen.m_Magic.transform.SetParent(queen.transform, false);
+		queen.m_Magic.SetActive(false);
 		return queen;
 	}
 }

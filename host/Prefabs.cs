@@ -31,7 +31,13 @@ public static class Prefabs
 		Engine.RegisterPrefab("Prefab/FxGroundIce", () => Effect("FxGroundIce"));
 		Engine.RegisterPrefab("Prefab/FxCookie", () => Effect("FxCookie"));
 		Engine.RegisterPrefab("Prefab/Spider", () => Spider("Spider", null).gameObject);
-		Engine.RegisterPrefab("Prefab/Fish", () => Sprite<Fish>("Fish").gameObject);
+		Engine.RegisterPrefab("Prefab/Fish", () =>
+		{
+			Fish fish = Sprite<Fish>("Fish");
+			fish.m_Image = fish.GetComponent<SpriteRenderer>();
+			fish.m_SpriteList = Make.Sprites(4);
+			return fish.gameObject;
+		});
 		Engine.RegisterPrefab("Prefab/Convayor", () => Sprite<Convayor>("Convayor").gameObject);
 		Engine.RegisterPrefab("Prefab/SaveZone", () =>
 		{

@@ -20,7 +20,11 @@ public partial class Board : MonoBehaviour
         m_bSpiderHit = false;
         m_MoveScore = 0;
         IsJamExploded = false;
-        GameManager.Instance.MissionMgrInstance.OnTileMoved();
+        // The queen's swap is her turn, not one of the player's moves.
+        if(!m_BossMoving)
+        {
+            GameManager.Instance.MissionMgrInstance.OnTileMoved();
+        }
         m_CanMove = false;
 
         m_MoveCellA = cell1;
@@ -163,6 +167,13 @@ public partial class Board : MonoBehaviour
         {
             yield return StartCoroutine(ShuffleBoard());
             yield return StartCoroutine(MatchEndFill());
+        }
+
+        // In the boss mode the queen answers each of the player's moves while the mission is open.
+        MissionManager mission = GameManager.Instance.MissionMgrInstance;
+        if(mission.IsBossMode() && !m_BossMoving && mission.IsMovesLeft() && !mission.IsMissionComplete())
+        {
+            yield return StartCoroutine(BossMove());
         }
 
         // Input is re-enabled only after every post-move step has finished.

@@ -106,9 +106,11 @@ public class BossMode : MonoBehaviour
 
     void RefreshText()
     {
+        m_GreenLeftText.text = m_GreenLeft.ToString();
+        m_RedLeftText.text = m_RedLeft.ToString();
         if (m_TextOrderLeft != null)
         {
-            // Shows friends still to free, not the green or red jelly counts.
+            // Shows friends still to free.
             m_TextOrderLeft.SetText((m_Target - m_Cracked).ToString());
             m_TextOrderLeft.GetComponent<Animator>().SetTrigger("Hightlight");
         }

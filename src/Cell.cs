@@ -78,9 +78,11 @@ public class Cell : MonoBehaviour
 			case CellType.CELL_GREEN_JELLY:
 				SetCell(CellType.CELL_NORMAL);
 				board.StartCoroutine(board.SpawnRandomJelly(pos));
+				GameManager.Instance.MissionMgrInstance.OnJellyRemoved(false);
 				break;
 			case CellType.CELL_RED_JELLY:
 				SetCell(CellType.CELL_NORMAL);
+				GameManager.Instance.MissionMgrInstance.OnJellyRemoved(true);
 				break;
 			case CellType.CELL_NUTELLA:
 				SetCell(CellType.CELL_NORMAL);

@@ -15,6 +15,8 @@ public class MissionManager : MonoBehaviour {
 	public BossMode m_BossMode;
 	public ChickenMode m_ChickenMode;
 	public CheshireMode m_CheshireMode;
+	/// <summary>The boss mode's bar between the green and the red jelly left.</summary>
+	public UIBossBar m_BossBar;
 
 	/// <summary>The result panel: a UIPopup with UIPanelResult.</summary>
 	public UIPopup m_PanelResult;
@@ -73,6 +75,12 @@ public class MissionManager : MonoBehaviour {
 		case LevelTargetType.BOSS:
 			m_BossMode.Enable ();
 			m_BossMode.SetTarget (CountTiles (li, TileType.FAIRY));
+			for (int i = 0; i < li.m_CellType.Count; i++) {
+				if (li.m_CellType [i] == CellType.CELL_GREEN_JELLY)
+					m_BossMode.AddGreenJelly ();
+				else if (li.m_CellType [i] == CellType.CELL_RED_JELLY)
+					m_BossMode.AddRedJelly ();
+			}
 			break;
 		case LevelTargetType.CHICKEN_RUN:
 			// ChickenMode finds its UI in Start, which its Enable would need first.
@@ -315,6 +323,17 @@ public class MissionManager : MonoBehaviour {
 	public void GetCurrentDemand(ref List<int> demand, ref List<int> value) {
 		if (m_Mode == LevelTargetType.ORDER)
 			m_GuestMode.GetCurrentDemand (ref demand, ref value);
+	}
+
+	/// <summary>A cell's green or red jelly was cleared: the boss mode counts it and its bar moves.</summary>
+	public void OnJellyRemoved(bool red) {
+		if (m_Mode != LevelTargetType.BOSS)
+			return;
+		if (red)
+			m_BossMode.OnRedRemoved ();
+		else
+			m_BossMode.OnGreenRemoved ();
+		m_BossBar.SetScore (m_BossMode.GetGreenLeft (), m_BossMode.GetRedLeft ());
 	}
 
 	public void HandleFishFree(Fish f) {

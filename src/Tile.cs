@@ -504,7 +504,12 @@ public class Tile : MonoBehaviour
 			yield break;
 		EndFlight();
 		if (cheshireMode)
-			FindObjectOfType<CheshireMode>().OnTileEarn(EarnType(), EarnColor());
+		{
+			// The Cheshire mode may have ended (and gone inactive) during the flight.
+			CheshireMode cheshire = FindObjectOfType<CheshireMode>();
+			if (cheshire)
+				cheshire.OnTileEarn(EarnType(), EarnColor());
+		}
 		else if (orderID >= 0)
 			FindObjectOfType<GuestMode>().OnTileEarn(EarnType(), EarnColor(), orderID);
 		SimplePool.Despawn(gameObject);
