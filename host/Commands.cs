@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The host's commands, one a line: run SECONDS, click NAME, touch NAME, drag NAME DIRECTION,
-/// key KEY, show, prefs. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
+/// key KEY, show, prefs; the tools' analysis [FILE], and in the level editor edit ACTION [VALUE [VALUE]]
+/// and save FILE. NAME is an object's name or the end of its path ("PanelLevelInfo/ButtonPlay").
 /// </summary>
 public class Commands
 {
@@ -67,6 +69,31 @@ public class Commands
 			case "prefs":
 				foreach (var kv in Engine.Prefs) m_Out.WriteLine(kv.Key + " = " + kv.Value);
 				return true;
+			case "analysis":
+				string csv = name != "" ? name : Environment.GetEnvironmentVariable("VELSAZO_ANALYTICS") ?? "analytics.csv";
+				if (!File.Exists(csv)) return Fail("No file " + csv);
+				UIAnalysis analysis = new GameObject("UIAnalysis").AddComponent<UIAnalysis>();
+				analysis.csvFile = new TextAsset(File.ReadAllText(csv));
+				analysis.OnAnalysis();
+				UnityEngine.Object.Destroy(analysis.gameObject);
+				return true;
+			case "edit":
+			case "save":
+				LevelEditor editor = Engine.FindAll<LevelEditor>().FirstOrDefault();
+				if (editor == null) return Fail("No level editor: start with --editor LEVEL");
+				if (words[0] == "save")
+				{
+					if (name == "") return Fail("save FILE");
+					editor.Save(name);
+					return true;
+				}
+				if (!Enum.TryParse(name, out editor.m_Action)) return Fail("Unknown editor action " + name);
+				// The first value of TILE, CELL and UPPER_TILE is a name or number of its type.
+				Type kind = editor.m_Action == EditorAction.TILE ? typeof(TileType) : editor.m_Action == EditorAction.CELL ? typeof(CellType)
+					: editor.m_Action == EditorAction.UPPER_TILE ? typeof(UpperTileType) : null;
+				editor.m_Value1 = words.Length < 3 ? 0 : kind == null ? int.Parse(words[2]) : Convert.ToInt32(Enum.Parse(kind, words[2]));
+				editor.m_Value2 = words.Length < 4 ? 0 : int.Parse(words[3]);
+				return true;
 		}
 		return Fail("Unknown command: " + line.Trim());
 	}
@@ -77,9 +104,13 @@ public class Commands
 		return false;
 	}
 
-	/// <summary>The active objects of that name, or whose path ends with that path.</summary>
+	/// <summary>The active objects of that name, or whose path ends with that path; "NAME#N" is the Nth of them.</summary>
 	static IEnumerable<GameObject> Find(string path)
-		=> Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	{
+		int mark = path.LastIndexOf('#');
+		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out int n)) return Find(path.Substring(0, mark)).Skip(n - 1).Take(1);
+		return Engine.Objects.Where(go => go.activeInHierarchy && (go.name == path || Engine.PathOf(go).EndsWith("/" + path)));
+	}
 
 	/// <summary>Presses the screen where the object is for a frame (moving by the world offset while held), then lets go.</summary>
 	bool Touch(string name, Vector3 move)
@@ -109,24 +140,46 @@ public class Commands
 		m_Out.WriteLine("popups: " + string.Join(", ", Engine.FindAll<UIPopup>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.name).Concat(tutorials)));
 		foreach (Text t in Engine.FindAll<Text>())
 		{
-			// A level's number is part of the map's levels line below.
-			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text) || t.GetComponent<ChesireLabel>() != null) continue;
+			// A level's number is part of the map's levels line below; a Cheshire cat's turns left show.
+			if (!t.isActiveAndEnabled || string.IsNullOrEmpty(t.text) || t.GetComponent<ChesireLabel>() != null && t.transform.parent.GetComponent<Tile>() == null) continue;
 			bool styled = t.transform.parent != null && t.transform.parent.GetComponent<StyleText>() != null;
 			if (styled && t.name == "TextShadow") continue;
 			m_Out.WriteLine("  " + Engine.PathOf(styled ? t.transform.parent.gameObject : t.gameObject) + ": " + t.text);
 		}
-		GameManager gm = GameManager.Instance;
+		foreach (MyImageLoader picture in Engine.FindAll<MyImageLoader>())
+			if (picture.isActiveAndEnabled && picture.GetComponent<Image>() != null) m_Out.WriteLine("  " + Engine.PathOf(picture.gameObject) + ": picture " + picture.m_Path);
+		foreach (UILoadingBar bar in Engine.FindAll<UILoadingBar>())
+			if (bar.isActiveAndEnabled) m_Out.WriteLine("  " + Engine.PathOf(bar.gameObject) + ": " + Mathf.RoundToInt((bar.m_ProgressImage.anchoredPosition.x - bar.m_StartPos) * 100 / (bar.m_EndPos - bar.m_StartPos)) + "%");
+		foreach (UIPanelSetting s in Engine.FindAll<UIPanelSetting>())
+			if (s.isActiveAndEnabled) m_Out.WriteLine("settings: sound " + OnOff(s.m_SoundImage.sprite == s.m_SoundSprite[1]) + ", music " + OnOff(s.m_MusicImage.sprite == s.m_MusicSprite[1])
+				+ ", notifications " + OnOff(s.m_PushCheckIcon.activeSelf) + ", " + (s.m_FacebookLogoutButton.activeSelf ? "logged in" : "logged out"));
 		List<LevelButton> levels = Engine.FindAll<LevelButton>().OrderBy(b => b.m_LevelNumber).ToList();
-		if (gm != null && levels.Count > 0)
+		if (levels.Count > 0)
 		{
-			bool isEvent = levels[0].m_IsEvent;
-			int current = isEvent ? gm.GetCurrentLevelEvent() : gm.GetCurrentLevel();
-			List<string> open = levels.Where(b => b.m_LevelNumber <= current).Select(b => b.name + " " + (b.m_LevelNumber == current ? "current"
-				: "won " + (isEvent ? gm.GetLevelResultEvent(b.m_LevelNumber) : gm.GetLevelResult(b.m_LevelNumber)) + " stars")).ToList();
-			LevelButton[] locked = levels.Where(b => b.m_LevelNumber > current).ToArray();
-			if (locked.Length > 0) open.Add(locked[0].name + (locked.Length > 1 ? "-" + locked[locked.Length - 1].name : "") + " locked");
-			m_Out.WriteLine("levels: " + string.Join(", ", open));
+			// Runs of buttons that look alike.
+			List<string> looks = new List<string>();
+			for (int i = 0, j; i < levels.Count; i = j + 1)
+			{
+				string look = Look(levels[i]);
+				for (j = i; j + 1 < levels.Count && Look(levels[j + 1]) == look; j++) { }
+				looks.Add(levels[i].name + (j > i ? "-" + levels[j].name : "") + " " + look);
+			}
+			m_Out.WriteLine("levels: " + string.Join(", ", looks));
+			PlayerAvatar avatar = Engine.FindAll<PlayerAvatar>().First();
+			m_Out.WriteLine("avatar: at " + levels.OrderBy(b => (b.transform.position - avatar.transform.position).magnitude).First().name);
+			m_Out.WriteLine("clouds over: " + string.Join(", ", Engine.Objects.Where(go => go.name == "Cloud" && go.activeInHierarchy).Select(go => go.transform.parent.name)));
 		}
+		SoundManager sound = SoundManager.Instance;
+		SpineTextureManager textures = SpineTextureManager.Instance;
+		if (sound != null) m_Out.WriteLine("music: " + string.Join(", ", new[] { sound.m_ProgmapBG, sound.m_PlaySceneBG }.Where(a => a.isPlaying && a.volume > 0).Select(a => a.name)));
+		if (textures != null) m_Out.WriteLine("textures: " + string.Join(", ", textures.m_ProgMapMatList.Concat(textures.m_IngameMatList).Where(m => m.mainTexture != null).Select(m => m.name)));
+		// The pictures on the map and the board (those in the UI have their names beside them).
+		foreach (FriendAvatar a in Engine.FindAll<FriendAvatar>().Where(a => a.gameObject.activeInHierarchy && a.GetComponent<SpriteRenderer>() != null))
+		{
+			string id = (string)typeof(FriendAvatar).GetField("m_FacebookID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a);
+			if (id != null) m_Out.WriteLine("  " + Engine.PathOf(a.gameObject) + ": picture of " + FriendName(id));
+		}
+		GameManager gm = GameManager.Instance;
 		Board board = gm != null ? gm.BoardInstance : null;
 		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
 		{
@@ -138,6 +191,28 @@ public class Commands
 				m_Out.WriteLine("  " + string.Join(" ", cells));
 			}
 		}
+	}
+
+	static string OnOff(bool on) => on ? "on" : "off";
+
+	/// <summary>A level button's look, from its animator state: "lock", "unlock" or "NIdle" (current), "N" or "0-N" (won with N stars).</summary>
+	static string Look(LevelButton b)
+	{
+		AnimatorStateInfo state = b.m_Animator.GetCurrentAnimatorStateInfo(0);
+		if (state.IsName("lock")) return "locked";
+		for (int n = 0; n <= 3; n++)
+		{
+			if (state.IsName("unlock") || state.IsName(n + "Idle")) return "current";
+			if (state.IsName(n.ToString()) || state.IsName("0-" + n)) return "won " + n + " stars";
+		}
+		return "";
+	}
+
+	static string FriendName(string id)
+	{
+		ProfileManager pm = ProfileManager.Instance;
+		for (int i = 0; pm != null && i < pm.GetFriendCount(); i++) if (pm.GetFriendByIndex(i).id == id) return pm.GetFriendByIndex(i).name;
+		return id;
 	}
 
 	/// <summary>Two letters a cell: see the README's tile codes.</summary>

@@ -4,11 +4,12 @@ using UnityEngine.UI;
 /// <summary>
 /// "PlayScene": the in-game UI (created first: the mode scripts find its parts in their Awake),
 /// the board with its prefabs, the mission manager and the six mode objects, closed until their
-/// level's mode enables one.
+/// level's mode enables one. The level editor's "PlayScene" has its board in editor mode, with the
+/// LevelEditor beside it.
 /// </summary>
 public static class PlayScene
 {
-	public static void Build()
+	public static void Build(bool editor)
 	{
 		Transform canvas = Make.Canvas();
 		UIIngame ui = Make.Ui<UIIngame>("UIIngame", canvas);
@@ -32,6 +33,8 @@ public static class PlayScene
 		UIPopup result = Result(canvas, invite);
 
 		Board board = Make.Go<Board>("Board");
+		board.m_EditorMode = editor;
+		if (editor) Make.Add<LevelEditor>(board.gameObject);
 		Make.Animator(Make.Go("Scrambler", board.transform, active: false), new Engine.State("Scramble"), new Engine.State("ScrambleEnd", 0.5f, "End"));
 		board.m_CellPrefab = Prefabs.Cell();
 		board.m_TilePrefab = Prefabs.Tile();
@@ -49,6 +52,7 @@ public static class PlayScene
 		mission.m_PanelResult = result;
 		mission.m_ScoreText = Make.Text(ui.transform.Find("ScoreBar"), "Score");
 		mission.m_MovesText = Make.Text(ui.transform, "Moves");
+		mission.m_BossBar = ui.transform.Find("Boss/BossBar").GetComponent<UIBossBar>();
 		Modes(mission);
 	}
 
@@ -79,6 +83,11 @@ public static class PlayScene
 		Transform boss = Make.Ui("Boss", t, false).transform;
 		Make.Text(boss, "GreenLeft");
 		Make.Text(boss, "RedLeft");
+		UIBossBar bar = Make.Ui<UIBossBar>("BossBar", boss);
+		bar.m_Green = Make.Rect("Green", bar.transform);
+		bar.m_Red = Make.Rect("Red", bar.transform);
+		bar.m_Delta = 0.002f;
+		bar.m_Bound = 0.02f;
 		GameObject chicken = Make.Animator(Make.Ui("Order", Make.Ui("ChickenOrder", t, false).transform)).gameObject;
 		Make.Text(Make.Ui("Foo", chicken.transform).transform, "Text");
 		GameObject dish = Make.Animator(Make.Ui("CookieDish", t, false)).gameObject;
@@ -204,6 +213,9 @@ public static class PlayScene
 	{
 		Queen queen = Make.Add<Queen>(Prefabs.Spine("Queen"));
 		queen.transform.SetParent(parent, false);
+		queen.m_Magic = Prefabs.Effect("Magic");
+		queen.m_Magic.transform.SetParent(queen.transform, false);
+		queen.m_Magic.SetActive(false);
 		return queen;
 	}
 }

@@ -69,7 +69,9 @@ public class UIIngame : MonoBehaviour {
 				GameManager.Instance.BoardInstance.OnBoosterSelecte (id);
 				m_Boosters [id - 1].OnSelect ();
 			} else {
-				// With none of this booster left, the buy popup opens for this id instead.
+				// With none of this booster left, the board drops any booster selected before and
+				// the buy popup opens for this id instead.
+				GameManager.Instance.BoardInstance.ClearBoostSelect ();
 				m_UIBuyBooster.Show ();
 				m_UIBuyBooster.GetComponent<UIPanelBooster> ().SetBoostID (0, id);
 			}
@@ -130,7 +132,7 @@ public class UIIngame : MonoBehaviour {
 			m_Tutorial.ShowTutorial (21);
 		} else if (GameManager.Instance.BoardInstance.CurrentLevel == 4 && !Refrigerator.Instance.IsEvent) {
 			m_Tutorial.ShowTutorial (41);
-		} else if (GameManager.Instance.BoardInstance.CurrentLevel == GlobalConfig.LEVEL_UNLOCK_BOOST && !GameManager.Instance.IsBoostUnlockedTutorial ()) {
+		} else if (GameManager.Instance.BoardInstance.CurrentLevel == GlobalConfig.LEVEL_UNLOCK_BOOST && !Refrigerator.Instance.IsEvent && !GameManager.Instance.IsBoostUnlockedTutorial ()) {
 			m_Tutorial.ShowTutorial (71);
 			GameManager.Instance.UnLockBoostTutorial ();
 		} else if (GameManager.Instance.BoardInstance.CurrentLevel == 21 && !Refrigerator.Instance.IsEvent) {
