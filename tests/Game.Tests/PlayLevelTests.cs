@@ -105,10 +105,11 @@ public class PlayLevelTests : Play
 	{
 		ToMap();
 		StartLevel(1);
-		Arrange();
-		Do("drag Cell(7,8) down");
+		// A move restarts the idle time; a second spare move keeps the board from being shuffled.
+		Arrange("", "", "", "", "", "", "", ".. .. c5 .. .. .. .. .. c5", "c5 c5 .. .. .. .. c5 c5");
+		Do("drag Cell(7,2) down");
 		Settle();
-		// A move restarts the idle time. The only move is the spare one: the hint nudges its candies.
+		// The only move is now the spare one: the hint nudges its two candies towards each other.
 		Arrange();
 		Animator up = CellAt(8, 8).m_Tile.GetComponent<Animator>(), down = CellAt(7, 8).m_Tile.GetComponent<Animator>();
 		up.SetBool("MissUp", false);
