@@ -569,7 +569,7 @@ public partial class Board : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unlike ExplodeWrapped, this includes the centre cell and does not check IsExplodeInCombo.
+	/// Unlike ExplodeWrapped, this includes the centre cell.
 	/// </summary>
 	private void ExplodeCellSecondTime(Cell cell)
 	{
@@ -579,7 +579,7 @@ public partial class Board : MonoBehaviour {
 			for(int j = -1; j < 2; j++)
 			{
 				BoardPosition pCheck = BoardPosition.GetBoardPosition(p.row + i, p.col + j);
-				if(IsBoardPositionValid(pCheck) && m_CellMat[pCheck.row, pCheck.col].m_Tile)
+				if(IsBoardPositionValid(pCheck) && m_CellMat[pCheck.row, pCheck.col].m_Tile && m_CellMat[pCheck.row, pCheck.col].m_Tile.IsExplodeInCombo())
 				{
 					m_CellMat[pCheck.row, pCheck.col].m_Tile.StartExplode(false, Vector3.zero, true);
 				}

@@ -141,12 +141,13 @@ public class Tile : MonoBehaviour
 	public bool IsGiftBox() { return m_Type == TileType.GIFT_BOX; }
 
 	/// <summary>
-	/// Fixed pieces stay where they are: they neither fall nor swap.
+	/// Fixed pieces stay where they are: they neither fall nor swap. A chicken falls and swaps as a
+	/// friend does, down to the path that leads to its target.
 	/// </summary>
 	public bool IsMoveable()
 	{
 		return !(IsIceCube() || IsJam() || IsCreamCake() || IsNutella() || IsCandyBag() || IsSpider()
-			|| IsJellySplash() || IsChicken() || IsChickenTarget() || IsGiftBox());
+			|| IsJellySplash() || IsChickenTarget() || IsGiftBox());
 	}
 
 	/// <summary>

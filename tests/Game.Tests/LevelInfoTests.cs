@@ -37,7 +37,7 @@ public class LevelInfoTests : Fresh
 	[InlineData("19", "9x9 ORDER, 28 moves, need 0,1,2,3 of 10,10,10,10, fish 0, cookies 0, stars 2800,7000,11200", "CELL_NORMAL 81", "RANDOM 70, ICE_CUBE1/1 2, ICE_CUBE2/2 2, JAM 6, SPIDER 1", "", "spawners 9")]
 	[InlineData("20", "9x9 ICE_CREAM, 28 moves, need  of , fish 2, cookies 0, stars 2800,7000,11200", "CELL_NORMAL 74, CELL_ICE 7", "RANDOM 81", "", "fish 2, spawners 9")]
 	[InlineData("21", "9x9 ORDER, 24 moves, need 4,5 of 14,14, fish 0, cookies 0, stars 2400,6000,9600", "CELL_NORMAL 81", "RANDOM 81", "WIRE_LOCK 4", "spawners 9")]
-	[InlineData("ev_1", "9x9 CHICKEN_RUN, 15 moves, need  of , fish 0, cookies 0, stars 1500,3750,6000", "CELL_NORMAL 76, CELL_CHICKEN_PATH 5", "RANDOM 78, CHICKEN 2, CHICKEN_TARGET 1", "", "spawners 9, conveyors 12")]
+	[InlineData("ev_1", "9x9 CHICKEN_RUN, 20 moves, need  of , fish 0, cookies 0, stars 2000,5000,8000", "CELL_NORMAL 55, CELL_CHICKEN_PATH 26", "RANDOM 78, CHICKEN 2, CHICKEN_TARGET 1", "", "spawners 9")]
 	[InlineData("99", "9x9 ORDER, 20 moves, need  of , fish 0, cookies 0, stars 2000,5000,8000", "", "", "", "")]
 	public void LevelFileLoadsWhatItHolds(string file, string target, string cells, string tiles, string upper, string pieces)
 	{

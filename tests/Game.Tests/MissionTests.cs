@@ -128,17 +128,32 @@ public class MissionTests : Play
 	}
 
 	[Fact]
-	public void ChickensRunHomeOnTheEventLevelAndItIsWon()
+	public void ChickensFallAsTheWayClearsRunThePathHomeAndTheLevelIsWon()
 	{
 		Enter(1, true);
 		Assert.Contains("ChickenOrder/Order/Foo/Text: 2", Show());
-		// Path cells on the belt that the move carries to row 8, columns 2 to 6, under the target.
-		foreach ((int r, int c) in new[] { (7, 6), (8, 6), (8, 5), (8, 4), (8, 3) }) CellAt(r, c).SetCell(CellType.CELL_CHICKEN_PATH);
-		Set(TileType.COLOR, 0, (0, 0), (0, 1), (1, 2));
-		Set(TileType.COLOR, 1, (0, 2), (0, 3));
-		Do("drag Cell(1,2) up", "run 10");
+		// Rows 4 to 7 cleared: the chickens of row 1 fall next to the path of rows 6 to 8 and run
+		// along it to the target.
+		Set(TileType.HORIZONAL, 1, (4, 2));
+		ClearRowsFiveToSeven();
+		Do("run 3");
 		Assert.Contains("ChickenOrder/Order/Foo/Text: 0", Show());
 		Assert.True(Won(30));
+	}
+
+	[Fact]
+	public void AChickenFallenIntoAWrappedCandysSecondBlastIsSpared()
+	{
+		Enter(1, true);
+		// The wrapped candy under the chicken of column 3 goes off in a line of three; the chicken
+		// falls into the blast's middle before the second blast.
+		Set(TileType.WRAPPED, 0, (2, 3));
+		Set(TileType.COLOR, 0, (2, 2), (3, 4));
+		Set(TileType.COLOR, 3, (2, 4));
+		Do("drag Cell(3,4) up", "run 8");
+		string board = Show();
+		Assert.Equal(2, board.Split("CK").Length - 1);
+		Assert.Contains("ChickenOrder/Order/Foo/Text: 2", board);
 	}
 
 	[Fact]
@@ -184,15 +199,18 @@ public class MissionTests : Play
 	[InlineData(18, "GuestMode/Guest1", "Fail")]
 	public void RunningOutOfMovesLosesWithTheModesDisappointment(int level, string who, string trigger)
 	{
-		// 0: the event level 1; 18 with the Cheshire cat's order open.
+		// 0: the event level 1, its moves all played in row 0, over the chickens; 18 with the
+		// Cheshire cat's order open.
 		if (level == 0) Enter(1, true);
 		else if (level == 18) CheshireOrderColor();
 		else Enter(level);
-		while (Mission.GetMovesLeft() > 1) Mission.DecreseMove();
+		while (Mission.GetMovesLeft() > 1)
+			if (level == 0) PlainMove(); else Mission.DecreseMove();
 		PlainMove();
 		Assert.Contains("popups: PanelContinue", Show());
 		Do("click PanelContinue/ButtonClose");
 		Assert.False(Won(4));
+		if (level == 0) Assert.Contains("ChickenOrder/Order/Foo/Text: 2", Show());
 		Assert.True(Engine.Find(who).GetComponentInChildren<Animator>().HasTrigger(trigger));
 	}
 }
