@@ -35,44 +35,6 @@ public class FriendTests : Play
 		Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
 	}
 
-	/// <summary>A plain greedy player: the swap making the longest lines of candies, lowest rows first, until the result panel shows.</summary>
-	void PlayToEnd()
-	{
-		Board b = GameManager.Instance.BoardInstance;
-		int Color(int r, int c)
-		{
-			Cell cell = r < 0 || c < 0 || r >= b.m_Height || c >= b.m_Width ? null : CellAt(r, c);
-			return cell != null && cell.m_Tile != null && !cell.IsBlock() && cell.m_Tile.IsCandy() ? cell.m_Tile.m_Color : -1;
-		}
-		int Line(int r, int c, int dr, int dc, int color, (int, int) skip)
-		{
-			int n = 0;
-			for (int k = 1; (r + k * dr, c + k * dc) != skip && Color(r + k * dr, c + k * dc) == color; k++) n++;
-			return n;
-		}
-		for (int move = 0; move < 60 && !On("PanelResult"); move++)
-		{
-			string best = "run 2";
-			int bestScore = 0;
-			for (int r = b.m_Height - 1; r >= 0; r--)
-				for (int c = 0; c < b.m_Width; c++)
-					foreach (var (dr, dc, dir) in new[] { (0, 1, "right"), (-1, 0, "up") })
-					{
-						int a = Color(r, c), n = Color(r + dr, c + dc), score = 0;
-						if (a < 0 || n < 0) continue;
-						// Each candy at the other's place, its lines not counting its old place.
-						foreach (var (pr, pc, color, from) in new[] { (r, c, n, (r + dr, c + dc)), (r + dr, c + dc, a, (r, c)) })
-						{
-							int h = 1 + Line(pr, pc, 0, -1, color, from) + Line(pr, pc, 0, 1, color, from);
-							int v = 1 + Line(pr, pc, -1, 0, color, from) + Line(pr, pc, 1, 0, color, from);
-							score += (h >= 3 ? h : 0) + (v >= 3 ? v : 0);
-						}
-						if (score > bestScore) (bestScore, best) = (score, "drag Cell(" + r + "," + c + ") " + dir);
-					}
-			Do(best, "run 3");
-		}
-	}
-
 	[Fact]
 	public void LoginFromTheSettingsAndTheLevelInfoThenLogout()
 	{

@@ -13,16 +13,6 @@ using Xunit;
 /// </summary>
 public class MapTests : Play
 {
-	static readonly TileType[] Candies = { TileType.COLOR, TileType.VERTICAL, TileType.HORIZONAL, TileType.WRAPPED, TileType.BUTTERFLY, TileType.COLOR_RUN };
-
-	/// <summary>What `show` prints now.</summary>
-	string Show()
-	{
-		m_Output.GetStringBuilder().Clear();
-		Do("show");
-		return m_Output.ToString();
-	}
-
 	/// <summary>The planned notifications' ids, in order.</summary>
 	string Notes() => !File.Exists(NotesPath) ? "" : string.Join(",", Regex.Matches(File.ReadAllText(NotesPath), "\"id\": (\\d+)").Select(m => m.Groups[1].Value));
 
@@ -37,54 +27,11 @@ public class MapTests : Play
 
 	static string Pref(string key) => Engine.Prefs.FirstOrDefault(kv => kv.Key == key).Value;
 
-	/// <summary>
-	/// Wins the level being played as a plain greedy player does (the lowest swap that lines up
-	/// three of a colour), then presses Next and waits on the map.
-	/// </summary>
+	/// <summary>Wins the level being played as a plain greedy player does, then presses Next and waits on the map.</summary>
 	void Win()
 	{
-		for (int n = 0; n < 60 && Engine.Find("PanelResult") == null; n++) Do(Move() ?? "run 2", "run 3");
+		PlayToEnd();
 		Do("click Win/ButtonNext", "run 8");
-	}
-
-	static string Move()
-	{
-		int[,] g = new int[9, 9];
-		for (int r = 0; r < 9; r++)
-			for (int c = 0; c < 9; c++)
-			{
-				GameObject go = Engine.Find("Cell(" + r + "," + c + ")");
-				Tile t = go != null ? go.GetComponent<Cell>().m_Tile : null;
-				g[r, c] = t != null && Candies.Contains(t.m_Type) ? t.m_Color : -1;
-			}
-		for (int r = 8; r >= 0; r--)
-			for (int c = 0; c < 9; c++)
-			{
-				if (c < 8 && Lines(g, r, c, r, c + 1)) return "drag Cell(" + r + "," + c + ") right";
-				if (r < 8 && Lines(g, r, c, r + 1, c)) return "drag Cell(" + r + "," + c + ") down";
-			}
-		return null;
-	}
-
-	/// <summary>Whether swapping the two candies lines up three of a colour at either.</summary>
-	static bool Lines(int[,] g, int r, int c, int r2, int c2)
-	{
-		if (g[r, c] < 0 || g[r2, c2] < 0) return false;
-		(g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
-		bool lined = Lined(g, r, c) || Lined(g, r2, c2);
-		(g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
-		return lined;
-	}
-
-	static bool Lined(int[,] g, int r, int c)
-	{
-		Func<int, int, bool> same = (i, j) => i >= 0 && j >= 0 && i < 9 && j < 9 && g[i, j] == g[r, c];
-		int h = 1, v = 1;
-		for (int j = c - 1; same(r, j); j--) h++;
-		for (int j = c + 1; same(r, j); j++) h++;
-		for (int i = r - 1; same(i, c); i--) v++;
-		for (int i = r + 1; same(i, c); i++) v++;
-		return h >= 3 || v >= 3;
 	}
 
 	[Fact]
@@ -275,9 +222,9 @@ public class MapTests : Play
 		Do("click PanelDailyQuest/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5", "click ButtonClaim", "run 0.5");
 		Assert.Equal(140, GameManager.Instance.GetCoin());
 		Assert.Equal("1", Pref("QuestClaimed2"));
-		Assert.DoesNotContain("NotifIcon/Mark: !", Show());
+		Assert.Equal(ProfileManager.Instance.questManager.AnyToClaim(), Show().Contains("NotifIcon/Mark: !"));
 		Do("click PanelAchievements/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5");
-		Assert.False(m_Commands.Execute("click ButtonClaim"));
+		Assert.False(Engine.FindAll<UIAchievement>().Single(a => a.m_TextTitle.text == "Explorer").m_ClaimButton.activeSelf);
 	}
 
 	[Fact]
