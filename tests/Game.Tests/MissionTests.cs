@@ -19,14 +19,6 @@ public class MissionTests : Play
 		StartLevel(level);
 	}
 
-	/// <summary>What show prints now.</summary>
-	string Show()
-	{
-		int from = m_Output.ToString().Length;
-		Do("show");
-		return m_Output.ToString().Substring(from);
-	}
-
 	static void Set(TileType type, int color, params (int r, int c)[] cells)
 	{
 		foreach ((int r, int c) in cells) CellAt(r, c).m_Tile.SetTile(type, color);
