@@ -44,7 +44,7 @@ public static class PlayScene
 		board.m_Background = Picture("Background");
 		board.m_MiniMap = Picture("MiniMap");
 		board.m_FXSelect = Make.Animator(Make.Go("FXSelect", active: false), new Engine.State("Select"), new Engine.State("Target", 1f, "Target")).gameObject;
-		board.m_EndGaneText = Make.Style(canvas, "EndGameText", "Juicy!", false).gameObject;
+		board.m_EndGaneText = Make.Style(canvas, "EndGameText", "Well done!", false).gameObject;
 		board.m_TestingDashboard = Make.Ui<TestingDashboard>("TestingDashboard", canvas, false);
 		board.m_TestingDashboard.m_Text = Make.Text(board.m_TestingDashboard.transform, "Text");
 
