@@ -925,11 +925,10 @@ public partial class Board : MonoBehaviour
         m_Match = true;
 
         // m_Match is forced true just above so this loop runs at least once, and it goes on only
-        // while a pass leaves it true. count is not reset after the combo loop, so the first pass
-        // can explode up to three special tiles. Once three have exploded in total, each later
-        // pass stops after the first one it finds.
+        // while a pass leaves it true. Each pass explodes up to three special tiles.
         while (m_Match)
         {
+            count = 0;
             yield return StartCoroutine(CheckMatchAndFill(null, null));
             for (int i = 0; i < m_Height; i++)
             {

@@ -809,12 +809,11 @@ public partial class Board : MonoBehaviour {
 		return false;
 	}
 	
-	private void AutoMove()
+	/// <summary>
+	/// Clears the marks that formation searches leave on the cells they claim.
+	/// </summary>
+	private void ClearFormationMarks()
 	{
-		int[] di = {0,-1,0,1};
-		int[] dj = {-1,0,1,0};
-		int cellSwapCount = 0; 
-		Cell cellSwap1 = null, cellSwap2 = null;
 		for(int i = 0; i < m_Height; i++)
 		{
 			for(int j = 0; j < m_Width; j++)
@@ -822,6 +821,14 @@ public partial class Board : MonoBehaviour {
 				m_CellMat[i, j].IsSelectedInFomation = false;
 			}
 		}
+	}
+
+	private void AutoMove()
+	{
+		int[] di = {0,-1,0,1};
+		int[] dj = {-1,0,1,0};
+		int cellSwapCount = 0; 
+		Cell cellSwap1 = null, cellSwap2 = null;
 		
 		for (int i = m_Height - 1; i >= 0; i--)
 		{
@@ -847,6 +854,7 @@ public partial class Board : MonoBehaviour {
 								return;
 							}
 							
+							ClearFormationMarks();
 							SwapCellLogic(a, b);
 							Fomation fm = new Fomation();
 							
@@ -895,13 +903,6 @@ public partial class Board : MonoBehaviour {
 		// current best.
 		int bestGain = -10; 
 		Cell bestA = null, bestB = null;
-		for(int i = 0; i < m_Height; i++)
-		{
-			for(int j = 0; j < m_Width; j++)
-			{
-				m_CellMat[i, j].IsSelectedInFomation = false;
-			}
-		}
 
 
 		List<Tile> selfieList = new List<Tile>();
@@ -938,6 +939,7 @@ public partial class Board : MonoBehaviour {
 							}
 						
 							bool valid = false;
+							ClearFormationMarks();
 							SwapCellLogic(a, b);
 							Fomation f1 = new Fomation();
 

@@ -835,16 +835,6 @@ public partial class Board : MonoBehaviour
         Cell bestCell1 = null;
         Cell bestCell2 = null;
 
-        // Selection flags are cleared first so that leftover formation marks play no part in the
-        // search.
-        for (int row = 0; row < m_Height; row++)
-        {
-            for (int col = 0; col < m_Width; col++)
-            {
-                m_CellMat[row, col].IsSelectedInFomation = false;
-            }
-        }
-
         bool found = false;
 
         for (int row = m_Height - 1; row >= 0; row--)
@@ -875,6 +865,9 @@ public partial class Board : MonoBehaviour
 
                             bool valid = false;
 
+                            // Formation marks are cleared before each trial so that they play no
+                            // part in it.
+                            ClearFormationMarks();
                             SwapCellLogic(startCell, targetCell);
 
                             Fomation fm = new Fomation();

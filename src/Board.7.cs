@@ -18,9 +18,6 @@ public partial class Board : MonoBehaviour {
 			++move;
 			Cell saveA = null;
 			Cell saveB = null;
-			for (int i = 0; i < m_Height; ++i)
-				for (int j = 0; j < m_Width; ++j)
-					m_CellMat[i, j].IsSelectedInFomation = false;
 			bool done = false;
 
 			int best = -1;
@@ -47,6 +44,7 @@ public partial class Board : MonoBehaviour {
 								}
 								// Swap logically, score both cells, then swap back below, so the
 								// board is unchanged after each trial.
+								ClearFormationMarks();
 								SwapCellLogic(a, b);
 
 								Fomation fm = new Fomation();
@@ -479,7 +477,7 @@ public partial class Board : MonoBehaviour {
 		m_MoveScore += amount;
 	}
 
-	private void GetDropTileByRule(ref TileType type, ref int color, int spawnerID, bool fairyExclude) {
+	public void GetDropTileByRule(ref TileType type, ref int color, int spawnerID, bool fairyExclude) {
 		m_DropRule.GetDropTileByRule(ref type, ref color, spawnerID, fairyExclude);
     }
 

@@ -343,8 +343,10 @@ public class Tile : MonoBehaviour
 	public IEnumerator coChangeColor()
 	{
 		int color = m_Color;
+		TileType type = TileType.COLOR;
+		// Another of the colours that the level's drop rule gives the board.
 		while (color == m_Color)
-			color = UnityEngine.Random.Range(0, 6);
+			TheBoard.GetDropTileByRule(ref type, ref color, -1, false);
 		Play("ChangeColor");
 		if (!TheBoard.IsPlaytest)
 			yield return Yielders.Get(0.2f);

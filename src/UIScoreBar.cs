@@ -51,7 +51,7 @@ public class UIScoreBar : MonoBehaviour {
 		if (targetStar < 2) {
 			if (targetStar < 0) {
 				float remain = (float)score;
-				zRot += remain / (m_StarScore [0]);
+				zRot += remain / (m_StarScore [0]) * (m_StarRot [1] - m_StarRot [0]);
 			} else {
 				float remain = score - m_StarScore [targetStar];
 				zRot += remain / ((float)m_StarScore [targetStar + 1] - (float)m_StarScore [targetStar]) * (m_StarRot [targetStar + 2] - m_StarRot [targetStar + 1]);

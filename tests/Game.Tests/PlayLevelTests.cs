@@ -109,9 +109,10 @@ public class PlayLevelTests : Play
 		Arrange("", "", "", "", "", "", "", ".. .. c5 .. .. .. .. .. c5", "c5 c5 .. .. .. .. c5 c5");
 		Do("drag Cell(7,2) down");
 		Settle();
-		// The only move is now the spare one: the hint nudges its two candies towards each other.
-		Arrange();
-		Animator up = CellAt(8, 8).m_Tile.GetComponent<Animator>(), down = CellAt(7, 8).m_Tile.GetComponent<Animator>();
+		// The hint nudges the two candies of the longest move towards each other: the five in row 4, not the
+		// spare move below nor the three that shares two of its candies.
+		Arrange("", "", "", ".. .. c5", "c5 c5 .. c5 c5", ".. .. .. .. .. c5");
+		Animator up = CellAt(4, 2).m_Tile.GetComponent<Animator>(), down = CellAt(3, 2).m_Tile.GetComponent<Animator>();
 		up.SetBool("MissUp", false);
 		down.SetBool("MissDown", false);
 		Do("run 9");
@@ -208,6 +209,21 @@ public class PlayLevelTests : Play
 		Do("click Win/ButtonNext", "run 9", "show");
 		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
 		Assert.Contains("Level6 won 2 stars, Level7 current", m_Output.ToString().Split('\n').Last(l => l.StartsWith("levels:")));
+	}
+
+	[Fact]
+	public void AWinOnTheLastMoveSetsOffEveryStripedCandyLeftThreeAtATime()
+	{
+		ToMap(6);
+		StartLevel(6);
+		while (Mission.GetMovesLeft() > 1) Mission.DecreseMove();
+		// Four striped candies outside the wrapped candies' blast, in columns of their own.
+		Arrange("v5 .. .. .. .. .. v5 .. v5", "", ".. c4 c4 c4 c4 c4", ".. K1 c4 c4 c4 K1", ".. c4 w4 w4 c4 c4", ".. K1 c4 c4 c4 K1", ".. c4 c4 c4 c4 c4",
+			".. .. v5");
+		Do("drag Cell(4,2) right");
+		for (int i = 0; i < 120 && !Active("PanelResult"); i++) Do("run 1");
+		Assert.True(Active("Win/ButtonNext"));
+		Assert.DoesNotContain(string.Join(" ", Shown()).Split(' '), code => code.Length == 2 && "vhw".Contains(code[0]));
 	}
 
 	/// <summary>Spends all moves but the last, which the spare move then uses up.</summary>
