@@ -60,6 +60,8 @@ public class MissionManager : MonoBehaviour {
 
 		switch (m_Mode) {
 		case LevelTargetType.ORDER:
+			// Off and on again: a level loaded again in place stops the guests' routines of the run before.
+			m_GuestMode.gameObject.SetActive (false);
 			m_GuestMode.Enable ();
 			// Copies, because SetTarget empties the lists it is given.
 			m_GuestMode.StartCoroutine (m_GuestMode.SetTarget (new List<int> (target.m_TypeNeed), new List<int> (target.m_TypeQuantity)));

@@ -440,6 +440,8 @@ public class UIProgMap : MonoBehaviour {
 
 	public void OnDestroy() {
 		GameManager.Instance.UIProgMapInstance = null;
+		// The new level has been shown once this map is left.
+		Refrigerator.Instance.HaveNewLevel = false;
 	}
 
 

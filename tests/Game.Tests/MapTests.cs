@@ -274,7 +274,10 @@ public class MapTests : Play
 		Assert.Equal("1", Pref("EventClaimed"));
 		Assert.Equal(3, GameManager.Instance.GetCurrentLevel());
 
-		Do("click ButtonBack", "run 8", "click ButtonEvent", "run 0.5", "click PanelEventPopup/ButtonGo", "run 8");
+		// The event's new level stays on the event map: the main map opens no level by itself.
+		Do("click ButtonBack", "run 8");
+		Assert.Contains("popups: \n", Show());
+		Do("click ButtonEvent", "run 0.5", "click PanelEventPopup/ButtonGo", "run 8");
 		Assert.Contains("popups: \n", Show());
 		Assert.Null(Engine.Find("PrizeBox"));
 	}

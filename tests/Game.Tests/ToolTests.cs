@@ -26,6 +26,23 @@ public class ToolTests : Play
 	}
 
 	[Fact]
+	public void EveryPlayTestRunStartsWithTheLevelsFullOrders()
+	{
+		Game.Boot(playtest: true);
+		Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
+		StartLevel(1);
+		UnityEngine.UI.Text dashboard = Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>();
+		// A run starts as the dashboard counts the one before; its orders are set before its first move.
+		for (string run = dashboard.text; !run.StartsWith("RUN: 20\r"); Engine.Step())
+		{
+			if (dashboard.text == run) continue;
+			run = dashboard.text;
+			Do("run 0.9");
+			Assert.Equal(new[] { "0:8", "1:8" }, Engine.FindAll<Order>().Where(o => o.gameObject.activeInHierarchy).Select(o => o.GetColor() + ":" + o.GetQuantity()).OrderBy(o => o));
+		}
+	}
+
+	[Fact]
 	public void StressTestPlaysLevelAfterLevelThroughTheMap()
 	{
 		Game.Boot(stress: true);
