@@ -26,6 +26,9 @@ public class Commands
 		{ TileType.GIFT_BOX, "GB" },
 	};
 
+	/// <summary>A cell's ground by CellType and its lock by UpperTileType, in the enums' order.</summary>
+	const string Grounds = " .igrkKn?px", Locks = ".WN";
+
 	readonly TextWriter m_Out;
 
 	public Commands(TextWriter output)
@@ -184,11 +187,24 @@ public class Commands
 		if (board != null && gm.MissionMgrInstance != null && Engine.Find("Cell(0,0)") != null)
 		{
 			m_Out.WriteLine("board: level " + board.CurrentLevel + ", score " + gm.MissionMgrInstance.GetScore() + ", moves left " + gm.MissionMgrInstance.GetMovesLeft());
+			List<string> grounds = new List<string>();
 			for (int row = 0; row < board.m_Height; row++)
 			{
-				string[] cells = new string[board.m_Width];
-				for (int col = 0; col < board.m_Width; col++) cells[col] = Code(Engine.Find("Cell(" + row + "," + col + ")"));
+				string[] cells = new string[board.m_Width], ground = new string[board.m_Width];
+				for (int col = 0; col < board.m_Width; col++)
+				{
+					Cell cell = Engine.Find("Cell(" + row + "," + col + ")")?.GetComponent<Cell>();
+					cells[col] = Code(cell);
+					ground[col] = cell == null || cell.IsInvalid() ? "  " : Grounds[(int)cell.cellType] + "" + (cell.m_UpperTile ? Locks[(int)cell.m_UpperTile.m_Type] : '.');
+				}
 				m_Out.WriteLine("  " + string.Join(" ", cells));
+				grounds.Add("  " + string.Join(" ", ground));
+			}
+			// Under the candies, where any cell has a ground or a lock: see the README's ground codes.
+			if (grounds.Any(g => g.Replace("..", "").Trim().Length > 0))
+			{
+				m_Out.WriteLine("ground:");
+				foreach (string g in grounds) m_Out.WriteLine(g);
 			}
 		}
 	}
@@ -216,9 +232,8 @@ public class Commands
 	}
 
 	/// <summary>Two letters a cell: see the README's tile codes.</summary>
-	static string Code(GameObject go)
+	static string Code(Cell cell)
 	{
-		Cell cell = go != null ? go.GetComponent<Cell>() : null;
 		if (cell == null || cell.IsInvalid()) return "  ";
 		Tile tile = cell.m_Tile;
 		if (tile == null) return "..";

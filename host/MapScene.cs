@@ -79,9 +79,9 @@ public static class MapScene
 		map.m_PrizePopup = Popups.Of(prize);
 
 		Make.Button(t, "ButtonSetting", map, "OnSetting");
-		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon");
+		map.m_NotifIconMessage = Make.Image(Make.Button(t, "ButtonMessage", map, "OnMessage").transform, "NotifIcon", false);
 		Make.Text(map.m_NotifIconMessage.transform, "Text", "new message");
-		map.m_NotifIcon = Make.Image(Make.Button(t, "ButtonDailyQuest", map, "OnDailyQuest").transform, "NotifIcon");
+		map.m_NotifIcon = Make.Image(Make.Button(t, "ButtonDailyQuest", map, "OnDailyQuest").transform, "NotifIcon", false);
 		Make.Text(map.m_NotifIcon.transform, "Mark", "!");
 		Make.Button(t, "ButtonDailyGift", map, "OnDailyGift");
 		Make.Button(t, "ButtonAchievements", map, "OnAchievements");

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The start: boots the game (a fixed random seed unless --seed N gives one; --playtest, --stress
 /// and --editor LEVEL start the tools) and reads commands, one a line, from the file named on the
-/// command line or from standard input. The exit code is 1 after an unknown command or a missing
-/// object, or when the game threw an exception.
+/// command line or from standard input. The exit code is 1 after an unknown command, a missing
+/// object or a value that fails (its error printed), or when the game threw an exception.
 /// </summary>
 public static class Program
 {
@@ -28,7 +28,15 @@ public static class Program
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
 		{
-			if (!commands.Execute(line)) return 1;
+			try
+			{
+				if (!commands.Execute(line)) return 1;
+			}
+			catch (System.Exception e)
+			{
+				System.Console.WriteLine(e.GetType().Name + ": " + e.Message);
+				return 1;
+			}
 		}
 		return Engine.Errors.Count == 0 ? 0 : 1;
 	}
