@@ -7,9 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class MapScene
 {
-	/// <summary>World units between two worlds of 15 levels, as UIProgMap.AddNewWorld places them.</summary>
-	const float WorldHeight = 21.52f;
-
 	public static void Build(bool eventMode)
 	{
 		Transform canvas = Make.Canvas();
@@ -28,17 +25,16 @@ public static class MapScene
 		Transform worlds = Make.Go("WorldMap").transform;
 		map.m_WorldMapTransform = worlds;
 		map.m_SPLine = Make.Go<Spline>("Spline");
-		int levels = eventMode ? GlobalConfig.EVENT_MAX_LEVEL : GlobalConfig.MAX_LEVEL;
-		for (int w = 0; w * 15 < levels; w++)
-		{
-			Transform world = Make.Go("World" + (w + 1), worlds, 0, w * WorldHeight).transform;
-			Make.Add<MyImageLoader>(Make.Go<SpriteRenderer>("Background", world).gameObject).m_Path = eventMode ? "update1" : "map" + (w + 1).ToString("00");
-			Make.Go<SpriteRenderer>("Cloud", world);
-			for (int n = w * 15 + 1; n <= Mathf.Min(levels, w * 15 + 15); n++) Level(world, n, eventMode);
-		}
-		Make.Go<SpriteRenderer>("Cloud", worlds, 0, WorldHeight * (levels + 14) / 15);
+		// World1 as the scene holds it; the map's editor made each further world from it with AddNewWorld.
+		int levels = eventMode ? GlobalConfig.EVENT_MAX_LEVEL : 15;
+		Transform world = Make.Go("World1", worlds).transform;
+		Make.Add<MyImageLoader>(Make.Go<SpriteRenderer>("Background", world).gameObject).m_Path = eventMode ? "update1" : "map01";
+		Make.Go<SpriteRenderer>("Cloud", world);
+		for (int n = 1; n <= levels; n++) Level(world, n, eventMode);
+		Make.Go<SpriteRenderer>("Cloud", worlds, 0, 21.52f);
 		map.m_PlayerAvatar = Make.Go<PlayerAvatar>("PlayerAvatar", worlds);
 		if (eventMode) map.m_PrizeBox = Make.Animator(Make.Go("PrizeBox", worlds, 0, Position(levels + 1).y));
+		else for (int w = 1; w * 15 < GlobalConfig.MAX_LEVEL; w++) map.AddNewWorld();
 
 		lives.m_ButtonAdd = Make.Button(lives.transform, "ButtonAdd", map, "OnAddLives");
 		map.m_UILivesBar = lives;
@@ -92,8 +88,8 @@ public static class MapScene
 		else Make.Button(t, "ButtonEvent", map, "OnEventButtonClick");
 	}
 
-	/// <summary>Where level n sits on the map: 15 a world, up a winding path from the screen's foot.</summary>
-	static Vector3 Position(int n) => new Vector3(2f * Mathf.Sin(n - 1), -5.5f + (n - 1) % 15 * 1.435f);
+	/// <summary>Where level n sits in World1: up a winding path from the screen's foot.</summary>
+	static Vector3 Position(int n) => new Vector3(2f * Mathf.Sin(n - 1), -5.5f + (n - 1) * 1.435f);
 
 	/// <summary>A level's button: its animator, mode skeleton, number label and four friend avatars.</summary>
 	static void Level(Transform world, int n, bool isEvent)

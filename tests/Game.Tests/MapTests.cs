@@ -107,7 +107,7 @@ public class MapTests : Play
 		ToMap();
 		string show = Show();
 		Assert.Contains("levels: Level1 current, Level2-Level150 locked\navatar: at Level1\n", show);
-		Assert.Contains("clouds over: World3, World4, World5, World6, World7, World8, World9, World10, WorldMap\n", show);
+		Assert.Contains("clouds over: WorldMap, World3, World4, World5, World6, World7, World8, World9, World10\n", show);
 		Assert.Contains("LivesBar/Lives: 5\n  Canvas/UIProgMap/LivesBar/Timer: FULL\n  Canvas/UIProgMap/CoinBar/Coin: 110\n", show);
 
 		StartLevel(1);
