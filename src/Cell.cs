@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A square of the board. It holds its tile, the piece under the tile (its CellType: ice, jelly,
-/// cookie, nutella...) and the lock over it (m_UpperTile). Needs a SpriteRenderer (the ground, tinted
-/// by type) and a child named "Border" for the board border.
+/// cookie, nutella...) and the lock over it (m_UpperTile). Needs a child named "Border" for the board
+/// border.
 /// </summary>
 public class Cell : MonoBehaviour
 {
@@ -21,13 +21,6 @@ public class Cell : MonoBehaviour
 	// Set when a wrapped candy explodes here: the next cascade pass explodes around it once more.
 	public bool IsToBeExplode;
 
-	// Ground tint per CellType, in enum order.
-	static readonly Color[] m_GroundColors = {
-		Color.clear, Color.white, new Color(0.7f, 0.9f, 1f), new Color(0.5f, 1f, 0.5f),
-		new Color(1f, 0.5f, 0.5f), new Color(0.8f, 0.6f, 0.4f), new Color(0.9f, 0.75f, 0.55f),
-		new Color(0.45f, 0.3f, 0.2f), new Color(1f, 0.85f, 1f), new Color(1f, 1f, 0.6f), new Color(0.4f, 0.4f, 0.4f)
-	};
-
 	void OnEnable()
 	{
 		// A pooled cell starts without the marks of its previous use.
@@ -38,7 +31,6 @@ public class Cell : MonoBehaviour
 	public void SetCell(CellType type)
 	{
 		cellType = type;
-		GetComponent<SpriteRenderer>().color = m_GroundColors[(int)type];
 	}
 
 	public void SetUpperTile(UpperTileType type)

@@ -354,9 +354,6 @@ public class MissionManager : MonoBehaviour {
 			direction = a.m_Pos.col < b.m_Pos.col ? 3 : 1;
 		else
 			direction = a.m_Pos.row < b.m_Pos.row ? 4 : 2;
-		if (m_Mode == LevelTargetType.CHICKEN_RUN)
-			m_ChickenMode.MakeAMove (position, direction);
-		else
-			m_BossMode.MakeAMove (position, direction);
+		m_BossMode.MakeAMove (position, direction);
 	}
 }
