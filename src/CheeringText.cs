@@ -9,7 +9,7 @@ public class CheeringText : MonoBehaviour
 {
 	public Text m_Text;
 
-	static readonly string[] m_Words = { "Sweet", "Delicious", "Wonderful", "Fantastic" };
+	string[] m_Words = { "Sweet", "Delicious", "Wonderful", "Fantastic" };
 
 	public void SetScore(int score)
 	{

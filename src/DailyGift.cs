@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class DailyGift
 {
-	public static readonly int[] m_Reward = { 10, 15, 20, 25, 30, 35, 40 };
+	public static int[] m_Reward = { 10, 15, 20, 25, 30, 35, 40 };
 	public const int WEEK_PRIZE = 50;
 
 	int m_DayCount;

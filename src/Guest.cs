@@ -13,7 +13,7 @@ public class Guest : MonoBehaviour {
 	public bool finishedAnim;
 
 	// Pool names by Character: the frog also serves the cake, the jelly pumpkin the green jelly.
-	private static readonly string[] s_Pools = { "BlueAbsolem", "OrangeFlower", "PurpleDodo", "GreenHatMaker", "RedRabbit", "YellowMouse", "UglyFrog", "UglyFrog", "MrPumpkin", "UglyFrog" };
+	private string[] m_Pools = { "BlueAbsolem", "OrangeFlower", "PurpleDodo", "GreenHatMaker", "RedRabbit", "YellowMouse", "UglyFrog", "UglyFrog", "MrPumpkin", "UglyFrog" };
 
 	private GameObject m_Character;
 	private bool m_Finishing;
@@ -21,7 +21,7 @@ public class Guest : MonoBehaviour {
 	public void SetCharacter(Character c) {
 		if (m_Character)
 			SimplePool.Despawn (m_Character);
-		m_Character = SimplePool.Spawn (s_Pools [(int)c], transform.position, Quaternion.identity);
+		m_Character = SimplePool.Spawn (m_Pools [(int)c], transform.position, Quaternion.identity);
 		m_Character.transform.SetParent (transform);
 	}
 

@@ -12,7 +12,7 @@ public class Order : MonoBehaviour {
 	public Image m_Image;
 	public Sprite[] m_Sprites;
 
-	private static readonly TileType[] s_OtherTypes = { TileType.CHOCOLATE, TileType.CREAMCAKE_3, TileType.GREEN_JELLY, TileType.GIFT_BOX };
+	private TileType[] m_OtherTypes = { TileType.CHOCOLATE, TileType.CREAMCAKE_3, TileType.GREEN_JELLY, TileType.GIFT_BOX };
 
 	protected TileType m_Type;
 	private int m_Color;
@@ -26,7 +26,7 @@ public class Order : MonoBehaviour {
 		m_Color = color;
 		m_Quantity = quantity;
 		Disabled = false;
-		m_Image.sprite = m_Sprites [type == TileType.COLOR ? color : 6 + System.Array.IndexOf (s_OtherTypes, type)];
+		m_Image.sprite = m_Sprites [type == TileType.COLOR ? color : 6 + System.Array.IndexOf (m_OtherTypes, type)];
 		m_QuantityText.text = m_Quantity.ToString ();
 		if (b)
 			Appear ();
