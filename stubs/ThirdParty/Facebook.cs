@@ -20,7 +20,7 @@ namespace Facebook.Unity
 
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE = 2 }
 
 	public interface ILoginResult : IResult { }
 

@@ -1,6 +1,6 @@
-// Stand-in for the Spine runtime (spine-csharp's Skeleton, Skin and Slot; spine-unity's
-// SkeletonAnimation and the older global SkeletonAnimator): a skeleton that holds its skin and
-// slots. Nothing is drawn.
+// Stand-in for the Spine runtime (spine-csharp's Skeleton and Slot; spine-unity's
+// SkeletonAnimation and the older global SkeletonAnimator): a skeleton that holds its slots and
+// takes a skin. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,15 +10,7 @@ namespace Spine
 	{
 		public List<Slot> slots = new List<Slot>();
 
-		public Skin Skin { get; private set; }
-
-		public void SetSkin(string skinName) => Skin = new Skin(skinName);
-	}
-
-	public class Skin
-	{
-		public Skin(string name) { Name = name; }
-		public string Name { get; }
+		public void SetSkin(string skinName) { }
 	}
 
 	public class Slot

@@ -508,12 +508,6 @@ namespace UnityEngine
 			if (Echo) Console.WriteLine(line);
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			mb.SendMessage(method);
-		}
-
 		// ---------------------------------------------------------------- coroutines
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

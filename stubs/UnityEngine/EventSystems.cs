@@ -8,10 +8,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData { }
 
-	public class PointerEventData : BaseEventData
-	{
-		public Vector2 position;
-	}
+	public class PointerEventData : BaseEventData { }
 
 	public interface IEventSystemHandler { }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }

@@ -9,11 +9,11 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Escape = 27, Space = 32 }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureWrapMode { Clamp = 1 }
 
 	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
@@ -23,10 +23,7 @@ namespace UnityEngine
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 		/// <summary>A fixed step of 1/60 s of game time, scaled by timeScale.</summary>
 		public static float deltaTime => Engine.FrameTime * s_TimeScale;
-		public static float unscaledDeltaTime => Engine.FrameTime;
 		public static float time => Engine.s_Time;
-		public static int frameCount => Engine.FrameCount;
-		public static float realtimeSinceStartup => Engine.FrameCount * Engine.FrameTime;
 	}
 
 	/// <summary>Mouse, touch and keys as the host sets them for each frame.</summary>
@@ -59,7 +56,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition => s_MousePosition;
 		public static bool GetMouseButtonDown(int button) => button == 0 && s_ButtonNow && !s_ButtonPrev;
 		public static bool GetMouseButtonUp(int button) => button == 0 && !s_ButtonNow && s_ButtonPrev;
-		public static bool GetMouseButton(int button) => button == 0 && s_ButtonNow;
 		public static bool GetKeyDown(KeyCode key) => s_KeysNow.Contains(key) && !s_KeysPrev.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => !s_KeysNow.Contains(key) && s_KeysPrev.Contains(key);
 		public static bool GetKey(KeyCode key) => s_KeysNow.Contains(key);
@@ -68,9 +64,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Engine.WriteLog(message?.ToString() ?? "Null");
-		public static void LogWarning(object message) => Engine.WriteLog(message?.ToString() ?? "Null");
 		public static void LogError(object message) => Engine.WriteLog(message?.ToString() ?? "Null");
-		public static void LogException(Exception e) => Engine.LogException(e);
 	}
 
 	public static class Application
@@ -79,15 +73,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
-		public static string persistentDataPath
-		{
-			get
-			{
-				string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "persistent");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
 		public static void OpenURL(string url) => Engine.WriteLog("OpenURL: " + url);
 		public static void Quit() => Engine.QuitRequested = true;
 	}
@@ -136,14 +121,10 @@ namespace UnityEngine
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
 
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value);
 
 		public static int GetInt(string key, int defaultValue = 0)
 			=> Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-			=> Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 
 		public static string GetString(string key, string defaultValue = "")
 			=> Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
@@ -153,12 +134,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			Values.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
 			Save();
 		}
 
@@ -195,8 +170,6 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-		public static Object Load(string path) => Load(path, typeof(Object));
 
 		static string FindFile(string path)
 		{
@@ -303,7 +276,6 @@ namespace UnityEngine
 		public bool isPlaying => m_Playing;
 		public void Play() => m_Playing = true;
 		public void Stop() => m_Playing = false;
-		public void PlayOneShot(AudioClip clip) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
@@ -311,9 +283,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material material { get; set; }
-		public Material sharedMaterial { get => material; set => material = value; }
 		public int sortingOrder { get; set; }
-		public bool enabled { get; set; } = true;
 	}
 
 	public class SpriteRenderer : Renderer
@@ -336,7 +306,6 @@ namespace UnityEngine
 	{
 		internal static Camera s_Main;
 		public float orthographicSize = 6.4f;
-		public bool orthographic = true;
 
 		/// <summary>The first enabled camera of the loaded scenes.</summary>
 		public static Camera main
@@ -452,16 +421,12 @@ namespace UnityEngine
 			m_Triggers.Add(name);
 		}
 
-		public void ResetTrigger(string name) => m_Triggers.Remove(name);
 		public void SetBool(string name, bool value) => m_Params[name] = value;
 		public void SetFloat(string name, float value) => m_Params[name] = value;
 		public void SetInteger(string name, int value) => m_Params[name] = value;
 		public bool GetBool(string name) => m_Params.TryGetValue(name, out object v) && v is bool b && b;
-		public float GetFloat(string name) => m_Params.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public int GetInteger(string name) => m_Params.TryGetValue(name, out object v) && v is int i ? i : 0;
 		/// <summary>Whether the trigger was set and not yet used by a transition.</summary>
 		internal bool HasTrigger(string name) => m_Triggers.Contains(name);
-		internal string StateName => m_State;
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
@@ -479,7 +444,6 @@ namespace UnityEngine
 		public bool isDone => m_Done;
 		public float progress => m_Done ? 1f : m_Progress;
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		internal void Complete() { m_Done = true; m_Progress = 1f; }
 	}
 
@@ -487,7 +451,7 @@ namespace UnityEngine
 	/// Fetches http://host/path from the replacement folder www/host/path beside the program; it is
 	/// done one frame later, with an error when there is no such file.
 	/// </summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		readonly int m_ReadyFrame;
 		readonly string m_Text;
@@ -510,6 +474,5 @@ namespace UnityEngine
 		public override bool keepWaiting => !isDone;
 		public string error => isDone ? m_Error : null;
 		public string text => isDone && m_Error == null ? m_Text : "";
-		public void Dispose() { }
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 	{
 		static int s_NextID = 1;
 		internal bool m_Destroyed;
-		internal bool m_DestroyQueued;
 		readonly int m_InstanceID = s_NextID++;
 		string m_Name = "";
 
@@ -29,8 +28,6 @@ namespace UnityEngine
 			get { return m_Name; }
 			set { m_Name = value; }
 		}
-
-		public int GetInstanceID() => m_InstanceID;
 
 		static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.m_Destroyed;
 
@@ -88,9 +85,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 			=> (T)Engine.Clone(original, position, rotation, null);
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-			=> (T)Engine.Clone(original, null, null, parent);
 	}
 
 	public sealed class GameObject : Object
@@ -188,14 +182,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>Finds an active root-or-child object by name in the loaded scenes.</summary>
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.activeInHierarchy && go.name == name) return go;
-			return null;
-		}
-
 		/// <summary>Calls the named method on every MonoBehaviour of this object.</summary>
 		public void SendMessage(string methodName, object value = null)
 		{
@@ -221,8 +207,6 @@ namespace UnityEngine
 		public Transform transform => m_GameObject.transform;
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
 		public void SendMessage(string methodName, object value = null) => m_GameObject.SendMessage(methodName, value);
 	}
@@ -285,10 +269,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in m_Coroutines.ToArray()) Engine.StopCoroutine(c);
 		}
-
-		public void Invoke(string methodName, float time) => StartCoroutine(Engine.InvokeLater(this, methodName, time));
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable
@@ -372,7 +352,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
@@ -397,8 +376,6 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
 		}
-
-		public void Translate(Vector3 delta) => position = position + delta;
 	}
 
 	/// <summary>

@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
 		internal int handle => m_Handle;
 		public string name => m_Name ?? "";
 		public bool isLoaded => m_Handle != 0 && Engine.IsLoaded(m_Handle);
-		public bool IsValid() => m_Handle != 0;
 	}
 
 	public static class SceneManager
@@ -27,7 +26,6 @@ namespace UnityEngine.SceneManagement
 		public static bool SetActiveScene(Scene scene) => Engine.SetActive(scene);
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueSceneOp(sceneName, mode == LoadSceneMode.Additive, false, false);
-		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Engine.QueueSceneOp(sceneName, mode == LoadSceneMode.Additive, false, true);
 
 		/// <summary>Destroys that scene's objects on the next frame; a scene that is not loaded gives a finished operation.</summary>

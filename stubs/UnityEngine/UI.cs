@@ -22,7 +22,6 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 		public void SetNativeSize() { }
 	}
 

@@ -17,7 +17,6 @@ public abstract class Fresh : IDisposable
 	{
 		Directory.CreateDirectory(m_Dir);
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(m_Dir, "prefs.json"));
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(m_Dir, "persistent"));
 		Environment.SetEnvironmentVariable("VELSAZO_ANALYTICS", Path.Combine(m_Dir, "analytics.csv"));
 		Environment.SetEnvironmentVariable("VELSAZO_NOTIFICATIONS", Path.Combine(m_Dir, "notifications.json"));
 		Environment.SetEnvironmentVariable("FACEBOOK_DATA", Path.Combine(m_Dir, "facebook"));
