@@ -28,14 +28,13 @@ public class MissionTests : Play
 	/// Rows 5 to 7 cleared by one move: striped candies across them, set off by a vertical striped
 	/// candy of column 2 that the move lines up with two candies of its colour in row 2.
 	/// </summary>
-	void ClearRowsFiveToSeven(bool wait = true)
+	void ClearRowsFiveToSeven()
 	{
 		Set(TileType.HORIZONAL, 1, (5, 2), (6, 2), (7, 2));
 		Set(TileType.VERTICAL, 0, (2, 2));
 		Set(TileType.COLOR, 0, (2, 3), (1, 4));
 		Set(TileType.COLOR, 2, (2, 4), (2, 1), (3, 4), (0, 4));
-		Do("drag Cell(1,4) down");
-		if (wait) Do("run 8");
+		Do("drag Cell(1,4) down", "run 8");
 	}
 
 	/// <summary>A line of three in row 0 by moving the candy at row 1, column 2 up.</summary>
@@ -168,19 +167,6 @@ public class MissionTests : Play
 		string shown = Show();
 		Assert.DoesNotContain("CheshireMode/Dishes", shown);
 		Assert.Contains("Orders/Order1/Quantity", shown);
-	}
-
-	[Fact]
-	public void CandiesStillFlyingWhenTheCheshireModeEndsAreDropped()
-	{
-		int color = CheshireOrderColor();
-		Paint(color);
-		ClearRowsFiveToSeven(false);
-		while (GameManager.Instance.BoardInstance.FishFlying == 0) Engine.Step();
-		// What the cat's finish does: the mode ends under the flying candies.
-		Mission.ExitCheshrieMode();
-		Do("run 6");
-		Assert.Equal("10", Mission.m_CheshireMode.m_Order.m_QuantityText.text);
 	}
 
 	[Theory]

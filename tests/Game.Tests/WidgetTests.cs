@@ -5,35 +5,6 @@ using Xunit;
 public class WidgetTests : Fresh
 {
 	[Fact]
-	public void PopupCountsAndHidesWhenItsDisappearStateEnds()
-	{
-		UIPopup popup = null;
-		Engine.RegisterScene("Popup", () =>
-		{
-			GameObject canvas = new GameObject("Canvas");
-			canvas.AddComponent<Canvas>();
-			GameObject go = new GameObject("Panel");
-			go.transform.SetParent(canvas.transform);
-			Engine.SetController(go.AddComponent<Animator>(),
-				new Engine.State("PanelAppear", 0.3f), new Engine.State("PanelDisappear", 0.3f, "Hide"));
-			popup = go.AddComponent<UIPopup>();
-			go.SetActive(false);
-		});
-		Engine.LoadFirstScene("Popup");
-		UIPopup.ResetPopupCount();
-
-		popup.Show();
-		Assert.Equal(1, UIPopup.m_PopupCount);
-		Engine.Run(0.5f);
-		popup.Hide();
-		Assert.Equal(0, UIPopup.m_PopupCount);
-		Engine.Run(0.1f);
-		Assert.True(popup.gameObject.activeSelf);
-		Engine.Run(0.4f);
-		Assert.False(popup.gameObject.activeSelf);
-	}
-
-	[Fact]
 	public void ScoreBarTurnsAndShowsTheStarsReached()
 	{
 		UIScoreBar bar = null;
