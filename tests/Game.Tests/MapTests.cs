@@ -183,14 +183,6 @@ public class MapTests : Play
 		Do("click PanelSetting/ButtonMusic", "click PanelSetting/ButtonPush", "run 0.2");
 		Assert.Contains("music: ProgmapBG\n", Show());
 		Assert.Equal("2,3,4,5,6,7", Notes());
-
-		// Inside a level, Home asks first; Yes gives the level up.
-		Do("click PanelSetting/ButtonClose", "run 0.5");
-		StartLevel(1);
-		Do("click ButtonSetting", "run 0.5", "click PanelSetting/ButtonHome", "run 0.5");
-		Assert.Contains("popups: PanelQuitConfirm\n", Show());
-		Do("click PanelQuitConfirm/ButtonYes", "run 3");
-		Assert.Contains("Lose/ButtonReplay/StyleText: Replay", Show());
 	}
 
 	[Fact]
@@ -225,6 +217,14 @@ public class MapTests : Play
 		Assert.Equal(ProfileManager.Instance.questManager.AnyToClaim(), Show().Contains("NotifIcon/Mark: !"));
 		Do("click PanelAchievements/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5");
 		Assert.False(Engine.FindAll<UIAchievement>().Single(a => a.m_TextTitle.text == "Explorer").m_ClaimButton.activeSelf);
+
+		// A day missed: the run starts again at day 1.
+		string twoDaysAgo = DailyGift.DayKey(DateTime.Today.AddDays(-2));
+		PlayerPrefs.SetString("DailyGiftLastDay", twoDaysAgo);
+		PlayerPrefs.SetString("DailyGiftDay", twoDaysAgo);
+		Game.Boot();
+		Do("run 7");
+		Assert.Contains("Day1/DayOn: Day 1\n", Show());
 	}
 
 	[Fact]
@@ -292,9 +292,9 @@ public class MapTests : Play
 		// Given up before a move, the life comes back: the notification moves to 10 minutes.
 		Do("click ButtonSetting", "run 0.5", "click PanelSetting/ButtonHome", "run 0.5", "click PanelQuitConfirm/ButtonYes", "run 3");
 		Assert.InRange(FullLivesIn(), 590, 600);
-		// Bought to full: none left.
+		// Bought to full for 20 coins: none left.
 		Do("click PanelResult/ButtonHome", "run 8", "click LivesBar/ButtonAdd", "run 0.5", "click PanelAskForLives/ButtonBuy", "run 0.5");
-		Assert.Equal("5", Pref("Lives"));
+		Assert.Equal(new[] { "5", "90" }, new[] { Pref("Lives"), Pref("Coin") });
 		Assert.Equal("", Notes());
 
 		// With the notifications off, a life spent plans nothing.

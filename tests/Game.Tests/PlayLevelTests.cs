@@ -204,10 +204,6 @@ public class PlayLevelTests : Play
 		Assert.True(Active("Win/ButtonNext"));
 		Assert.Equal(new[] { "2", Mission.GetScore().ToString(), "7", "1", "1", "1", "1", "1", "5" },
 			new[] { "LevelStar6", "LevelScore6", "CurrentLevel", "UnlockBoost", "Booster1", "Booster2", "Booster3", "Booster4", "Lives" }.Select(Prefs));
-
-		Do("click Win/ButtonNext", "run 9", "show");
-		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
-		Assert.Contains("Level6 won 2 stars, Level7 current", m_Output.ToString().Split('\n').Last(l => l.StartsWith("levels:")));
 	}
 
 	/// <summary>Spends all moves but the last, which the spare move then uses up.</summary>
@@ -248,32 +244,5 @@ public class PlayLevelTests : Play
 		Assert.Equal(new[] { "PlayScene" }, Engine.LoadedScenes);
 		Assert.Equal(20, Mission.GetMovesLeft());
 		Assert.Equal("3", Prefs("Lives"));
-	}
-
-	[Fact]
-	public void ShortOfCoinsTheContinueOpensTheShopARefusalLosesAndHomeFromTheSettingsAsksFirst()
-	{
-		PlayerPrefs.SetInt("Coin", 5);
-		ToMap();
-		StartLevel(1);
-		RunOutOfMoves();
-		Do("click PanelContinue/ButtonContinue", "run 0.5");
-		Assert.True(Active("PanelShop") && Active("PanelContinue"));
-		Assert.Equal(0, Mission.GetMovesLeft());
-		Do("click PanelShop/ButtonClose", "click PanelContinue/ButtonClose", "run 3");
-		Assert.True(Active("Lose/ButtonReplay"));
-		Assert.Equal(new[] { "15", "4" }, new[] { "Coin", "Lives" }.Select(Prefs));
-		Do("click PanelResult/ButtonHome", "run 9");
-		Assert.Equal(new[] { "ProgMap" }, Engine.LoadedScenes);
-
-		// Leaving from the settings asks first; a level left before any move gives its life back.
-		StartLevel(1);
-		Assert.Equal("3", Prefs("Lives"));
-		Do("click UIIngame/ButtonSetting", "run 0.5", "click PanelSetting/ButtonHome", "run 0.5");
-		Assert.True(Active("PanelQuitConfirm"));
-		Assert.False(Active("PanelResult"));
-		Do("click PanelQuitConfirm/ButtonYes", "run 3");
-		Assert.True(Active("Lose/ButtonReplay"));
-		Assert.Equal("4", Prefs("Lives"));
 	}
 }

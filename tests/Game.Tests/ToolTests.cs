@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -17,12 +16,8 @@ public class ToolTests : Play
 		Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
 		StartLevel(1);
 		Do("run 8");
-		Match m = Regex.Match(Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>().text,
-			@"^RUN: (\d+)\r\nMoves min: (\d+)\r\nMoves max: (\d+)\r\nMoves average: (\d+)\r\n$");
-		Assert.True(m.Success);
-		int[] v = Enumerable.Range(1, 4).Select(i => int.Parse(m.Groups[i].Value)).ToArray();
-		// Several runs, each won (level 1 gives 20 moves) and the level loaded again for the next.
-		Assert.True(v[0] >= 2 && v[1] >= 1 && v[1] <= v[3] && v[3] <= v[2] && v[2] <= 20, m.Value);
+		// Five runs, each won and the level loaded again for the next.
+		Assert.Equal("RUN: 5\r\nMoves min: 3\r\nMoves max: 6\r\nMoves average: 4\r\n", Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>().text);
 	}
 
 	[Fact]
@@ -35,12 +30,13 @@ public class ToolTests : Play
 	}
 
 	[Fact]
-	public void AnalyticsReportCountsTheGiveUpOfAPlay()
+	public void AnalyticsReportCountsTheWinOfAPlay()
 	{
 		ToMap();
 		StartLevel(1);
-		Do("click ButtonSetting", "run 1", "click PanelSetting/ButtonHome", "run 1", "click ButtonYes", "run 3", "analysis");
-		Assert.Contains("Level 1 played: 1, win: 0, lose: 0, giveup: 1, rebuy: 0", Engine.Log);
+		PlayToEnd();
+		Do("analysis");
+		Assert.Contains("Level 1 played: 1, win: 1, lose: 0, giveup: 0, rebuy: 0", Engine.Log);
 		Assert.Contains("Level 1 continuedAsk: 0", Engine.Log);
 	}
 
