@@ -20,7 +20,7 @@ namespace Facebook.Unity
 
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, DELETE = 2 }
+	public enum HttpMethod { GET, DELETE }
 
 	public interface ILoginResult : IResult { }
 

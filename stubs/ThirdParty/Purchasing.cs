@@ -11,7 +11,7 @@ namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable }
 	public enum PurchaseProcessingResult { Complete }
-	public enum PurchaseFailureReason { PaymentDeclined = 5 }
+	public enum PurchaseFailureReason { PaymentDeclined }
 	public enum InitializationFailureReason { }
 
 	public interface IStoreExtension { }

@@ -344,10 +344,8 @@ namespace UnityEngine
 	{
 		internal string m_Name;
 		internal float m_Normalized;
-		internal float m_Length;
 		public bool IsName(string name) => m_Name == name;
 		public float normalizedTime => m_Normalized;
-		public float length => m_Length;
 	}
 
 	/// <summary>
@@ -412,7 +410,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			float length = Current?.Length ?? 1f;
-			return new AnimatorStateInfo { m_Name = m_State, m_Length = length, m_Normalized = length > 0 ? m_StateTime / length : 1f };
+			return new AnimatorStateInfo { m_Name = m_State, m_Normalized = length > 0 ? m_StateTime / length : 1f };
 		}
 
 		public void SetTrigger(string name)
