@@ -10,24 +10,14 @@ using Xunit;
 public class ToolTests : Play
 {
 	[Fact]
-	public void PlayTestAutoplaysTheLevelUntilWonAndShowsTheMoves()
-	{
-		Game.Boot(playtest: true);
-		Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
-		StartLevel(1);
-		Do("run 8");
-		// Five runs, each won and the level loaded again for the next.
-		Assert.Equal("RUN: 5\r\nMoves min: 3\r\nMoves max: 6\r\nMoves average: 4\r\n", Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>().text);
-	}
-
-	[Fact]
-	public void EveryPlayTestRunStartsWithTheLevelsFullOrders()
+	public void PlayTestAutoplaysTheLevelUntilWonFromItsFullOrdersAndShowsTheMoves()
 	{
 		Game.Boot(playtest: true);
 		Do("run 7", "click PanelDailyGift/ButtonClose", "run 0.5");
 		StartLevel(1);
 		UnityEngine.UI.Text dashboard = Engine.Find("TestingDashboard/Text").GetComponent<UnityEngine.UI.Text>();
-		// A run starts as the dashboard counts the one before; its orders are set before its first move.
+		// A run starts as the dashboard counts the one before, won, and the level loaded again; its
+		// orders are set before its first move.
 		for (string run = dashboard.text; !run.StartsWith("RUN: 20\r"); Engine.Step())
 		{
 			if (dashboard.text == run) continue;
@@ -35,6 +25,7 @@ public class ToolTests : Play
 			Do("run 0.9");
 			Assert.Equal(new[] { "0:8", "1:8" }, Engine.FindAll<Order>().Where(o => o.gameObject.activeInHierarchy).Select(o => o.GetColor() + ":" + o.GetQuantity()).OrderBy(o => o));
 		}
+		Assert.Equal("RUN: 20\r\nMoves min: 2\r\nMoves max: 8\r\nMoves average: 3\r\n", dashboard.text);
 	}
 
 	[Fact]
