@@ -351,9 +351,9 @@ public partial class Board : MonoBehaviour
             SetChickenMode();
         }
      
-        for (int i = 0; i < m_Width; i++)
+        for (int i = 0; i < m_Height; i++)
         {
-            for (int j = 0; j < m_Height; j++)
+            for (int j = 0; j < m_Width; j++)
             {
                 if (!m_CellMat[i, j].IsEmpty())
                 {
@@ -871,17 +871,18 @@ public partial class Board : MonoBehaviour
             star.transform.localScale = new Vector3(2.0f,2.0f,2.0f);
 
             // Each chosen position is removed below, so no tile gets two stars. The tile may have
-            // been cleared since the list was built. In that case no task is added, but the move
-            // is still spent.
+            // been cleared since the list was built, or every listed tile already has its star.
+            // In that case no task is added, but the move is still spent.
             int idx = UnityEngine.Random.Range(0, blist.Count);
-            if (m_CellMat[blist[idx].row,blist[idx].col].m_Tile != null)
+            if (blist.Count > 0 && m_CellMat[blist[idx].row,blist[idx].col].m_Tile != null)
             {
                 star.GetComponent<BonusStar>().SetTarget(m_CellMat[blist[idx].row, blist[idx].col].m_Tile, TileType.WRAPPED, rw.OnTaskComplete);
                 rw.AddTask();
                 m_CellMat[blist[idx].row, blist[idx].col].m_Tile.IsInComboList = true;
             }
 
-            blist.RemoveAt(idx);
+            if (blist.Count > 0)
+                blist.RemoveAt(idx);
             GameManager.Instance.MissionMgrInstance.DecreseMove();
 
             yield return Yielders.Get(0.2f);

@@ -834,7 +834,7 @@ public partial class Board : MonoBehaviour {
 		{
 			for (int j = 0; j < m_Width; j++)
 			{
-				if(m_CellMat[i, j].m_Tile)
+				if(m_CellMat[i, j].m_Tile && !m_CellMat[i, j].IsBlock())
 				{
 					Cell a = m_CellMat[i, j];
 					for(int k = 0; k < 4; k++)
@@ -842,7 +842,7 @@ public partial class Board : MonoBehaviour {
 						
 						int temp = 0;
 						BoardPosition pCheck = BoardPosition.GetBoardPosition(a.m_Pos.row + di[k], a.m_Pos.col + dj[k]);
-						if(IsBoardPositionValidAndContainTile(pCheck))
+						if(IsBoardPositionValidAndContainTile(pCheck) && !m_CellMat[pCheck.row, pCheck.col].IsBlock())
 						{
 							Cell b = m_CellMat[pCheck.row, pCheck.col];
 							
@@ -999,6 +999,7 @@ public partial class Board : MonoBehaviour {
 						if(done) break;
 					}
 				}
+				if(done) break;
 			}
 			if(done) break;
 		}

@@ -642,7 +642,7 @@ public partial class Board : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < m_WayList.Count - 1; i++)
+        for (int i = 0; i < m_WayList.Count; i++)
         {
 
             for (int j = 0; j < m_WayList.Count; j++)
@@ -902,6 +902,9 @@ public partial class Board : MonoBehaviour
                             break;
                     }
                 }
+
+                if (found)
+                    break;
             }
 
             if (found)

@@ -24,13 +24,13 @@ public partial class Board : MonoBehaviour {
 			// Rows are scanned from the bottom up, so the first combo found is the lowest one.
 			for (int i = m_Height - 1; i >= 0; i--) {
 				for (int j = 0; j < m_Width; j++) {
-					if (m_CellMat[i, j].m_Tile) {
+					if (m_CellMat[i, j].m_Tile && !m_CellMat[i, j].IsBlock()) {
 						Cell c = m_CellMat[i, j];
 						for (int f = 0; f < 4; f++) {
 							int point = 0;
 							BoardPosition bp = BoardPosition.GetBoardPosition(c.m_Pos.row + di[f], c.m_Pos.col + dj[f]);
 
-							if (IsBoardPositionValidAndContainTile(bp)) {
+							if (IsBoardPositionValidAndContainTile(bp) && !m_CellMat[bp.row, bp.col].IsBlock()) {
 								Cell a = c;
 								Cell b = m_CellMat[bp.row, bp.col];
 								// A combo pair is taken at once, unscored, ahead of any scored
@@ -154,9 +154,9 @@ public partial class Board : MonoBehaviour {
     {
         int count = 0;
 
-        for(int i = 0; i < m_Width; ++i)
+        for(int i = 0; i < m_Height; ++i)
         {
-            for(int j = 0; j < m_Height; ++j)
+            for(int j = 0; j < m_Width; ++j)
             {
                 if(m_CellMat[i, j].IsCookie())
                 {
@@ -672,7 +672,7 @@ public partial class Board : MonoBehaviour {
     }
 
 	public void SetCanShowEndGame(bool val) {
-		m_CanShowEndGame = true;
+		m_CanShowEndGame = val;
     } 
 
     public int GetFairyCount() {

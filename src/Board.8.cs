@@ -68,9 +68,11 @@ public partial class Board : MonoBehaviour {
 		var dx = new [] { -1, 0, 1, 0 };
 		var dy = new [] { 0, -1, 0, 1 };
 		var move = false;
+		// A box whose one-frame playtest move already ended is not moved again in this turn.
+		var moved = new List<Tile> ();
 		for (var i = 0; i < m_Height; i++)
 			for (var j = 0; j < m_Width; j++) {
-				if (!m_CellMat[i, j].IsEmpty() && m_CellMat[i, j].m_Tile.IsGiftBox() && !m_CellMat[i, j].m_Tile.IsMoving) {
+				if (!m_CellMat[i, j].IsEmpty() && m_CellMat[i, j].m_Tile.IsGiftBox() && !m_CellMat[i, j].m_Tile.IsMoving && !moved.Contains (m_CellMat[i, j].m_Tile)) {
 					// A stunned box spends its turn recovering instead of moving.
 					if (m_CellMat[i, j].m_Tile.IsStunning) {
 						m_CellMat[i, j].m_Tile.RemoveStun();
@@ -93,6 +95,7 @@ public partial class Board : MonoBehaviour {
 							var row = i + dx[k];
 							var col = j + dy[k];
 							
+							moved.Add (m_CellMat[i, j].m_Tile);
 							StartCoroutine(coMoveSingleGiftBox(m_CellMat[i, j], m_CellMat[row, col], k));
 							
 							yield return Yielders.EndOfFrame;

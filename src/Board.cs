@@ -376,7 +376,7 @@ public partial class Board : MonoBehaviour
 		m_Height = height;
 
 		if (m_CellMat == null) {
-			m_CellMat = new Cell[width, height];
+			m_CellMat = new Cell[height, width];
 		}
 
 		m_BoardCenter = Vector3.zero;
@@ -564,9 +564,6 @@ public partial class Board : MonoBehaviour
 
 	public void CreateBoardFromLevelInfo(LevelInfo li)
 	{
-		m_Width = li.m_Width;
-		m_Height = li.m_Height;
-
 		if(m_CellMat != null)
 		{
 			for (int i = 0; i < m_Height; i++) {
@@ -576,10 +573,13 @@ public partial class Board : MonoBehaviour
 			}
 		}
 
+		m_Width = li.m_Width;
+		m_Height = li.m_Height;
+
 		// Level data is read row-major: the cell at row i, column j is entry i * m_Width + j. With
 		// a width of 9, row 2, column 3 is entry 21. The same indexing is used for cell type, tile
 		// type, colour and upper tile below.
-		m_CellMat = new Cell[m_Width, m_Height];
+		m_CellMat = new Cell[m_Height, m_Width];
 
 		// c1 and r2 track the largest occupied column and row, c2 and r1 the smallest. Only
 		// non-invalid cells count, so empty margins in the level data are ignored when centring.

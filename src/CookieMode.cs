@@ -63,7 +63,7 @@ public class CookieMode : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		// Every frame, a renderer whose material name lacks "TWIN" is given m_Twin1Mat again.
+		// Every frame, a renderer whose material name lacks "TWIN" is given its twin's material again.
 		if (!m_TwinRenderer.material.name.Contains ("TWIN")) {
 			Debug.Log ("A1");
 			m_TwinRenderer.material = m_Twin1Mat;
@@ -71,7 +71,7 @@ public class CookieMode : MonoBehaviour {
 
 		if (!m_Twin2Renderer.material.name.Contains ("TWIN")) {			
 			Debug.Log ("A2");
-			m_Twin2Renderer.material = m_Twin1Mat;
+			m_Twin2Renderer.material = m_Twin2Mat;
 		}
 	}
 	public void Enable() {

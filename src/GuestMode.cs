@@ -65,6 +65,11 @@ public class GuestMode : MonoBehaviour {
 		m_OrderLeft = orderType.Count;
 		m_OrderType = orderType;
 		m_OrderQuantity = orderQuantity;
+		m_TotalTarget = 0;
+		m_TotalCollected = 0;
+		for (int i = 0; i < m_OrderQuantity.Count; i++) {
+			m_TotalTarget += m_OrderQuantity [i];
+		}
 		int x = orderType.Count < m_Orders.Length ? orderType.Count : m_Orders.Length;
 		for (int i = 0; i < x; i++) {
 			if (m_OrderType.Count > 0) {
@@ -102,11 +107,6 @@ public class GuestMode : MonoBehaviour {
 		}
 		m_Dishes.SetActive (true);
 		m_TextOrderLeft.SetText ((m_OrderLeft).ToString ());
-		m_TotalTarget = 0;
-		m_TotalCollected = 0;
-		for (int i = 0; i < m_OrderQuantity.Count; i++) {
-			m_TotalTarget += m_OrderQuantity [i];
-		}
 	}
 
 	public bool IsCompletedBothLogicAndAnimation() {
@@ -201,6 +201,8 @@ public class GuestMode : MonoBehaviour {
 				m_Orders [id].SetOrder (TileType.CREAMCAKE_3, 0, m_OrderQuantity [0], true);
 			} else if (m_OrderType[0] == 8) {
 				m_Orders [id].SetOrder (TileType.GREEN_JELLY, 0, m_OrderQuantity [0], true);
+			} else if (m_OrderType[0] == 9) {
+				m_Orders [id].SetOrder (TileType.GIFT_BOX, 0, m_OrderQuantity [0], true);
 			}
 			if (!GameManager.Instance.BoardInstance.IsPlaytest) {
 				m_GuestList [id].SetCharacter ((Character)m_OrderType [0]);
@@ -260,6 +262,8 @@ public class GuestMode : MonoBehaviour {
 				else if (m_Orders [i].GetType () == TileType.CREAMCAKE_3) {
 					type.Add (7);
 				}
+				else
+					continue;
 				amount.Add (m_Orders [i].GetQuantity ());
 			}
 		}

@@ -61,6 +61,12 @@ public class LevelButton : MonoBehaviour
 		m_SkeletonAnimator.GetComponent<Renderer>().sortingOrder = 0;
 	}
 
+	private void OnDestroy()
+	{
+		EventManager.StopListening("DataSyncComplete", m_OnDataSync);
+		EventManager.StopListening("FriendListUpdated", OnFriendListUpdated);
+	}
+
 	private void Update()
 	{
 		if (!init)
@@ -189,7 +195,7 @@ public class LevelButton : MonoBehaviour
 
 	public void OnFriendListUpdated()
 	{
-		if (m_IsEvent && (bool)ProfileManager.Instance)
+		if (!m_IsEvent && (bool)ProfileManager.Instance)
 		{
 			List<string> list = ProfileManager.Instance.GetFriendOnLevel(m_LevelNumber);
 			for (int i = 0; i < list.Count; i++)

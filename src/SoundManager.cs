@@ -351,7 +351,7 @@ public class SoundManager : MonoBehaviour {
 	
 	public void StopRollingBall()
 	{
-		if(IsSoundOn)
+		if(m_RollingBall.isPlaying)
 		{
 		m_RollingBall.Stop();
 		}
@@ -600,7 +600,7 @@ public class SoundManager : MonoBehaviour {
 	{
 		if(IsSoundOn && (Time.time - lastWrappedTime > 0.3f))
 		{
-			AudioSource.PlayClipAtPoint(m_Wrapped, transform.position);
+			AudioSource.PlayClipAtPoint(m_WrappedSound, transform.position);
 			lastWrappedTime = Time.time;
 		}
 	}

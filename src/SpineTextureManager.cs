@@ -148,6 +148,7 @@ public class SpineTextureManager : MonoBehaviour {
 		TextAsset txtAsset = Resources.Load<TextAsset>("Textures/" + path);
 		if(txtAsset == null)
 		{
+			DestroyImmediate(originalTexture);
 			return null;
 		}
 		// LoadImage decodes the bytes and resizes the texture to fit, which is why it starts at 0
@@ -221,6 +222,6 @@ public class SpineTextureManager : MonoBehaviour {
 			}
 		}
 
-		return true;
+		return false;
 	}
 }

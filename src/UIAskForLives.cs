@@ -32,6 +32,13 @@ public class UIAskForLives : MonoBehaviour
 		EventManager.StartListening("OnWatchSuccess", OnWatchSuccess);
     }
 
+	void OnDestroy()
+	{
+		EventManager.StopListening("DataSyncComplete", OnFBLogined);
+		EventManager.StopListening("LivesChange", Refresh);
+		EventManager.StopListening("OnWatchSuccess", OnWatchSuccess);
+	}
+
 	// Use this for initialization
 	void Start () 
 	{

@@ -19,6 +19,11 @@ public class UICoinBar : MonoBehaviour
 	{
 		EventManager.StartListening("CoinChanged", m_CoinChangeListener);
 	}
+
+	void OnDestroy ()
+	{
+		EventManager.StopListening("CoinChanged", m_CoinChangeListener);
+	}
 	
 	// Update is called once per frame
 	void Update () 

@@ -181,6 +181,7 @@ public class UIIngame : MonoBehaviour {
 
 	public void OnDestroy () {
 		GameManager.Instance.UIIngameInstance = null;
+		EventManager.StopListening ("OnWatchSuccess", OnWatchSuccess);
 	}
 
 	/// <summary>

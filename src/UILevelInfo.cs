@@ -36,6 +36,10 @@ public class UILevelInfo : MonoBehaviour {
 		EventManager.StartListening ("DataSyncComplete", OnFBLogined);
 	}
 
+	void OnDestroy () {
+		EventManager.StopListening ("DataSyncComplete", OnFBLogined);
+	}
+
 	// Use this for initialization
 	void Start () {
 	}

@@ -76,16 +76,15 @@ public class UIPanelAchievement : MonoBehaviour {
 	}
 
 	public void Refresh () {
-		// Slots are built only when none exist. Otherwise slot i gets quest i, which needs at
-		// least as many slots as quests. With zero quests every call rebuilds and creates nothing.
+		// The slots are built again each time, so they follow the quests' display order as it is
+		// now.
 		if (m_RequestList.Count > 0) {
-			QuestManager questMgrInstance = ProfileManager.Instance.questManager;
-			int actualSize = questMgrInstance.m_QuestList.Count;
-			for (int i = 0; i < actualSize; i++) {
-				m_RequestList [i].GetComponent<UIAchievement> ().SetQuest (questMgrInstance.m_QuestList [i]);
+			for (int i = 0; i < m_RequestList.Count; i++) {
+				Destroy (m_RequestList [i]);
 			}
-		} else
-			RefreshQuestList ();
+			m_RequestList.Clear ();
+		}
+		RefreshQuestList ();
 	}
 
 	public void PlayCloseSound () {

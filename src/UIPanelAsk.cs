@@ -21,14 +21,21 @@ public class UIPanelAsk : MonoBehaviour {
 	List<UIFriendSelector> m_InviteAbleList = new List<UIFriendSelector> ();
 	List<UIFriendSelector> m_IngameList = new List<UIFriendSelector> ();
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		// Built from what ProfileManager has now, and rebuilt when the load events below fire.
+		// Awake runs as the panel is first shown, before ShowAsInvite or ShowAsAskLives picks the
+		// tab.
 		CreateInGameFriendList ();
 		CreateInviteAbleFriendList ();
 		OnAllFriends ();
 
 		EventManager.StartListening ("InvitableLoaded", OnInvitableLoaded);
 		EventManager.StartListening ("IngameFriendLoaded", OnIngameFriendLoaded);
+	}
+
+	void OnDestroy () {
+		EventManager.StopListening ("InvitableLoaded", OnInvitableLoaded);
+		EventManager.StopListening ("IngameFriendLoaded", OnIngameFriendLoaded);
 	}
 	
 	// Update is called once per frame
@@ -155,8 +162,8 @@ public class UIPanelAsk : MonoBehaviour {
 	}
 
 	public void ShowAsAskLives () {
-		// Refresh leaves the invitable tab open, and OnAsk follows the open tab.
-		Refresh ();
+		// Opens the in-game tab, as OnAsk follows the open tab.
+		OnIngameFriends ();
 		m_Title.SetText ("Ask for lives");
 		m_ButtonText.SetText ("Ask");
 	}

@@ -15,6 +15,10 @@ public class UIPanelMessage : MonoBehaviour {
 		EventManager.StartListening("FBMessageUpdated",new UnityEngine.Events.UnityAction(OnFBMessageUdpated));
 		CreateInGameFriendList();
 	}
+
+	void OnDestroy () {
+		EventManager.StopListening("FBMessageUpdated",new UnityEngine.Events.UnityAction(OnFBMessageUdpated));
+	}
 	
 	// Update is called once per frame
 	void Update () {

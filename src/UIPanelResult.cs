@@ -39,6 +39,11 @@ public class UIPanelResult : MonoBehaviour {
 		// Subscribed in Awake, so status changes reach OnFBLogined even before Start runs.
 		EventManager.StartListening("FacebookStatusChanged",new UnityEngine.Events.UnityAction(OnFBLogined));
 	}
+
+	void OnDestroy()
+	{
+		EventManager.StopListening("FacebookStatusChanged",new UnityEngine.Events.UnityAction(OnFBLogined));
+	}
 	// Use this for initialization
 	void Start () {
 	

@@ -30,6 +30,10 @@ public class UIPanelSetting : MonoBehaviour {
 		RefreshButtonState();
 		RefreshPushTextState();
 	}
+
+	void OnDestroy() {
+		EventManager.StopListening("FacebookStatusChanged",m_FacebookStatusListener);
+	}
 	
 	// Update is called once per frame
 	void Update () {

@@ -10,6 +10,7 @@ public class UIPopup : MonoBehaviour {
 	/// never going below 0.
 	/// </summary>
 	public static int m_PopupCount = 0;
+	private bool m_IsHiding = false;
 	void Awake()
 	{
 		m_Animator = GetComponent<Animator>();
@@ -27,6 +28,11 @@ public class UIPopup : MonoBehaviour {
 			tr = tr.parent;
 		}
 	}
+	void OnEnable()
+	{
+		m_IsHiding = false;
+	}
+
 	// Use this for initialization
 	void Start () {
 	
@@ -47,6 +53,12 @@ public class UIPopup : MonoBehaviour {
 
 	public void Show()
 	{
+		// A popup still hiding is switched off first, which ends its wait and starts its animator
+		// again.
+		if(m_IsHiding)
+		{
+			gameObject.SetActive(false);
+		}
 		gameObject.SetActive(true);
 		m_PopupCount++;
 		if(m_Canvas)
@@ -57,6 +69,12 @@ public class UIPopup : MonoBehaviour {
 
 	public void Hide ()
 	{
+		// A popup already hiding is counted off once.
+		if(m_IsHiding)
+		{
+			return;
+		}
+		m_IsHiding = true;
 		m_Animator.SetTrigger("Hide");
 		StartCoroutine(WaitAnimationEnded());
 		m_PopupCount--;

@@ -417,8 +417,11 @@ public class UIProgMap : MonoBehaviour {
 	}
 
 	public void OnDataSync() {
-		// Always runs the normal-map Refresh, even in event mode.
-		StartCoroutine (Refresh ());
+		if (m_IsEventMode) {
+			StartCoroutine (RefreshEventMode ());
+		} else {
+			StartCoroutine (Refresh ());
+		}
 	}
 
 	public void OnEvent() {
@@ -440,6 +443,8 @@ public class UIProgMap : MonoBehaviour {
 
 	public void OnDestroy() {
 		GameManager.Instance.UIProgMapInstance = null;
+		EventManager.StopListening("DataSyncComplete", m_OnDataSync);
+		EventManager.StopListening ("AchievementChange", RefreshNotif);
 		// The new level has been shown once this map is left.
 		Refrigerator.Instance.HaveNewLevel = false;
 	}

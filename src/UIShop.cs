@@ -17,6 +17,10 @@ public class UIShop : MonoBehaviour {
 	void Start () {
 		EventManager.StartListening ("IAPBuySucess", OnIAPBuySuccess);
 	}
+
+	void OnDestroy () {
+		EventManager.StopListening ("IAPBuySucess", OnIAPBuySuccess);
+	}
 	
 	/// <summary>
 	/// Re-syncs the remove-ads button with IsAllowAds every frame.

@@ -12,6 +12,7 @@ using Xunit;
 public abstract class Fresh : IDisposable
 {
 	protected readonly string m_Dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	readonly string m_Resources = Engine.ResourcesRoot;
 
 	protected Fresh()
 	{
@@ -30,6 +31,7 @@ public abstract class Fresh : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset(7);
+		Engine.ResourcesRoot = m_Resources;
 		Directory.Delete(m_Dir, true);
 	}
 }

@@ -82,10 +82,10 @@ public class FriendTests : Play
 	{
 		PlayerPrefs.SetInt("Lives", 3);
 		ToMap();
-		// Logged out, asking for lives logs in first, then opens the panel in ask mode.
+		// Logged out, asking for lives logs in first, then opens the panel in ask mode on the friends who play.
 		Do("click LivesBar/ButtonAdd", "run 0.5", "click PanelAskForLives/ButtonAskFriend", "run 1");
 		Assert.Equal("Ask for lives", Engine.Find("Canvas/PanelInvite/Title").GetComponent<StyleText>().m_Text);
-		Do("click PanelInvite/ButtonIngame", "click PanelIngame/Content/FriendSelector(Clone)#1", "click PanelInvite/ButtonAsk", "run 0.5");
+		Do("click PanelIngame/Content/FriendSelector(Clone)#1", "click PanelInvite/ButtonAsk", "run 0.5");
 		Assert.Equal("100003 100004 100005", Sent("AskLive"));
 		Assert.False(On("PanelInvite"));
 

@@ -49,10 +49,10 @@ public class MapTests : Play
 		Assert.Equal(new[] { "LoadingScene" }, Engine.LoadedScenes);
 		Do("run 6", "click PanelDailyGift/ButtonClose", "run 0.5");
 		Assert.Contains("textures: Spine/Map, Spine/Avatar\n", Show());
-		// To a level: its textures loaded, the map's released but the first, which stays.
+		// To a level: its mode's textures loaded, the map's released but the first, which stays.
 		Do("touch Level1", "run 0.5", "click PanelLevelInfo/ButtonPlay", "run 1");
 		Assert.Equal(new[] { "LoadingScene" }, Engine.LoadedScenes);
-		Assert.Contains("textures: Spine/Map, Spine/Alice, Spine/Guests", Show());
+		Assert.Contains("textures: Spine/Map, Spine/Alice, Spine/Guests\n", Show());
 		Do("run 7");
 		Assert.Equal(new[] { "PlayScene" }, Engine.LoadedScenes);
 	}
@@ -70,12 +70,14 @@ public class MapTests : Play
 		Environment.SetEnvironmentVariable("UNITY_WWW_ROOT", Path.Combine(m_Dir, "www"));
 		try
 		{
-			// Other values: ads from level 5, every third end of a level, none at the first.
+			// Other values: ads from level 5, every third end of a level, none at the first, no video
+			// for a continue.
 			Directory.CreateDirectory(folder);
-			File.WriteAllText(file, "minLevel=5\r\nadsinterval=3\r\nfirstAdsOverride=0\r\n");
+			File.WriteAllText(file, "minLevel=5\r\nadsinterval=3\r\nfirstAdsOverride=0\r\nwatchtocontinue=0\r\n");
 			Game.Boot();
 			Do("run 0.1");
 			Assert.True(GameManager.Instance.IsAllowAds());
+			Assert.False(GameManager.Instance.IsAllowWatchToContinue());
 			Assert.False(GameManager.Instance.IsTimeToShowAds());
 			// A page of other text, then no file: the defaults.
 			File.WriteAllText(file, "<html>\r\n<body>Not Found</body>\r\n</html>\r\n");
@@ -217,6 +219,8 @@ public class MapTests : Play
 		Assert.Equal(ProfileManager.Instance.questManager.AnyToClaim(), Show().Contains("NotifIcon/Mark: !"));
 		Do("click PanelAchievements/ButtonClose", "run 0.5", "click ButtonAchievements", "run 0.5");
 		Assert.False(Engine.FindAll<UIAchievement>().Single(a => a.m_TextTitle.text == "Explorer").m_ClaimButton.activeSelf);
+		// Opened again, the claimed quest is listed last.
+		Assert.Equal("Explorer", Engine.FindAll<UIAchievement>().OrderBy(a => a.GetComponent<RectTransform>().anchoredPosition.y).First().m_TextTitle.text);
 
 		// A day missed: the run starts again at day 1.
 		string twoDaysAgo = DailyGift.DayKey(DateTime.Today.AddDays(-2));
@@ -280,6 +284,10 @@ public class MapTests : Play
 		Do("click ButtonEvent", "run 0.5", "click PanelEventPopup/ButtonGo", "run 8");
 		Assert.Contains("popups: \n", Show());
 		Assert.Null(Engine.Find("PrizeBox"));
+		// A login on the event map refreshes the event's levels.
+		string levels = Show().Split('\n').Single(l => l.StartsWith("levels: "));
+		Do("click ButtonSetting", "run 0.5", "click PanelSetting/ButtonLogin", "run 0.5", "click PanelSetting/ButtonClose", "run 1");
+		Assert.Contains(levels + "\navatar: at Level8\n", Show());
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -71,6 +72,18 @@ public class MissionTests : Play
 		Do("run " + seconds);
 		Assert.Contains("popups: PanelResult", Show());
 		return Engine.FindAll<UIPanelResult>().Single().m_WinObject.activeInHierarchy;
+	}
+
+	[Fact]
+	public void AGiftBoxOrderQueuedBehindTheFirstThreeTakesTheSlotTheFirstOrderFrees()
+	{
+		JsonObject level = LevelFile(1);
+		level["m_LevelTarget"]["m_TypeNeed"] = new JsonArray(5, 0, 1, 9);
+		level["m_LevelTarget"]["m_TypeQuantity"] = new JsonArray(3, 8, 8, 1);
+		CopyResources(("1", level.ToJsonString()));
+		Enter(1);
+		PlainMove();
+		Assert.Equal(TileType.GIFT_BOX, Engine.Find("Orders/Order1").GetComponent<Order>().GetType());
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -45,6 +46,27 @@ public abstract class Play : Fresh
 			Do("run 1");
 		}
 	}
+
+	/// <summary>
+	/// The game's resources copied to the test folder and used from there until the test ends, with
+	/// each level file given (its number and text) written over its copy; returns the folder.
+	/// </summary>
+	protected string CopyResources(params (string level, string json)[] levels)
+	{
+		string root = Path.Combine(m_Dir, "Resources");
+		foreach (string f in Directory.GetFiles(Engine.ResourcesRoot, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(root, Path.GetRelativePath(Engine.ResourcesRoot, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		foreach (var (level, json) in levels) File.WriteAllText(Path.Combine(root, "level", level + ".json"), json);
+		Engine.ResourcesRoot = root;
+		return root;
+	}
+
+	/// <summary>The game's level file of that number, to be changed and given to CopyResources.</summary>
+	protected static JsonObject LevelFile(int level) => JsonNode.Parse(File.ReadAllText(Path.Combine(Engine.ResourcesRoot, "level", level + ".json"))).AsObject();
 
 	/// <summary>What `show` prints now.</summary>
 	protected string Show()

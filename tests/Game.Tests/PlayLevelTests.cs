@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -178,6 +179,22 @@ public class PlayLevelTests : Play
 	}
 
 	[Fact]
+	public void ABoardNarrowerThanItIsHighPlaysToItsEnd()
+	{
+		// Level 1 without its last two columns: 7 columns in 9 rows.
+		JsonObject level = LevelFile(1);
+		level["m_Width"] = 7;
+		foreach (string list in new[] { "m_CellType", "m_TileType", "m_TileColor", "m_TileLevel", "m_UpperTileType", "m_SpawnerList" })
+			level[list] = new JsonArray(level[list].AsArray().Where((v, i) => list == "m_SpawnerList" ? (int)v["col"] < 7 : i % 9 < 7).Select(v => v.DeepClone()).ToArray());
+		CopyResources(("1", level.ToJsonString()));
+		ToMap();
+		StartLevel(1);
+		Assert.All(Shown(), row => Assert.Equal(7, row.Split(' ').Length));
+		PlayToEnd();
+		Assert.True(Active("PanelResult"));
+	}
+
+	[Fact]
 	public void TilesFallThroughAWayIntoItsEntry()
 	{
 		// Level 17: a way leads from (3,4) over the missing cell (4,4) into (5,4).
@@ -220,6 +237,22 @@ public class PlayLevelTests : Play
 		for (int i = 0; i < 120 && !Active("PanelResult"); i++) Do("run 1");
 		Assert.True(Active("Win/ButtonNext"));
 		Assert.DoesNotContain(string.Join(" ", Shown()).Split(' '), code => code.Length == 2 && "vhw".Contains(code[0]));
+	}
+
+	[Fact]
+	public void AWinWithMoreMovesLeftThanCandiesStillEnds()
+	{
+		// Level 6 with 90 moves, won by the first.
+		JsonObject level = LevelFile(6);
+		level["m_LevelTarget"]["m_Moves"] = 90;
+		CopyResources(("6", level.ToJsonString()));
+		ToMap(6);
+		StartLevel(6);
+		Arrange("", "", ".. c4 c4 c4 c4 c4", ".. K1 c4 c4 c4 K1", ".. c4 w4 w4 c4 c4", ".. K1 c4 c4 c4 K1", ".. c4 c4 c4 c4 c4");
+		Do("drag Cell(4,2) right");
+		for (int i = 0; i < 300 && !Active("PanelResult"); i++) Do("run 1");
+		Assert.True(Active("Win/ButtonNext"));
+		Assert.Equal(0, Mission.GetMovesLeft());
 	}
 
 	/// <summary>Spends all moves but the last, which the spare move then uses up.</summary>

@@ -51,41 +51,29 @@ public class ToolTests : Play
 	[Fact]
 	public void EditorSavesALevelThatLoadsBackEqualAndPlays()
 	{
-		string resources = Engine.ResourcesRoot, root = Path.Combine(m_Dir, "Resources");
-		foreach (string f in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-		{
-			string to = Path.Combine(root, Path.GetRelativePath(resources, f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		string file = Path.Combine(root, "level", "3.json");
-		try
-		{
-			Engine.ResourcesRoot = root;
-			Game.Boot(editLevel: 3);
-			Do("run 1", "edit TILE JAM", "touch Cell(4,4)", "edit CELL CELL_INVALID", "touch Cell(0,0)", "edit FISH 2 2", "touch Cell(1,1)",
-				"edit FISH 1 2", "touch Cell(1,1)", "edit WAYOUT 1", "touch Cell(2,2)", "touch Cell(2,2)", "save " + file);
-			string saved = File.ReadAllText(file);
-			LevelInfo li = LevelInfo.LoadFromJson(saved);
-			Assert.Equal((TileType.JAM, CellType.CELL_INVALID, 0), (li.m_TileType[40], li.m_CellType[0], li.m_SaveZoneList.Count));
-			Assert.Equal((1, 1, 1, 2), (li.m_FishLish.Single().row, li.m_FishLish[0].col, li.m_FishLish[0].width, li.m_FishLish[0].height));
-			Assert.Equal(22, li.m_LevelTarget.m_Moves);
+		string file = Path.Combine(CopyResources(), "level", "3.json");
+		Game.Boot(editLevel: 3);
+		// A way over the cell made invalid at (3,6), its entry placed before its exit.
+		Do("run 1", "edit TILE JAM", "touch Cell(4,4)", "edit CELL CELL_INVALID", "touch Cell(0,0)", "touch Cell(3,6)", "edit FISH 2 2", "touch Cell(1,1)",
+			"edit FISH 1 2", "touch Cell(1,1)", "edit WAYOUT 1", "touch Cell(2,2)", "touch Cell(2,2)", "edit WAYIN 2", "touch Cell(4,6)",
+			"edit WAYOUT 2", "touch Cell(2,6)", "save " + file);
+		string saved = File.ReadAllText(file);
+		LevelInfo li = LevelInfo.LoadFromJson(saved);
+		Assert.Equal((TileType.JAM, CellType.CELL_INVALID, 0), (li.m_TileType[40], li.m_CellType[0], li.m_SaveZoneList.Count));
+		Assert.Equal((1, 1, 1, 2), (li.m_FishLish.Single().row, li.m_FishLish[0].col, li.m_FishLish[0].width, li.m_FishLish[0].height));
+		Assert.Equal(22, li.m_LevelTarget.m_Moves);
 
-			Game.Boot(editLevel: 3);
-			Do("run 1", "save " + file);
-			Assert.Equal(saved, File.ReadAllText(file));
+		Game.Boot(editLevel: 3);
+		Do("run 1", "save " + file);
+		Assert.Equal(saved, File.ReadAllText(file));
 
-			ToMap(3);
-			StartLevel(3);
-			Assert.Equal(TileType.JAM, CellAt(4, 4).m_Tile.m_Type);
-			Assert.True(CellAt(0, 0).IsInvalid());
-			// Row 5 holds colour 4 at columns 1 and 2; the one at column 4 moves left.
-			Do("drag Cell(5,4) left", "run 3");
-			Assert.Equal(21, GameManager.Instance.MissionMgrInstance.GetMovesLeft());
-		}
-		finally
-		{
-			Engine.ResourcesRoot = resources;
-		}
+		ToMap(3);
+		StartLevel(3);
+		Assert.Equal(TileType.JAM, CellAt(4, 4).m_Tile.m_Type);
+		Assert.True(CellAt(0, 0).IsInvalid());
+		Assert.Same(CellAt(4, 6), CellAt(2, 6).Down);
+		// Row 5 holds colour 4 at columns 3 and 4; the one at column 6 moves left.
+		Do("drag Cell(5,6) left", "run 3");
+		Assert.Equal(21, GameManager.Instance.MissionMgrInstance.GetMovesLeft());
 	}
 }

@@ -23,6 +23,10 @@ public class WidgetTests : Fresh
 		Engine.LoadFirstScene("Bar");
 		bar.SetStarScore(100, 200, 300);
 
+		bar.SetScore(50);
+		Assert.False(bar.m_StartList[0].gameObject.activeSelf);
+		Assert.Equal(360f - 20f, bar.m_RotImage.transform.localRotation.eulerAngles.z, 2);
+
 		bar.SetScore(150);
 		Assert.True(bar.m_StartList[0].gameObject.activeSelf);
 		Assert.False(bar.m_StartList[1].gameObject.activeSelf);
