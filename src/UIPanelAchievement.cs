@@ -78,12 +78,10 @@ public class UIPanelAchievement : MonoBehaviour {
 	public void Refresh () {
 		// The slots are built again each time, so they follow the quests' display order as it is
 		// now.
-		if (m_RequestList.Count > 0) {
-			for (int i = 0; i < m_RequestList.Count; i++) {
-				Destroy (m_RequestList [i]);
-			}
-			m_RequestList.Clear ();
+		for (int i = 0; i < m_RequestList.Count; i++) {
+			Destroy (m_RequestList [i]);
 		}
+		m_RequestList.Clear ();
 		RefreshQuestList ();
 	}
 

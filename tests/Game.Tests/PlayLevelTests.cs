@@ -184,8 +184,9 @@ public class PlayLevelTests : Play
 		// Level 1 without its last two columns: 7 columns in 9 rows.
 		JsonObject level = LevelFile(1);
 		level["m_Width"] = 7;
-		foreach (string list in new[] { "m_CellType", "m_TileType", "m_TileColor", "m_TileLevel", "m_UpperTileType", "m_SpawnerList" })
-			level[list] = new JsonArray(level[list].AsArray().Where((v, i) => list == "m_SpawnerList" ? (int)v["col"] < 7 : i % 9 < 7).Select(v => v.DeepClone()).ToArray());
+		foreach (string list in new[] { "m_CellType", "m_TileType", "m_TileColor", "m_TileLevel", "m_UpperTileType" })
+			level[list] = new JsonArray(level[list].AsArray().Where((v, i) => i % 9 < 7).Select(v => v.DeepClone()).ToArray());
+		level["m_SpawnerList"] = new JsonArray(level["m_SpawnerList"].AsArray().Where(s => (int)s["col"] < 7).Select(s => s.DeepClone()).ToArray());
 		CopyResources(("1", level.ToJsonString()));
 		ToMap();
 		StartLevel(1);
