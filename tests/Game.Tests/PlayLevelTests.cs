@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A level played to its end as the host runs it (issue 7): swaps and matches, hints and shuffles,
+/// A level played to its end as the host runs it: swaps and matches, hints and shuffles,
 /// the special candies and their combos, a board piece, a win, and losses with and without the
 /// continue, with the result panel's buttons and the lives.
 /// </summary>
