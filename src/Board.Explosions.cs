@@ -840,7 +840,7 @@ public partial class Board : MonoBehaviour {
 					for(int k = 0; k < 4; k++)
 					{
 						
-						int temp = 0;
+						int cellCount = 0;
 						BoardPosition pCheck = BoardPosition.GetBoardPosition(a.m_Pos.row + di[k], a.m_Pos.col + dj[k]);
 						if(IsBoardPositionValidAndContainTile(pCheck) && !m_CellMat[pCheck.row, pCheck.col].IsBlock())
 						{
@@ -861,19 +861,19 @@ public partial class Board : MonoBehaviour {
 							GetNoneSquareFormationFromCell(a.m_Pos.row, a.m_Pos.col,ref fm, null, null);
 							if(fm.m_Valid)
 							{
-								temp += fm.m_CellList.Count;
+								cellCount += fm.m_CellList.Count;
 							}
 							GetNoneSquareFormationFromCell(b.m_Pos.row, b.m_Pos.col,ref fm, null, null);
 							if(fm.m_Valid)
 							{
-								temp += fm.m_CellList.Count;
+								cellCount += fm.m_CellList.Count;
 							}
 
 							// A strict > keeps the first of equally good swaps, which favours
 							// lower rows. If no swap makes a match, no move is made.
-							if(temp > cellSwapCount)
+							if(cellCount > cellSwapCount)
 							{
-								cellSwapCount = temp;
+								cellSwapCount = cellCount;
 								cellSwap1 = a; cellSwap2 = b;
 							}
 							
