@@ -1052,10 +1052,10 @@ public partial class Board : MonoBehaviour {
 	{
 		// This tile is instantiated, not taken from SimplePool, and sits at z -0.5 like the other
 		// tiles.
-		Tile go = Instantiate(m_TilePrefab).GetComponent<Tile>();
-		go.transform.position = c.transform.position + new Vector3(0f, 0f, -0.5f);
-		go.m_CellOwner = c;
-		go.SetTile(TileType.COLOR ,0);
-		c.m_Tile = go;
+		Tile tile = Instantiate(m_TilePrefab).GetComponent<Tile>();
+		tile.transform.position = c.transform.position + new Vector3(0f, 0f, -0.5f);
+		tile.m_CellOwner = c;
+		tile.SetTile(TileType.COLOR ,0);
+		c.m_Tile = tile;
 	}
 }
