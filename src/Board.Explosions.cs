@@ -738,8 +738,6 @@ public partial class Board : MonoBehaviour {
 	{
 		int[] di = {0,-1,0,1};
 		int[] dj = {-1,0,1,0};
-		int cellSwapCount = 0;
-		Cell swapCellA = null, swapCellB = null;
 		for(int i = 0; i < m_Height; i++)
 		{
 			for(int j = 0; j < m_Width; j++)
@@ -762,7 +760,6 @@ public partial class Board : MonoBehaviour {
 					for(int k = 0; k < 4; k++)
 					{
 						
-						int temp = 0;
 						BoardPosition pCheck = BoardPosition.GetBoardPosition(a.m_Pos.row + di[k], a.m_Pos.col + dj[k]);
 						if(IsBoardPositionValidAndContainTile(pCheck) && !m_CellMat[pCheck.row, pCheck.col].IsBlock())
 						{

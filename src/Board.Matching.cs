@@ -272,7 +272,6 @@ public partial class Board : MonoBehaviour
 
     private IEnumerator ComboStripStrip(Cell a, Cell b)
     {
-        BoardPosition bp = b.m_Pos;
         Tile tileA = a.m_Tile;
         Tile tileB = b.m_Tile;
         tileA.m_Type = TileType.COLOR;
