@@ -12,7 +12,7 @@ public partial class Board : MonoBehaviour
     private IEnumerator CheckMatchAndFill(Cell a = null, Cell b = null)
     {
         m_Match = false;
-        List<Fomation> lst = new List<Fomation>();
+        List<Fomation> formations = new List<Fomation>();
 
         // Selection flags from the previous pass are cleared first. Every later pass skips cells
         // already claimed by a formation, so stale flags would hide matches.
@@ -38,7 +38,7 @@ public partial class Board : MonoBehaviour
                     {
                         if (fm.m_CreateType != TileType.NONE)
                         {
-                            lst.Add(fm);
+                            formations.Add(fm);
                             m_Match = true;
                         }
                         else
@@ -69,7 +69,7 @@ public partial class Board : MonoBehaviour
                     GetSquareFormationFromCell(i, j, ref fm, a, b);
                     if (fm.m_Valid)
                     {
-                        lst.Add(fm);
+                        formations.Add(fm);
                         m_Match = true;
                     }
                 }
@@ -87,7 +87,7 @@ public partial class Board : MonoBehaviour
                     GetNoneSquareFormationFromCell(i, j, ref fm, a, b);
                     if (fm.m_Valid)
                     {
-                        lst.Add(fm);
+                        formations.Add(fm);
                         m_Match = true;
                     }
                 }
@@ -166,11 +166,11 @@ public partial class Board : MonoBehaviour
 
         //////////////////////////////////////////////////////////
 
-        for (int i = 0; i < lst.Count; ++i)
+        for (int i = 0; i < formations.Count; ++i)
         {
             // Formations explode only after all passes and the obstacle check, because those read
             // IsSelectedInFomation over the whole board.
-            StartCoroutine(FomationExplode(lst[i]));
+            StartCoroutine(FomationExplode(formations[i]));
         }
 
         // Only on a cascade pass, with no swapped cells, does ExplodeCellSecondTime run on cells
