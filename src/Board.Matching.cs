@@ -390,7 +390,7 @@ public partial class Board : MonoBehaviour
         // until all of them have reported.
         RoutineWaiter rw = new RoutineWaiter();
 
-        List<GameObject> lt = new List<GameObject>();
+        List<GameObject> trails = new List<GameObject>();
         bomb.SetTile(TileType.COLOR, color);
         for (int i = 0; i < m_Height; i++)
         {
@@ -405,7 +405,7 @@ public partial class Board : MonoBehaviour
                     go.GetComponent<MyTrail>().SetTarget(m_CellMat[i, j].m_Tile
                     , m_CellMat[i, j].m_Tile.m_Type, 1, rw.OnTaskComplete);
                     rw.AddTask();
-                    lt.Add(go);
+                    trails.Add(go);
                 }
             }
         }
@@ -414,9 +414,9 @@ public partial class Board : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        for (int i = 0; i < lt.Count; i++)
+        for (int i = 0; i < trails.Count; i++)
         {
-            Destroy(lt[i]);
+            Destroy(trails[i]);
         }
 
         yield return Yielders.Get(0.1f);
@@ -491,7 +491,7 @@ public partial class Board : MonoBehaviour
         }
 
         RoutineWaiter rw = new RoutineWaiter();
-        List<GameObject> lt = new List<GameObject>();
+        List<GameObject> trails = new List<GameObject>();
         SoundManager.Instance.PlayRainbowBomb();
         int count = 0;
         for (int i = 0; i < m_Height; i++)
@@ -508,7 +508,7 @@ public partial class Board : MonoBehaviour
                     trail.GetComponent<MyTrail>().SetTarget(m_CellMat[i, j].m_Tile
                     , m_CellMat[i, j].m_Tile.m_Type, 0, rw.OnTaskComplete);
                     rw.AddTask();
-                    lt.Add(trail);
+                    trails.Add(trail);
 
                     count++;
                     // Spawning and exploding are spread over frames, four candies per frame, to
@@ -523,9 +523,9 @@ public partial class Board : MonoBehaviour
             }
         }
         yield return StartCoroutine(WaitForAllFinish(rw));
-        for (int i = 0; i < lt.Count; i++)
+        for (int i = 0; i < trails.Count; i++)
         {
-            Destroy(lt[i]);
+            Destroy(trails[i]);
         }
 
         yield return Yielders.Get(0.5f);
@@ -595,7 +595,7 @@ public partial class Board : MonoBehaviour
         SoundManager.Instance.PlayRainbowBomb();
 
         RoutineWaiter rw = new RoutineWaiter();
-        List<GameObject> lt = new List<GameObject>();
+        List<GameObject> trails = new List<GameObject>();
         tileBomb.SetTile(TileType.COLOR, color);
         for (int i = 0; i < m_Height; i++)
         {
@@ -610,7 +610,7 @@ public partial class Board : MonoBehaviour
                     go.GetComponent<MyTrail>().SetTarget(m_CellMat[i, j].m_Tile
                     , m_CellMat[i, j].m_Tile.m_Type, 0, rw.OnTaskComplete);
                     rw.AddTask();
-                    lt.Add(go);
+                    trails.Add(go);
                 }
             }
         }
@@ -619,9 +619,9 @@ public partial class Board : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        for (int i = 0; i < lt.Count; i++)
+        for (int i = 0; i < trails.Count; i++)
         {
-            Destroy(lt[i]);
+            Destroy(trails[i]);
         }
 
         yield return Yielders.Get(0.5f);
@@ -670,7 +670,7 @@ public partial class Board : MonoBehaviour
         SoundManager.Instance.PlayRainbowBomb();
 
         RoutineWaiter rw = new RoutineWaiter();
-        List<GameObject> lt = new List<GameObject>();
+        List<GameObject> trails = new List<GameObject>();
         bomb.SetTile(TileType.COLOR, color);
         for (int i = 0; i < m_Height; i++)
         {
@@ -685,7 +685,7 @@ public partial class Board : MonoBehaviour
                     go.GetComponent<MyTrail>().SetTarget(m_CellMat[i, j].m_Tile
                     , m_CellMat[i, j].m_Tile.m_Type, 2, rw.OnTaskComplete);
                     rw.AddTask();
-                    lt.Add(go);
+                    trails.Add(go);
                 }
             }
         }
@@ -694,9 +694,9 @@ public partial class Board : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        for (int i = 0; i < lt.Count; i++)
+        for (int i = 0; i < trails.Count; i++)
         {
-            Destroy(lt[i]);
+            Destroy(trails[i]);
         }
         bomb.SetTile(TileType.WRAPPED, color);
         bomb.PlayWaitingExplode();
