@@ -13,7 +13,7 @@ public class UIPanelMessage : MonoBehaviour {
 		// OnFBMessageUdpated. The list is built once just below.
 		EventManager.TriggerEvent("FBMessageUpdated");
 		EventManager.StartListening("FBMessageUpdated",new UnityEngine.Events.UnityAction(OnFBMessageUdpated));
-		CreateInGameFriendList();
+		CreateRequestList();
 	}
 
 	void OnDestroy () {
@@ -27,14 +27,14 @@ public class UIPanelMessage : MonoBehaviour {
 
 	public void Refresh()
 	{
-		 CreateInGameFriendList();
+		 CreateRequestList();
 	}
 
 	/// <summary>
 	/// Destroys the old rows first so repeated refreshes do not stack them. Row i goes to y -100 -
 	/// i*180.
 	/// </summary>
-	private void CreateInGameFriendList()
+	private void CreateRequestList()
 	{
 
 		for(int i=0;i<m_RequestList.Count;i++)
@@ -127,6 +127,6 @@ public class UIPanelMessage : MonoBehaviour {
 
 	public void OnFBMessageUdpated()
 	{
-		CreateInGameFriendList();
+		CreateRequestList();
 	}
 }
