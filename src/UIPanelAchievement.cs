@@ -13,7 +13,7 @@ public class UIPanelAchievement : MonoBehaviour {
 	/// <summary>
 	/// Holds slots in display order, which is not the quest list order.
 	/// </summary>
-	List<GameObject> m_RequestList = new List<GameObject> ();
+	List<GameObject> m_SlotList = new List<GameObject> ();
 
 	// Use this for initialization
 	void Start () {
@@ -41,7 +41,7 @@ public class UIPanelAchievement : MonoBehaviour {
 				newAchievementSlot.GetComponent<UIAchievement> ().SetQuest (questMgrInstance.m_QuestList [i]);
 				// Set on every slot, so the final height fits the last slot.
 				m_Root.sizeDelta = new Vector2 (m_Root.sizeDelta.x, 300 + numQuest * 220);
-				m_RequestList.Add (newAchievementSlot.gameObject);
+				m_SlotList.Add (newAchievementSlot.gameObject);
 				numQuest++;
 			}
 		}
@@ -55,7 +55,7 @@ public class UIPanelAchievement : MonoBehaviour {
 				rt.anchoredPosition = new Vector2 (0, -110 - numQuest * 220);
 				newAchievementSlot.GetComponent<UIAchievement> ().SetQuest (questMgrInstance.m_QuestList [i]);
 				m_Root.sizeDelta = new Vector2 (m_Root.sizeDelta.x, 300 + numQuest * 220);
-				m_RequestList.Add (newAchievementSlot.gameObject);
+				m_SlotList.Add (newAchievementSlot.gameObject);
 				numQuest++;
 			}
 		}
@@ -69,7 +69,7 @@ public class UIPanelAchievement : MonoBehaviour {
 				rt.anchoredPosition = new Vector2 (0, -110 - numQuest * 220);
 				newAchievementSlot.GetComponent<UIAchievement> ().SetQuest (questMgrInstance.m_QuestList [i]);
 				m_Root.sizeDelta = new Vector2 (m_Root.sizeDelta.x, 300 + numQuest * 220);
-				m_RequestList.Add (newAchievementSlot.gameObject);
+				m_SlotList.Add (newAchievementSlot.gameObject);
 				numQuest++;
 			}
 		}
@@ -78,10 +78,10 @@ public class UIPanelAchievement : MonoBehaviour {
 	public void Refresh () {
 		// The slots are built again each time, so they follow the quests' display order as it is
 		// now.
-		for (int i = 0; i < m_RequestList.Count; i++) {
-			Destroy (m_RequestList [i]);
+		for (int i = 0; i < m_SlotList.Count; i++) {
+			Destroy (m_SlotList [i]);
 		}
-		m_RequestList.Clear ();
+		m_SlotList.Clear ();
 		RefreshQuestList ();
 	}
 
