@@ -3,7 +3,7 @@ using System.Collections.Generic;
 public class UIPanelDailyQuest : MonoBehaviour {
 	public GameObject m_QuestPrefab;
 	public RectTransform m_Root;
-	private List<GameObject> m_RequestList = new List<GameObject>();
+	private List<GameObject> m_RowList = new List<GameObject>();
 	// Use this for initialization
 	void Start () {
 		RefreshQuestList();
@@ -37,7 +37,7 @@ public class UIPanelDailyQuest : MonoBehaviour {
 			go.GetComponent<UIQuest>().SetQuest(qManager.m_QuestList[i]);
 			m_Root.sizeDelta = new Vector2(m_Root.sizeDelta.x, 300 + i*180);
 			
-			m_RequestList.Add(go);
+			m_RowList.Add(go);
 		}
 	}
 }
