@@ -491,8 +491,7 @@ public class GameManager : MonoBehaviour
 
     public int GetBoostLeft(int id)
     {
-        int left = PlayerPrefs.GetInt("Booster" + id, 0);
-        return left;
+        return PlayerPrefs.GetInt("Booster" + id, 0);
     }
 
     public void UseBooster(int id)
@@ -556,8 +555,7 @@ public class GameManager : MonoBehaviour
 
     public int GetStartBoostLeft(int id)
     {
-        int left = PlayerPrefs.GetInt("StartBoost" + id, 0);
-        return left;
+        return PlayerPrefs.GetInt("StartBoost" + id, 0);
     }
 
     public void UseStartBoost(int id)
