@@ -438,7 +438,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void PlanFullLivesPush()
     {
-        if (m_CurrentLives < 5)
+        if (m_CurrentLives < m_MaxLIves)
         {
             DateTime currTime = DateTime.Now;
             TimeSpan ts = currTime - m_LastTimeAddLives;
@@ -474,7 +474,7 @@ public class GameManager : MonoBehaviour
     {
         // With no save the player starts with 5 lives and the anchor at now, so a first launch
         // refills nothing.
-        m_CurrentLives = PlayerPrefs.GetInt("Lives", 5);
+        m_CurrentLives = PlayerPrefs.GetInt("Lives", m_MaxLIves);
         string nowDate = DateTime.Now.ToString();
         m_LastTimeAddLives = DateTime.Parse(PlayerPrefs.GetString("LastTimeAddLives", nowDate));
 
