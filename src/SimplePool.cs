@@ -23,7 +23,7 @@ public static class SimplePool
 			}
 			if (obj == null)
 			{
-				obj = (GameObject)Object.Instantiate(m_Prefab, pos, rot);
+				obj = Object.Instantiate(m_Prefab, pos, rot);
 				m_Members[obj] = this;
 			}
 			obj.transform.position = pos;
