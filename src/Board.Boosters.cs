@@ -773,7 +773,7 @@ public partial class Board : MonoBehaviour {
 
 	private void EndUseBoost() {
 		m_BoardLockedDuringBoost = false;
-		if (m_Move == 0 && m_CurrentLevel == 7 && !m_LevelStarted) {
+		if (m_Move == 0 && m_CurrentLevel == GlobalConfig.LEVEL_UNLOCK_BOOST && !m_LevelStarted) {
             GameManager.Instance.UIIngameInstance.ShowTutorial75();
 		}
 	}
