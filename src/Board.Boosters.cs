@@ -105,9 +105,7 @@ public partial class Board : MonoBehaviour {
     }
 
     private int GetFormationScore(Fomation fm) {
-		int moveScore = GameManager.Instance.MissionMgrInstance.GetFomationScore(fm);
-
-        return moveScore;
+		return GameManager.Instance.MissionMgrInstance.GetFomationScore(fm);
     }
 
     public int GetFishScore(Fomation fm)
@@ -807,7 +805,7 @@ public partial class Board : MonoBehaviour {
 			}
 
 
-			GameObject go = (GameObject)Instantiate(m_FxStarPrefab, p, Quaternion.identity);
+			GameObject go = Instantiate(m_FxStarPrefab, p, Quaternion.identity);
 			Destroy(go, 3f);
 
 			// Random.Range(3,4) with ints always returns 3, so stars come every 0.9 s. This runs
