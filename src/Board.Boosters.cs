@@ -868,11 +868,11 @@ public partial class Board : MonoBehaviour {
 		int[] dr = {-1, 0, 1, 0};
 		int[] dc = {0, -1, 0, 1};
 
-		bool[,] flag = new bool[9, 9];
+		bool[,] unvisited = new bool[9, 9];
 		for (int i = 0; i < 9; ++i)
 			for (int j = 0; j < 9; ++j)
-				flag[i, j] = true;
-		flag[row, col] = false;
+				unvisited[i, j] = true;
+		unvisited[row, col] = false;
 
 		while (rows.Count > 0) {
 			int r = rows[0];
@@ -884,12 +884,12 @@ public partial class Board : MonoBehaviour {
 			for (int i = 0; i < 4; ++i) {
 				int nr = r + dr[i];
 				int nc = c + dc[i];
-				if (IsBoardPositionValid(nr, nc) && flag[nr, nc]) {
+				if (IsBoardPositionValid(nr, nc) && unvisited[nr, nc]) {
 
 					if (m_CellMat[nr, nc].cellType == CellType.CELL_CHICKEN_PATH) {
 						rows.Add(nr);
 						cols.Add(nc);
-						flag[nr, nc] = false;
+						unvisited[nr, nc] = false;
 					}
 
 					if (false == m_CellMat[nr, nc].IsEmpty() && m_CellMat[nr, nc].m_Tile.IsChickenTarget()) {
@@ -911,11 +911,11 @@ public partial class Board : MonoBehaviour {
 		int[] dr = { -1, 0, 1, 0 };
 		int[] dc = { 0, -1, 0, 1 };
 
-		bool[,] flag = new bool[9, 9];
+		bool[,] unvisited = new bool[9, 9];
 		for (int i = 0; i < 9; ++i)
 			for (int j = 0; j < 9; ++j)
-				flag[i, j] = true;
-		flag[row, col] = false;
+				unvisited[i, j] = true;
+		unvisited[row, col] = false;
 
 		BoardPosition[,] prev = new BoardPosition[9, 9];
 		bool found = false;
@@ -931,12 +931,12 @@ public partial class Board : MonoBehaviour {
 			for (int i = 0; i < 4; ++i) {
 				int nr = r + dr[i];
 				int nc = c + dc[i];
-				if (IsBoardPositionValid(nr, nc) && flag[nr, nc]) {
+				if (IsBoardPositionValid(nr, nc) && unvisited[nr, nc]) {
 
 					if (m_CellMat[nr, nc].cellType == CellType.CELL_CHICKEN_PATH) {
 						lr.Add(nr);
 						lc.Add(nc);
-						flag[nr, nc] = false;
+						unvisited[nr, nc] = false;
 						prev[nr, nc] = BoardPosition.GetBoardPosition(r, c);
 					}
 
@@ -945,7 +945,7 @@ public partial class Board : MonoBehaviour {
 						prev[nr, nc] = BoardPosition.GetBoardPosition(r, c);
 						er = nr;
 						ec = nc;
-						flag[nr, nc] = false;
+						unvisited[nr, nc] = false;
 						found = true;
 						break;
 					}
