@@ -43,7 +43,7 @@ public class JellySplash : MonoBehaviour
 		m_Animator.SetTrigger("Fly");
 		GetComponent<MeshRenderer>().sortingOrder = 3;
 		float time = 0f;
-		Vector3 start = base.transform.position;
+		Vector3 start = transform.position;
 		while (time <= 1f)
 		{
 			if (GameManager.Instance.BoardInstance.IsPlaytest)
@@ -54,7 +54,7 @@ public class JellySplash : MonoBehaviour
 			{
 				time += Time.deltaTime;
 			}
-			base.transform.position = Vector3.Lerp(start, target, time);
+			transform.position = Vector3.Lerp(start, target, time);
 			yield return Yielders.EndOfFrame;
 		}
 		yield return Yielders.EndOfFrame;
