@@ -768,7 +768,7 @@ public partial class Board : MonoBehaviour
         List<Tile> tileList = new List<Tile>();
         List<Tile> savedTiles = new List<Tile>();
 
-        m_Scrabler.SetActive(true);
+        m_Scrambler.SetActive(true);
         SoundManager.Instance.PlayNoMove();
         SoundManager.Instance.PlayNoMoveVoice();
         yield return Yielders.Get(0.5f);
@@ -1006,7 +1006,7 @@ public partial class Board : MonoBehaviour
         }
 
         yield return StartCoroutine(WaitForAllFinish(rw));
-        m_Scrabler.GetComponent<Animator>().SetTrigger("End");
+        m_Scrambler.GetComponent<Animator>().SetTrigger("End");
 
         // Gives the scrambler's "End" animation time to play before it is hidden, except in a
         // playtest.
@@ -1019,7 +1019,7 @@ public partial class Board : MonoBehaviour
             yield return Yielders.EndOfFrame;
         }
 
-        m_Scrabler.SetActive(false);
+        m_Scrambler.SetActive(false);
         yield return Yielders.EndOfFrame;
     }
 }

@@ -110,7 +110,7 @@ public partial class Board : MonoBehaviour
 
 	int m_MoveScore;
 
-	GameObject m_Scrabler;
+	GameObject m_Scrambler;
 
 	bool m_CanShowEndGame;
 
@@ -174,7 +174,7 @@ public partial class Board : MonoBehaviour
 
 		if (!m_EditorMode) {
 			// Outside editor mode a child named Scrambler must exist, or this throws.
-			m_Scrabler = transform.Find ("Scrambler").gameObject;
+			m_Scrambler = transform.Find ("Scrambler").gameObject;
 		}
 
 		GameManager.SelfCreate ();
