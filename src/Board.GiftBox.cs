@@ -10,7 +10,7 @@ public partial class Board : MonoBehaviour {
 	private static Row r = new Row();
 	private static Column c = new Column();
 	
-	private IEnumerator coMoveSingleGiftBox (Cell a, Cell b, int d) {
+	private IEnumerator coMoveSingleGiftBox (Cell a, Cell b, int direction) {
 		m_MoveCellA = a;
 		m_MoveCellB = b;
 		
@@ -30,7 +30,7 @@ public partial class Board : MonoBehaviour {
 		var time = 0.0f;
 		 
 		var box = a.m_Tile.GetGiftBox();
-		box.StartRun(d);
+		box.StartRun(direction);
 		
 		// In playtests one step takes time straight to 1, so the move finishes in a single frame.
 		// Otherwise deltaTime * 2 makes it last about 0.5 s.
