@@ -683,11 +683,11 @@ public partial class Board : MonoBehaviour
             // step whatever the list order.
             if (!m_CellMat[pos.row, pos.col].IsEmpty())
             {
-                Tile m_Tile = m_CellMat[pos.row, pos.col].m_Tile;
-                m_Tile.m_CellOwner = m_CellMat[pos.row + dx[next], pos.col + dy[next]];
-                m_Tile.AddRoute(m_CellMat[pos.row + dx[next], pos.col + dy[next]].transform.position + new Vector3(0, 0, -0.5f), false);
-                m_Tile.StartMoveToOwner(0, null);
-                movedTile.Add(m_Tile);
+                Tile tile = m_CellMat[pos.row, pos.col].m_Tile;
+                tile.m_CellOwner = m_CellMat[pos.row + dx[next], pos.col + dy[next]];
+                tile.AddRoute(m_CellMat[pos.row + dx[next], pos.col + dy[next]].transform.position + new Vector3(0, 0, -0.5f), false);
+                tile.StartMoveToOwner(0, null);
+                movedTile.Add(tile);
                 removeList.Add(m_CellMat[pos.row, pos.col]);
                 move = true;
             }
