@@ -193,16 +193,16 @@ public partial class Board : MonoBehaviour
         else
             yield return Yielders.Get(0.3f);
 
-        List<int> m_PadCount = new List<int>();
+        List<int> padCount = new List<int>();
 
         List<GameObject> listBF = new List<GameObject>();
-        List<Tile> m_TileList = new List<Tile>();
-        List<bool> m_Flag = new List<bool>();
-        List<Tile> m_FairyFree = new List<Tile>();
+        List<Tile> movingTiles = new List<Tile>();
+        List<bool> routedThisRound = new List<bool>();
+        List<Tile> freedFairies = new List<Tile>();
 
         for (int i = 0; i < m_Width; ++i)
         {
-            m_PadCount.Add(0);
+            padCount.Add(0);
         }
 
         RoutineWaiter rw = new RoutineWaiter();
@@ -238,7 +238,7 @@ public partial class Board : MonoBehaviour
 
         int round = 0;
 
-        // Each pass of this loop is one "round", and every tile in m_TileList gets exactly one
+        // Each pass of this loop is one "round", and every tile in movingTiles gets exactly one
         // waypoint per round. A tile that first joins in round n is padded with n waypoints at its
         // current spot, and tiles not moved in a round repeat their last waypoint. Route index
         // then equals round for all tiles, so they animate in lockstep.
@@ -262,9 +262,9 @@ public partial class Board : MonoBehaviour
 
             // Flags are cleared each round. A flag marks that its tile already got a waypoint in
             // this round.
-            for(int i = 0; i < m_Flag.Count; ++i)
+            for(int i = 0; i < routedThisRound.Count; ++i)
             {
-                m_Flag[i] = false;
+                routedThisRound[i] = false;
             }
 
             for (int row = 0; row < m_Height; ++row)
@@ -272,7 +272,7 @@ public partial class Board : MonoBehaviour
                 for (int col = 0; col < m_Width; ++col)
                 {
                     // A fairy standing on a save-zone cell is lifted off the board and routed
-                    // slightly below that cell. m_FairyFree later tells the drop rule that a fairy
+                    // slightly below that cell. freedFairies later tells the drop rule that a fairy
                     // was freed during this refill.
                     if(!m_CellMat[row, col].IsEmpty() && m_CellMat[row, col].m_Tile.IsFairy())
                     {
@@ -281,17 +281,17 @@ public partial class Board : MonoBehaviour
                             if(m_SaveZoneList[i].Position == m_CellMat[row, col].m_Pos)
                             {                                
                                 Tile fairy = m_CellMat[row, col].m_Tile;
-                                m_FairyFree.Add(m_CellMat[row, col].m_Tile);
+                                freedFairies.Add(m_CellMat[row, col].m_Tile);
                                 m_CellMat[row, col].m_Tile.m_CellOwner = null;
                                 m_CellMat[row, col].m_Tile = null;
                                 fairy.AddRoute(m_CellMat[row, col].transform.position + new Vector3(0, -0.15f, -0.5f), false);
 
                                 bool bFound = false;
-                                for (int i2 = 0; i2 < m_TileList.Count; ++i2)
+                                for (int i2 = 0; i2 < movingTiles.Count; ++i2)
                                 {
-                                    if(m_TileList[i2] == fairy)
+                                    if(movingTiles[i2] == fairy)
                                     {
-                                        m_Flag[i2] = true;
+                                        routedThisRound[i2] = true;
                                         bFound = true;
                                         break;
                                     }
@@ -299,8 +299,8 @@ public partial class Board : MonoBehaviour
 
                                 if(!bFound)
                                 {
-                                    m_TileList.Add(fairy);
-                                    m_Flag.Add(true);
+                                    movingTiles.Add(fairy);
+                                    routedThisRound.Add(true);
                                     for (int j = 0; j < round; ++j)
                                     {
                                         fairy.AddRoute(fairy.transform.position, false);
@@ -337,11 +337,11 @@ public partial class Board : MonoBehaviour
                                     cheshire.AddRoute(m_CellMat[row, col].transform.position + new Vector3(0, -m_CellSize, -0.5f), false);
 
                                     bool bFound = false;
-                                    for (int i = 0; i < m_TileList.Count; ++i)
+                                    for (int i = 0; i < movingTiles.Count; ++i)
                                     {
-                                        if (m_TileList[i] == cheshire)
+                                        if (movingTiles[i] == cheshire)
                                         {
-                                            m_Flag[i] = true;
+                                            routedThisRound[i] = true;
                                             bFound = true;
                                             break;
                                         }
@@ -349,8 +349,8 @@ public partial class Board : MonoBehaviour
 
                                     if (!bFound)
                                     {
-                                        m_TileList.Add(cheshire);
-                                        m_Flag.Add(true);
+                                        movingTiles.Add(cheshire);
+                                        routedThisRound.Add(true);
                                         for (int j = 0; j < round; ++j)
                                         {
                                             cheshire.AddRoute(cheshire.transform.position, false);
@@ -380,11 +380,11 @@ public partial class Board : MonoBehaviour
                             cell.m_Tile = tile;
                             
                             bool bFound = false;
-                            for (int i = 0; i < m_TileList.Count; ++i)
+                            for (int i = 0; i < movingTiles.Count; ++i)
                             {
-                                if (m_TileList[i] == tile)
+                                if (movingTiles[i] == tile)
                                 {
-                                    m_Flag[i] = true;
+                                    routedThisRound[i] = true;
                                     bFound = true;
                                     break;
                                 }
@@ -392,8 +392,8 @@ public partial class Board : MonoBehaviour
 
                             if(!bFound)
                             {
-                                m_TileList.Add(tile);
-                                m_Flag.Add(true);
+                                movingTiles.Add(tile);
+                                routedThisRound.Add(true);
                                 for (int j = 0; j < round; ++j)
                                 {
                                     tile.AddRoute(tile.transform.position, false);
@@ -438,11 +438,11 @@ public partial class Board : MonoBehaviour
                             m_CellMat[row + 1, col - 1].m_Tile = tile;
 
                             bool bFound = false;
-                            for (int i = 0; i < m_TileList.Count; ++i)
+                            for (int i = 0; i < movingTiles.Count; ++i)
                             {
-                                if (m_TileList[i] == tile)
+                                if (movingTiles[i] == tile)
                                 {
-                                    m_Flag[i] = true;
+                                    routedThisRound[i] = true;
                                     bFound = true;
                                     break;
                                 }
@@ -450,8 +450,8 @@ public partial class Board : MonoBehaviour
 
                             if (!bFound)
                             {
-                                m_TileList.Add(tile);
-                                m_Flag.Add(true);
+                                movingTiles.Add(tile);
+                                routedThisRound.Add(true);
                                 for (int j = 0; j < round; ++j)
                                 {
                                     tile.AddRoute(tile.transform.position, false);
@@ -471,11 +471,11 @@ public partial class Board : MonoBehaviour
                             m_CellMat[row + 1, col + 1].m_Tile = tile;
 
                             bool bFound = false;
-                            for (int i = 0; i < m_TileList.Count; ++i)
+                            for (int i = 0; i < movingTiles.Count; ++i)
                             {
-                                if (m_TileList[i] == tile)
+                                if (movingTiles[i] == tile)
                                 {
-                                    m_Flag[i] = true;
+                                    routedThisRound[i] = true;
                                     bFound = true;
                                     break;
                                 }
@@ -483,8 +483,8 @@ public partial class Board : MonoBehaviour
 
                             if (!bFound)
                             {
-                                m_TileList.Add(tile);
-                                m_Flag.Add(true);
+                                movingTiles.Add(tile);
+                                routedThisRound.Add(true);
                                 for (int j = 0; j < round; ++j)
                                 {
                                     tile.AddRoute(tile.transform.position, false);
@@ -518,23 +518,23 @@ public partial class Board : MonoBehaviour
                     else
                     {
                         // Tells the drop rule whether any fairy was freed in this refill.
-                        GetDropTileByRule(ref type, ref color, m_SpawnerList[i].ID, m_FairyFree.Count > 0);
+                        GetDropTileByRule(ref type, ref color, m_SpawnerList[i].ID, freedFairies.Count > 0);
                     }
 
                     GameObject tile = SimplePool.Spawn("Tile", Vector3.zero, Quaternion.identity);
-                    // A new tile starts m_PadCount[col] + 1 cell heights above its spawner. With a
+                    // A new tile starts padCount[col] + 1 cell heights above its spawner. With a
                     // pad count of 0 that is one cell height.
-                    tile.transform.position = m_CellMat[row, col].transform.position + new Vector3(0, 0, -0.5f) + new Vector3(0, m_CellSize * (m_PadCount[col] + 1), 0);
+                    tile.transform.position = m_CellMat[row, col].transform.position + new Vector3(0, 0, -0.5f) + new Vector3(0, m_CellSize * (padCount[col] + 1), 0);
                     tile.GetComponent<Tile>().m_CellOwner = m_CellMat[row, col];
                     tile.GetComponent<Tile>().SetTile(type, color);
                     m_CellMat[row, col].GetComponent<Cell>().m_Tile = tile.GetComponent<Tile>();
 
                     bool bFound = false;
-                    for (int i2 = 0; i2 < m_TileList.Count; ++i2)
+                    for (int i2 = 0; i2 < movingTiles.Count; ++i2)
                     {
-                        if (m_TileList[i2] == tile)
+                        if (movingTiles[i2] == tile)
                         {
-                            m_Flag[i2] = true;
+                            routedThisRound[i2] = true;
                             bFound = true;
                             break;
                         }
@@ -542,8 +542,8 @@ public partial class Board : MonoBehaviour
 
                     if (!bFound)
                     {
-                        m_TileList.Add(tile.GetComponent<Tile>());
-                        m_Flag.Add(true);
+                        movingTiles.Add(tile.GetComponent<Tile>());
+                        routedThisRound.Add(true);
                         for (int j = 0; j < round; ++j)
                         {
                             tile.GetComponent<Tile>().AddRoute(tile.transform.position, false);
@@ -566,11 +566,11 @@ public partial class Board : MonoBehaviour
 
             // A tile not moved this round repeats its last waypoint, which keeps the
             // one-waypoint-per-round rule.
-            for (int i = 0; i < m_Flag.Count; ++i)
+            for (int i = 0; i < routedThisRound.Count; ++i)
             {
-                if (!m_Flag[i])
+                if (!routedThisRound[i])
                 {
-                    m_TileList[i].AddRoute(m_TileList[i].GetLastRoute(), false);
+                    movingTiles[i].AddRoute(movingTiles[i].GetLastRoute(), false);
                 }
             }
 
@@ -581,15 +581,15 @@ public partial class Board : MonoBehaviour
 
         // All routes start together, each tile delayed a further 0.01 s in list order: the third
         // tile starts 0.03 s after the base delay. Playtest runs use no stagger.
-        for (int i = 0; i < m_TileList.Count; ++i)
+        for (int i = 0; i < movingTiles.Count; ++i)
         {
             if(IsPlaytest)
             {
-                m_TileList[i].StartMoveToOwner(delay, rw1.OnTaskComplete);
+                movingTiles[i].StartMoveToOwner(delay, rw1.OnTaskComplete);
             }
             else
             {
-                m_TileList[i].StartMoveToOwner(delay += step, rw1.OnTaskComplete);
+                movingTiles[i].StartMoveToOwner(delay += step, rw1.OnTaskComplete);
             }
             rw1.AddTask();
         }
