@@ -581,31 +581,31 @@ public partial class Board : MonoBehaviour
 		// type, colour and upper tile below.
 		m_CellMat = new Cell[m_Height, m_Width];
 
-		// c1 and r2 track the largest occupied column and row, c2 and r1 the smallest. Only
+		// These track the largest and smallest occupied column and row. Only
 		// non-invalid cells count, so empty margins in the level data are ignored when centring.
-		int c1 = 0;
-		int c2 = 9;
-		int r1 = 9;
-		int r2 = 0;
+		int maxCol = 0;
+		int minCol = 9;
+		int minRow = 9;
+		int maxRow = 0;
 		for (int i = 0; i < m_Height; i++) {
 			for (int j = 0; j < m_Width; j++) {
 				CellType type = li.m_CellType [i * m_Width + j];
 				if (type != CellType.CELL_INVALID) {
 
-					if (c1 < j) {
-						c1 = j;
+					if (maxCol < j) {
+						maxCol = j;
 					} 
 
-					if (c2 > j) {
-						c2 = j;
+					if (minCol > j) {
+						minCol = j;
 					}
 
-					if (r1 > i) {
-						r1 = i;
+					if (minRow > i) {
+						minRow = i;
 					}
 
-					if (r2 < i) {
-						r2 = i;
+					if (maxRow < i) {
+						maxRow = i;
 					}
 				}
 			}
@@ -619,7 +619,7 @@ public partial class Board : MonoBehaviour
 			// as the middle column index of a 9-wide grid. For example, if columns 0..4 are used,
 			// x is 4 - 2 = 2, moving the board right by 2. If rows 0..8 are used, y is 4 - 4.35 =
 			// -0.35.
-			m_BoardCenter = new Vector3 (4 - (c2 + c1) / 2f, (r1 + r2) / 2f - 4.35f, 0);
+			m_BoardCenter = new Vector3 (4 - (minCol + maxCol) / 2f, (minRow + maxRow) / 2f - 4.35f, 0);
 		}
 
 
