@@ -120,20 +120,20 @@ public class ChickenMode : MonoBehaviour {
 	}
 
 	public void RunOutOfMoves() {
-		PlayWinAnimation ();
+		PlayLoseAnimation ();
 	}
 
 	public void MakeAMove(Vector3 position, int direction){
 		m_Queen.MakeAMove (position, direction);
 	}
 
-	public void PlayWinAnimation(){
+	public void PlayLoseAnimation(){
 		Debug.Log ("PLAY CHICKEN LOSE");
 		isLost = true;
 		m_Chicken.SetTrigger ("Lost");
 	}
 
-	public void PlayLoseAnimation(){
+	public void PlayWinAnimation(){
 		Debug.Log ("PLAY CHICKEN WIN");
 		m_Chicken.SetTrigger ("Win");
 		m_Chicken.SetBool ("IsWin", true);

@@ -195,8 +195,7 @@ public class MissionManager : MonoBehaviour {
 			m_BossMode.PlayWinAnimation ();
 			break;
 		case LevelTargetType.CHICKEN_RUN:
-			// ChickenMode's two animations are named the other way round: this one plays "Win".
-			m_ChickenMode.PlayLoseAnimation ();
+			m_ChickenMode.PlayWinAnimation ();
 			break;
 		}
 	}
@@ -205,7 +204,7 @@ public class MissionManager : MonoBehaviour {
 		if (m_Mode == LevelTargetType.BOSS)
 			m_BossMode.PlayLoseAnimation ();
 		else if (m_Mode == LevelTargetType.CHICKEN_RUN)
-			m_ChickenMode.PlayWinAnimation ();
+			m_ChickenMode.PlayLoseAnimation ();
 	}
 
 	// ---------------------------------------------------------------- moves, score, stars
