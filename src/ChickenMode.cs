@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ChickenMode : MonoBehaviour {
 
-	private GameObject m_BossModeUI;
+	private GameObject m_ChickenOrderUI;
 	private Text m_GreenLeftText;
 	private Text m_RedLeftText;
 
@@ -53,12 +53,12 @@ public class ChickenMode : MonoBehaviour {
 	void Setup() {
 
 		Transform t = GameManager.Instance.UIIngameInstance.transform;
-		m_BossModeUI = t.Find ("ChickenOrder").gameObject;
-		m_BossModeUI.SetActive (true);
-		m_BubbleTransform = m_BossModeUI.transform.Find ("Order").transform;
+		m_ChickenOrderUI = t.Find ("ChickenOrder").gameObject;
+		m_ChickenOrderUI.SetActive (true);
+		m_BubbleTransform = m_ChickenOrderUI.transform.Find ("Order").transform;
 		m_OrderAnimator = m_BubbleTransform.GetComponent<Animator> ();
 		m_TextOrderLeft = t.transform.Find ("OrderBar/StyleText").GetComponent<StyleText> ();
-		m_TextLeft = m_BossModeUI.transform.Find ("Order/Foo/Text").GetComponent<Text>();
+		m_TextLeft = m_ChickenOrderUI.transform.Find ("Order/Foo/Text").GetComponent<Text>();
 		t.transform.Find ("OrderBar").gameObject.SetActive (false);
 
 		RefreshText ();
@@ -75,7 +75,7 @@ public class ChickenMode : MonoBehaviour {
 
 	public void Enable() {
 		gameObject.SetActive (true);
-		m_BossModeUI.SetActive (true);
+		m_ChickenOrderUI.SetActive (true);
 	}
 
 	public bool IsCompleted(bool isMoveLeft) {
