@@ -59,15 +59,15 @@ public class FishMode : MonoBehaviour {
 
 
 	IEnumerator SetFirstGuests(int count) {
-		int x = count;
-		if (x > m_FlamingoList.Length)
-			x = m_FlamingoList.Length;
+		int guests = count;
+		if (guests > m_FlamingoList.Length)
+			guests = m_FlamingoList.Length;
 		for (int i = 0; i < m_FlamingoList.Length; i++) {
 			m_FlamingoList [i].gameObject.SetActive (false);
 		}
-		// Activates x flamingos centred in the list, one every 0.4 s. For example, 7 flamingos and
+		// Activates that many flamingos centred in the list, one every 0.4 s. For example, 7 flamingos and
 		// 3 fish use indices 2 to 4.
-		for (int i = (m_FlamingoList.Length - x) / 2; i < (m_FlamingoList.Length - x) / 2 + x; i ++) {
+		for (int i = (m_FlamingoList.Length - guests) / 2; i < (m_FlamingoList.Length - guests) / 2 + guests; i ++) {
 			m_FlamingoList [i].SetWaiting ();
 			m_FlamingoList [i].gameObject.SetActive (true);
 			yield return Yielders.Get (0.4f);
@@ -75,7 +75,7 @@ public class FishMode : MonoBehaviour {
 
 		// Fish given a starting flamingo come off m_FishLeft. The rest are handed out one by one
 		// as flamingos finish.
-		m_FishLeft -= x;
+		m_FishLeft -= guests;
 		m_TextOrderLeft.SetText ((m_TotalFish - m_FishEaten).ToString());
 
 	}

@@ -70,8 +70,8 @@ public class GuestMode : MonoBehaviour {
 		for (int i = 0; i < m_OrderQuantity.Count; i++) {
 			m_TotalTarget += m_OrderQuantity [i];
 		}
-		int x = orderType.Count < m_Orders.Length ? orderType.Count : m_Orders.Length;
-		for (int i = 0; i < x; i++) {
+		int slots = orderType.Count < m_Orders.Length ? orderType.Count : m_Orders.Length;
+		for (int i = 0; i < slots; i++) {
 			if (m_OrderType.Count > 0) {
 				m_GuestList [i].Reset ();
 				m_Orders [i].gameObject.SetActive (true);
@@ -99,8 +99,8 @@ public class GuestMode : MonoBehaviour {
 		}
 		// Unused slots are hidden and marked Disabled, so IsCompletedBothLogicAndAnimation skips
 		// them.
-		if (x < 3) {
-			for (int i = x; i < 3; i++) {
+		if (slots < 3) {
+			for (int i = slots; i < 3; i++) {
 				m_Orders [i].gameObject.SetActive (false);
 				m_Orders [i].Disabled = true;
 			}
