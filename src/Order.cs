@@ -20,15 +20,15 @@ public class Order : MonoBehaviour {
 
 	public bool Disabled { get; set; }
 
-	/// <summary>b: the dish comes back (it disappeared when its last order was met).</summary>
-	public void SetOrder(TileType type, int color, int quantity, bool b = false) {
+	/// <summary>reappear: the dish comes back (it disappeared when its last order was met).</summary>
+	public void SetOrder(TileType type, int color, int quantity, bool reappear = false) {
 		m_Type = type;
 		m_Color = color;
 		m_Quantity = quantity;
 		Disabled = false;
 		m_Image.sprite = m_Sprites [type == TileType.COLOR ? color : 6 + System.Array.IndexOf (m_OtherTypes, type)];
 		m_QuantityText.text = m_Quantity.ToString ();
-		if (b)
+		if (reappear)
 			Appear ();
 	}
 
