@@ -78,7 +78,6 @@ public class CheshireMode : MonoBehaviour
 
     public bool WillBeEarn(TileType type, int color, ref Vector3 targetPos)
     {
-        bool res = false;
         if (m_Order.WillTake(type, color))
         {
             // targetPos is written only when the order will take the tile; otherwise the caller's
@@ -86,7 +85,7 @@ public class CheshireMode : MonoBehaviour
             targetPos = m_OrdersTaget.position + new Vector3(0, 0, -1);
             return true;
         }
-        return res;
+        return false;
     }
 
     public void OnOrderEndFinishAnim(int id)

@@ -173,7 +173,6 @@ public class GuestMode : MonoBehaviour {
 	}
 
 	public bool WillBeEarn(TileType type,int color, ref Vector3 targetPos, ref int orderID){
-		bool result = false;
 		// Returns the first slot, in index order, that will take the tile. The target point is
 		// placed 1 unit lower on z than the order image.
 		for (int i = 0; i < 3; i++) {
@@ -183,7 +182,7 @@ public class GuestMode : MonoBehaviour {
 				return true;
 			}
 		}
-		return result;
+		return false;
 	}
 
 	public void OnOrderEndFinishAnim(int id) {
