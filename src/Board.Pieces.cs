@@ -16,7 +16,7 @@ public partial class Board : MonoBehaviour
     public void AddSaveZone(int row, int col)
     {
         GameObject prefab = Resources.Load<GameObject>("Prefab/" + "SaveZone");
-        GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
         SaveZone saveZone = go.GetComponent<SaveZone>();
         saveZone.Position = BoardPosition.GetBoardPosition(row, col);
@@ -40,7 +40,7 @@ public partial class Board : MonoBehaviour
     public void AddWay(int row, int col, int id, bool isout, bool visible)
     {
         GameObject prefab = Resources.Load<GameObject>("Prefab/" + "Way");
-        GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
         Way way = go.GetComponent<Way>();
         way.SetID(id, isout, visible);
@@ -83,7 +83,7 @@ public partial class Board : MonoBehaviour
     public Spawner AddSpawner(int row, int col, int id)
     {
         GameObject prefab = Resources.Load<GameObject>("Prefab/" + "Spawner");
-        GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
         Spawner spawner = go.GetComponent<Spawner>();
         spawner.Position = BoardPosition.GetBoardPosition(row, col);
@@ -112,7 +112,7 @@ public partial class Board : MonoBehaviour
     public StartBoost AddStartBoost(int row, int col, int type, int direction)
     {
         GameObject prefab = Resources.Load<GameObject>("Prefab/" + "StartBoost");
-        GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
         StartBoost startBoost = go.GetComponent<StartBoost>();
         startBoost.Position = BoardPosition.GetBoardPosition(row, col);
