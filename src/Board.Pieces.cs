@@ -728,17 +728,17 @@ public partial class Board : MonoBehaviour
 
     /// <summary>
     /// Fills the four diagonal neighbours of the bag with tiles of the given colour. The pairs from
-    /// a1/a2 are (-1,-1), (-1,1), (1,-1) and (1,1). Off-board positions and tiles the bag may not
-    /// replace are left alone.
+    /// rowOffsets/colOffsets are (-1,-1), (-1,1), (1,-1) and (1,1). Off-board positions and tiles
+    /// the bag may not replace are left alone.
     /// </summary>
     public void BagSpawn(BoardPosition pos, int color)
     {
-        int[] a1 = new int[] { -1, -1, 1, 1 };
-        int[] a2 = new int[] { -1, 1, -1, 1 };
+        int[] rowOffsets = new int[] { -1, -1, 1, 1 };
+        int[] colOffsets = new int[] { -1, 1, -1, 1 };
 
         for (int i = 0; i < 4; i++)
         {
-            BoardPosition target = pos + new BoardPosition(a1[i], a2[i]);
+            BoardPosition target = pos + new BoardPosition(rowOffsets[i], colOffsets[i]);
 
             if (IsBoardPositionValid(target))
             {
@@ -827,8 +827,8 @@ public partial class Board : MonoBehaviour
     {
         // The directions are left (0,-1), up (-1,0), right (0,1) and down (1,0). Row -1 is up
         // because rows grow downward.
-        int[] a1 = new int[] { -0, -1, 0, 1 };
-        int[] a2 = new int[] { -1, 0, 1, 0 };
+        int[] rowOffsets = new int[] { -0, -1, 0, 1 };
+        int[] colOffsets = new int[] { -1, 0, 1, 0 };
 
         int moveScore = -1;
 
@@ -848,7 +848,7 @@ public partial class Board : MonoBehaviour
                     for (int a = 0; a < 4; a++)
                     {
                         int tempMoveScore = 0;
-                        BoardPosition targetPos = BoardPosition.GetBoardPosition(startCell.m_Pos.row + a1[a], startCell.m_Pos.col + a2[a]);
+                        BoardPosition targetPos = BoardPosition.GetBoardPosition(startCell.m_Pos.row + rowOffsets[a], startCell.m_Pos.col + colOffsets[a]);
 
                         if (IsBoardPositionValidAndContainTile(targetPos) && !m_CellMat[targetPos.row, targetPos.col].IsBlock())
                         {
