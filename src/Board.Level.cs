@@ -712,12 +712,12 @@ public partial class Board : MonoBehaviour
         go = Resources.Load<GameObject>("Prefab/BonusStar");
         SimplePool.Preload(go, 20, "BonusStar");
 
-        // The flags remove duplicate types, so each needed fish type is preloaded once. A type
+        // The flags remove duplicate types, so each needed guest type is preloaded once. A type
         // outside 0–9 throws IndexOutOfRangeException.
-        int[] fisharr = new int[10];
+        int[] guestNeeded = new int[10];
         for (int i = 0; i < 10; i++)
         {
-            fisharr[i] = 0;
+            guestNeeded[i] = 0;
         }
 
         if (li != null && li.m_LevelTarget.m_TargetType == LevelTargetType.ORDER)
@@ -725,13 +725,13 @@ public partial class Board : MonoBehaviour
             for (int i = 0; i < li.m_LevelTarget.m_TypeNeed.Count; i++)
             {
                 int type = li.m_LevelTarget.m_TypeNeed[i];
-                fisharr[type] = 1;
+                guestNeeded[type] = 1;
             }
         }
 
         for (int i = 0; i < 10; i++)
         {
-            if (fisharr[i] == 1)
+            if (guestNeeded[i] == 1)
             {
                 switch (i)
                 {
