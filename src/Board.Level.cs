@@ -30,16 +30,16 @@ public partial class Board : MonoBehaviour
                 if (!m_CellMat[row, col].IsInvalid())
                 {
                     bool topleft = IsBoardPositionValid(row - 1, col - 1);
-                    bool top = IsBoardPositionValid(row, col - 1);
-                    bool left = IsBoardPositionValid(row - 1, col);
+                    bool left = IsBoardPositionValid(row, col - 1);
+                    bool top = IsBoardPositionValid(row - 1, col);
                     bool topright = IsBoardPositionValid(row - 1, col + 1);
                     bool right = IsBoardPositionValid(row, col + 1);
                     // All four sides use the same prefab, rotated per side: 0 degrees here, then
                     // 90, 270 and 180 in the blocks below. s1 and s2 choose the sprite at each end
                     // of the piece. Each is 1 when the diagonal neighbour is on the board, 2 when
                     // only the adjacent one is, and 0 when neither is.
-                    if (!left)
-                    { // add border left
+                    if (!top)
+                    { // add border top
                         GameObject cellBorder = Instantiate(m_CellBorderPrefab,
                             m_CellMat[row, col].transform.position, Quaternion.identity);
                         cellBorder.transform.parent = m_CellMat[row, col].transform.Find("Border"); ;
@@ -51,7 +51,7 @@ public partial class Board : MonoBehaviour
                         {
                             s1 = 1;                            
                         }
-                        else if (top)
+                        else if (left)
                         {
                             s1 = 2;
                         }
@@ -71,13 +71,13 @@ public partial class Board : MonoBehaviour
                 // check top-right
                 if (!m_CellMat[row, col].IsInvalid())
                 {
-                    bool topright = IsBoardPositionValid(row + 1, col - 1);
-                    bool right = IsBoardPositionValid(row + 1, col);
-                    bool top = IsBoardPositionValid(row, col - 1);
+                    bool bottomleft = IsBoardPositionValid(row + 1, col - 1);
+                    bool bottom = IsBoardPositionValid(row + 1, col);
+                    bool left = IsBoardPositionValid(row, col - 1);
                     bool topleft = IsBoardPositionValid(row - 1, col - 1);
-                    bool left = IsBoardPositionValid(row - 1, col);
-                    if (!top)
-                    { // add border top
+                    bool top = IsBoardPositionValid(row - 1, col);
+                    if (!left)
+                    { // add border left
                         GameObject cellBorder = Instantiate(m_CellBorderPrefab,
                             m_CellMat[row, col].transform.position, Quaternion.identity);
                         cellBorder.transform.parent = m_CellMat[row, col].transform.Find("Border"); ;
@@ -85,11 +85,11 @@ public partial class Board : MonoBehaviour
                         int s1 = 0;
                         int s2 = 0;
 
-                        if (topright)
+                        if (bottomleft)
                         {
                             s1 = 1;                            
                         }
-                        else if (right)
+                        else if (bottom)
                         {
                             s1 = 2;
                         }
@@ -98,7 +98,7 @@ public partial class Board : MonoBehaviour
                         {
                             s2 = 1;
                         }
-                        else if (left)
+                        else if (top)
                         {
                             s2 = 2;
                         }
