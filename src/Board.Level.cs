@@ -17,13 +17,13 @@ public partial class Board : MonoBehaviour
             for (int col = 0; col < m_Width; col++)
             {
                 // Remove all previous borders
-                Transform bedge = m_CellMat[row, col].transform.Find("Border");
-                int numBorder = bedge.childCount;
+                Transform borderHolder = m_CellMat[row, col].transform.Find("Border");
+                int numBorder = borderHolder.childCount;
                 // Children are taken from the last index down. Destroy is deferred to the end of
                 // the frame, so the old borders still count as children until then.
                 for (int i = numBorder - 1; i >= 0; i--)
                 {
-                    Destroy(bedge.GetChild(i).gameObject);
+                    Destroy(borderHolder.GetChild(i).gameObject);
                 }
                 
                 // check top-left
