@@ -28,7 +28,7 @@ public class UIPanelDailyQuest : MonoBehaviour {
 		int amount = qManager.m_QuestList.Count;
 		for(int i=0;i<amount;i++)
 		{
-			GameObject go = (GameObject)Instantiate(m_QuestPrefab, Vector3.zero, Quaternion.identity);
+			GameObject go = Instantiate(m_QuestPrefab, Vector3.zero, Quaternion.identity);
 			RectTransform rt = go.GetComponent<RectTransform>();
 			
 			rt.SetParent(m_Root);

@@ -49,7 +49,7 @@ public class UIPanelMessage : MonoBehaviour {
 		{
 
 			Request rq = ProfileManager.Instance.GetRequestByIndex(i);
-			GameObject go = (GameObject)Instantiate(m_RequestPrefab, Vector3.zero, Quaternion.identity);
+			GameObject go = Instantiate(m_RequestPrefab, Vector3.zero, Quaternion.identity);
 			RectTransform rt = go.GetComponent<RectTransform>();
 			go.transform.SetParent(m_Root.transform);
 			rt.localScale = new Vector3(1f,1f,1f);

@@ -18,7 +18,7 @@ public class UIPlayerBar : MonoBehaviour {
 		// Always exactly four slots. Refresh writes only indexes 0 to 3.
 		for(int i=0;i<4;i++)
 		{
-			GameObject go = (GameObject)Instantiate(m_FriendSlotPrefab, Vector3.zero, Quaternion.identity);
+			GameObject go = Instantiate(m_FriendSlotPrefab, Vector3.zero, Quaternion.identity);
 			RectTransform rt = go.GetComponent<RectTransform>();
 		
 			rt.SetParent(m_Root);
