@@ -84,27 +84,27 @@ public class LevelButton : MonoBehaviour
 			return;
 		}
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		Vector2 vector = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-		Vector3 worldPos = Camera.main.ScreenToWorldPoint(vector);
+		Vector2 mousePos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+		Vector3 worldPos = Camera.main.ScreenToWorldPoint(mousePos);
 		worldPos.z = 0f;
-		bool flag = false;
+		bool onFirstAvatar = false;
 		if ((worldPos - m_FriendAvatarList[0].transform.position).magnitude < 0.6f)
 		{
-			flag = true;
+			onFirstAvatar = true;
 		}
-		if (!((worldPos - base.transform.position).magnitude < 1.2f) || !((vector - m_TouchPos).magnitude < 40f))
+		if (!((worldPos - base.transform.position).magnitude < 1.2f) || !((mousePos - m_TouchPos).magnitude < 40f))
 		{
 			return;
 		}
-		int num = 0;
+		int shownAvatars = 0;
 		for (int i = 0; i < 4; i++)
 		{
 			if (m_FriendAvatarList[i].gameObject.activeInHierarchy)
 			{
-				num++;
+				shownAvatars++;
 			}
 		}
-		if (num > 1 && flag)
+		if (shownAvatars > 1 && onFirstAvatar)
 		{
 			StartCoroutine(coOnExpandAvatar());
 		}
@@ -116,9 +116,9 @@ public class LevelButton : MonoBehaviour
 
 	public void OnClick(bool auto = false)
 	{
-		int num = 0;
-		num = ((!m_IsEvent) ? GameManager.Instance.GetCurrentLevel() : GameManager.Instance.GetCurrentLevelEvent());
-		if (num >= m_LevelNumber)
+		int currentLevel = 0;
+		currentLevel = ((!m_IsEvent) ? GameManager.Instance.GetCurrentLevel() : GameManager.Instance.GetCurrentLevelEvent());
+		if (currentLevel >= m_LevelNumber)
 		{
 			GameManager.Instance.UIProgMapInstance.OnLevelSelect(m_LevelNumber, auto);
 			SoundManager.Instance.PlayButtonClick();
