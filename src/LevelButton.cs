@@ -116,8 +116,7 @@ public class LevelButton : MonoBehaviour
 
 	public void OnClick(bool auto = false)
 	{
-		int currentLevel = 0;
-		currentLevel = ((!m_IsEvent) ? GameManager.Instance.GetCurrentLevel() : GameManager.Instance.GetCurrentLevelEvent());
+		int currentLevel = (!m_IsEvent) ? GameManager.Instance.GetCurrentLevel() : GameManager.Instance.GetCurrentLevelEvent();
 		if (currentLevel >= m_LevelNumber)
 		{
 			GameManager.Instance.UIProgMapInstance.OnLevelSelect(m_LevelNumber, auto);
