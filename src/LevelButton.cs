@@ -92,7 +92,7 @@ public class LevelButton : MonoBehaviour
 		{
 			onFirstAvatar = true;
 		}
-		if (!((worldPos - base.transform.position).magnitude < 1.2f) || !((mousePos - m_TouchPos).magnitude < 40f))
+		if (!((worldPos - transform.position).magnitude < 1.2f) || !((mousePos - m_TouchPos).magnitude < 40f))
 		{
 			return;
 		}
@@ -180,7 +180,7 @@ public class LevelButton : MonoBehaviour
 			m_Interactable = true;
 			m_Animator.Play("lock");
 		}
-		if (!m_IsEvent && (bool)ProfileManager.Instance)
+		if (!m_IsEvent && ProfileManager.Instance)
 		{
 			List<string> list = ProfileManager.Instance.GetFriendOnLevel(m_LevelNumber);
 			for (int i = 0; i < list.Count; i++)
@@ -194,7 +194,7 @@ public class LevelButton : MonoBehaviour
 
 	public void OnFriendListUpdated()
 	{
-		if (!m_IsEvent && (bool)ProfileManager.Instance)
+		if (!m_IsEvent && ProfileManager.Instance)
 		{
 			List<string> list = ProfileManager.Instance.GetFriendOnLevel(m_LevelNumber);
 			for (int i = 0; i < list.Count; i++)
@@ -208,7 +208,7 @@ public class LevelButton : MonoBehaviour
 	private void OnDrawGizmos()
 	{
 		Gizmos.color = Color.yellow;
-		Gizmos.DrawIcon(base.transform.position, "level_icon");
+		Gizmos.DrawIcon(transform.position, "level_icon");
 	}
 
 	public void OnDataSync()
