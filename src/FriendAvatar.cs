@@ -98,9 +98,9 @@ public class FriendAvatar : MonoBehaviour
             yield return Yielders.EndOfFrame;
         }
 
-        // This local shadows the m_Texture field, so OnDestroy does not see the loaded texture.
-        Texture2D m_Texture = AvatarTextureManager.LoadTexture(path);
-        Sprite s = Sprite.Create(m_Texture, new Rect(0, 0, m_Texture.width, m_Texture.height), new Vector2(0.5f, 0.5f));
+        // A local, not the m_Texture field, so OnDestroy does not see the loaded texture.
+        Texture2D texture = AvatarTextureManager.LoadTexture(path);
+        Sprite s = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         if (GetComponent<UnityEngine.UI.Image>())
         {
             GetComponent<UnityEngine.UI.Image>().sprite = s;
@@ -110,7 +110,7 @@ public class FriendAvatar : MonoBehaviour
             GetComponent<SpriteRenderer>().sprite = s;
             // Scales the avatar to 80 units wide. For a 160-pixel texture the scale is 0.5, and
             // the Frame child gets 2.5 / 0.5 × 0.4 = 2 so it keeps its apparent size.
-            float size = 80f / m_Texture.width;
+            float size = 80f / texture.width;
             this.transform.localScale = new Vector3(size, size, size);
             this.transform.Find("Frame").localScale = new Vector3(2.5f / size * 0.4f, 2.5f / size * 0.4f, 2.5f / size * 0.4f);
         }
