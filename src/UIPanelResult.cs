@@ -158,14 +158,14 @@ public class UIPanelResult : MonoBehaviour {
 			// True until the first slot past the life count is handled, which is the life just
 			// lost. Slots below the count are full, that first empty slot plays the break
 			// animation after 0.5 s, and later slots hide their life image.
-			bool firstZeroShown = true;
+			bool isFirstEmptySlot = true;
 			for(int i=0;i<m_LivesSlot.Length;i++)
 			{
 				if(i<GameManager.Instance.GetLives())
 				{
 					m_LivesSlot[i].gameObject.SetActive(true);
 					m_LivesSlot[i].transform.Find("LiveBreak").gameObject.SetActive(false);
-				}else if(firstZeroShown)
+				}else if(isFirstEmptySlot)
 				{
 					if(GameManager.Instance.BoardInstance.GetCurrentMove()==0)
 					{
@@ -173,12 +173,12 @@ public class UIPanelResult : MonoBehaviour {
 						m_LivesSlot[i].transform.Find("LiveBreak").gameObject.SetActive(false);
 
 						m_LostLiveText.text = "See you soon!!!";
-						firstZeroShown = false;
+						isFirstEmptySlot = false;
 					}else
 					{
 						m_LivesSlot[i].gameObject.SetActive(true);
 						StartCoroutine(coPlayLiveBreak(m_LivesSlot[i]));
-						firstZeroShown = false;
+						isFirstEmptySlot = false;
 					}
 				}
 				else
