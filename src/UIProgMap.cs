@@ -325,7 +325,6 @@ public class UIProgMap : MonoBehaviour {
 	/// a smaller set of popups.
 	/// </summary>
 	public bool CanShowLevelPopup() {
-		bool r = true;
 		if (!m_IsEventMode) {
 			return		!m_PanelSetting.gameObject.activeInHierarchy &&
 			!m_PanelLevelInfo.activeInHierarchy &&
@@ -341,7 +340,7 @@ public class UIProgMap : MonoBehaviour {
 			!m_PanelAskReview.gameObject.activeInHierarchy &&
 			!m_PanelEventPopup.gameObject.activeInHierarchy &&
 			!m_OzPopup.gameObject.activeInHierarchy &&
-			GameManager.Instance.enterProgMap == r;
+			GameManager.Instance.enterProgMap;
 		} else {
 			return		!m_PanelLevelInfo.activeInHierarchy &&
 			!m_PanelMessage.gameObject.activeInHierarchy &&
@@ -349,7 +348,7 @@ public class UIProgMap : MonoBehaviour {
 			!m_PanelShop.gameObject.activeInHierarchy &&
 			!m_PrizePopup.gameObject.activeInHierarchy &&
 			!m_OzPopup.gameObject.activeInHierarchy &&
-			GameManager.Instance.enterProgMap == r;
+			GameManager.Instance.enterProgMap;
 		}
 	}
 
