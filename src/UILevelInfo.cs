@@ -129,7 +129,7 @@ public class UILevelInfo : MonoBehaviour {
 		m_PlayerBar.SetLevel (level, isEvent);
 		// Mini maps cover 15 levels each, named with a two-digit page. Level 15 gives "miniMap01",
 		// level 31 gives "miniMap03", and level 151 gives "miniMap11".
-		int pageLevel = (int)((level - 1) / 15) + 1;
+		int pageLevel = (level - 1) / 15 + 1;
 		if (!isEvent)
 			m_MiniMap.GetComponent<MyImageLoader> ().m_Path = "miniMap" + (pageLevel < 10 ? "0" + pageLevel.ToString () : pageLevel.ToString ());
 		else
