@@ -18,7 +18,7 @@ public class UIScoreBar : MonoBehaviour {
 	public Image[] m_StartList;
 
 	private int[] m_StarScore = new int[3];
-	private int m_CurrentStart = -1;
+	private int m_CurrentStar = -1;
 
 	public void SetStarScore(int s1 , int s2 , int s3){
 		m_StarScore [0] = s1;
@@ -40,8 +40,8 @@ public class UIScoreBar : MonoBehaviour {
 				zRot = m_StarRot [i + 1];
 				targetStar = i;
 				// show star
-				if (i > m_CurrentStart) {
-					m_CurrentStart = i;
+				if (i > m_CurrentStar) {
+					m_CurrentStar = i;
 					m_StartList [i].gameObject.SetActive (true);
 				}
 			}
