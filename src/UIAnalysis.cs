@@ -283,19 +283,19 @@ public class UIAnalysis : MonoBehaviour
     /// </summary>
     private void DrawLine(Vector3 start, Vector3 end, Color color, float width)
     {
-        GameObject gameObject = new GameObject();
+        GameObject lineObject = new GameObject();
 
-        gameObject.transform.position = start;
+        lineObject.transform.position = start;
 
-        gameObject.AddComponent<LineRenderer>();
+        lineObject.AddComponent<LineRenderer>();
 
-        LineRenderer now = gameObject.GetComponent<LineRenderer>();
+        LineRenderer line = lineObject.GetComponent<LineRenderer>();
 
-        now.material = new Material(Shader.Find("Particles/Alpha Blended Premultiply"));
-        now.SetColors(color, color);
-        now.SetWidth(width, width);
-        now.SetPosition(0, start);
-        now.SetPosition(1, end);
+        line.material = new Material(Shader.Find("Particles/Alpha Blended Premultiply"));
+        line.SetColors(color, color);
+        line.SetWidth(width, width);
+        line.SetPosition(0, start);
+        line.SetPosition(1, end);
 
     }
 }
