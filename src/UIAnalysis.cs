@@ -159,9 +159,9 @@ public class UIAnalysis : MonoBehaviour
                 string rawText = grid[8, i];
                 // Drops the first 9 characters and the last one so only the JSON object is left.
                 // For a 30-character cell this keeps characters 9 to 28.
-                string rawText2 = rawText.Substring(9, rawText.Length - 10);
+                string json = rawText.Substring(9, rawText.Length - 10);
 
-                PlayLevelParams ee = LitJson.JsonMapper.ToObject<PlayLevelParams>(rawText2);
+                PlayLevelParams ee = LitJson.JsonMapper.ToObject<PlayLevelParams>(json);
 
                 int level = ee.level;
 
@@ -172,11 +172,11 @@ public class UIAnalysis : MonoBehaviour
             if (!string.IsNullOrEmpty(eventName) && eventName.Equals("EndLevel"))
             {
                 string rawText = grid[8, i];
-                string rawText2 = rawText.Substring(9, rawText.Length - 10);
+                string json = rawText.Substring(9, rawText.Length - 10);
 
-                Debug.Log(rawText2);
+                Debug.Log(json);
 
-                EndLevelParmas ee = LitJson.JsonMapper.ToObject<EndLevelParmas>(rawText2);
+                EndLevelParmas ee = LitJson.JsonMapper.ToObject<EndLevelParmas>(json);
 
                 int level = ee.level;
 
@@ -186,10 +186,10 @@ public class UIAnalysis : MonoBehaviour
             if (!string.IsNullOrEmpty(eventName) && eventName.Equals("ContinueConfirm"))
             {
                 string rawText = grid[8, i];
-                string rawText2 = rawText.Substring(9, rawText.Length - 10);
-                Debug.Log(rawText2);
+                string json = rawText.Substring(9, rawText.Length - 10);
+                Debug.Log(json);
 
-                ContinueConfirmParams ee = LitJson.JsonMapper.ToObject<ContinueConfirmParams>(rawText2);
+                ContinueConfirmParams ee = LitJson.JsonMapper.ToObject<ContinueConfirmParams>(json);
 
                 int level = ee.level;
 
